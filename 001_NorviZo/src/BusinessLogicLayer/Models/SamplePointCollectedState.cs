@@ -1,0 +1,12 @@
+namespace NorviZo.BusinessLogicLayer.Models
+{
+    /// <summary>
+    /// Ordered from least to most collected.
+    /// </summary>
+    public enum SamplePointCollectedState
+    {
+        NotCollected,
+        PartiallyCollected,
+        FullyCollected
+    }
+}

@@ -1,0 +1,15 @@
+namespace NorviZo.PresentationAttributes
+{
+    /// <summary>
+    /// Side menu entries, in menu order.
+    /// </summary>
+    public enum SideMenuItemType
+    {
+        Projects,
+        Quotes,
+        CompletedSampleEvents,
+        ManageTeam,
+        PocketGuide,
+        MyAccount
+    }
+}

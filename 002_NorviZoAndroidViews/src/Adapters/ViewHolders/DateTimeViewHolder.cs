@@ -1,0 +1,40 @@
+using System.ComponentModel;
+using Android.Views;
+using Android.Widget;
+using NorviZo.BusinessLogicLayer.Utilities;
+
+namespace NorviZo.Android.Views.Adapters.ViewHolders
+{
+    /// <summary>
+    /// Row with a label and a value text that follows an ObservableProperty&lt;string&gt;. The hint
+    /// shows while the value is empty.
+    /// </summary>
+    public class DateTimeViewHolder : BaseViewHolder
+    {
+        public TextView Title { get; set; }
+        public TextView Value { get; set; }
+
+        public DateTimeViewHolder(View itemView) : base(itemView)
+        {
+            Title = itemView.FindViewById<TextView>(Resource.Id.DateLabel);
+            Value = itemView.FindViewById<TextView>(Resource.Id.Value);
+        }
+
+        public void Configure(string title, string hint, ObservableProperty<string> dataProperty)
+        {
+            Title.Text = title;
+            Value.Hint = hint;
+            Value.Text = dataProperty?.Value;
+
+            // Removing before adding keeps one handler when the same property is rebound. The
+            // handler reads its sender.
+            dataProperty.PropertyChanged -= DataProperty_PropertyChanged;
+            dataProperty.PropertyChanged += DataProperty_PropertyChanged;
+        }
+
+        void DataProperty_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            Value.Text = (sender as ObservableProperty<string>).Value;
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using Android.Views;
+using Android.Widget;
+using NorviZo.Droid;
+
+namespace NorviZo.Android.Views.Adapters.ViewHolders
+{
+    /// <summary>
+    /// Adds no members. Only the type separates it from InputViewHolder.
+    /// </summary>
+    public class MultilineViewHolder : InputViewHolder
+    {
+        public MultilineViewHolder(View itemView) : base(itemView)
+        {
+        }
+    }
+}

@@ -1,0 +1,28 @@
+using System;
+using System.IO;
+using NorviZo.BusinessLogicLayer.Models;
+
+namespace NorviZo.Android.Views.Extensions.Helpers
+{
+    /// <summary>
+    /// Maps each collection state to its status label. Any other value, such as a new enum member
+    /// or an out-of-range cast, throws InvalidDataException.
+    /// </summary>
+    public class SamplePointCollectedStatusConverter
+    {
+        public static SamplePointStatusLabelType Convert(SamplePointCollectedState value)
+        {
+            switch (value)
+            {
+                case SamplePointCollectedState.Collected:
+                    return SamplePointStatusLabelType.FullyCollected;
+                case SamplePointCollectedState.Partial:
+                    return SamplePointStatusLabelType.PartiallyCollected;
+                case SamplePointCollectedState.Unfinished:
+                    return SamplePointStatusLabelType.NotCollected;
+                default:
+                    throw new InvalidDataException("value is not supported");
+            }
+        }
+    }
+}
