@@ -1,0 +1,80 @@
+// Stands in for Xamarin.Essentials (Connectivity, DeviceInfo, Geolocation): answers from DeviceState.
+using System;
+using System.Threading.Tasks;
+using Plugins.Device;
+
+namespace Xamarin.Essentials
+{
+    public enum NetworkAccess
+    {
+        None,
+        Internet,
+    }
+
+    public static class Connectivity
+    {
+        public static NetworkAccess NetworkAccess => DeviceState.Online ? NetworkAccess.Internet : NetworkAccess.None;
+    }
+
+    public enum DevicePlatform
+    {
+        Android,
+    }
+
+    public enum DeviceIdiom
+    {
+        Phone,
+        Tablet,
+    }
+
+    public static class DeviceInfo
+    {
+        public static DevicePlatform Platform => DevicePlatform.Android;
+
+        public static string VersionString => DeviceState.VersionString;
+
+        public static DeviceIdiom Idiom => DeviceState.Tablet ? DeviceIdiom.Tablet : DeviceIdiom.Phone;
+
+        public static string Model => DeviceState.Model;
+    }
+
+    public enum GeolocationAccuracy
+    {
+        Best,
+    }
+
+    public class GeolocationRequest
+    {
+        public GeolocationRequest(GeolocationAccuracy accuracy, TimeSpan timeout)
+        {
+            DesiredAccuracy = accuracy;
+            Timeout = timeout;
+        }
+
+        public GeolocationAccuracy DesiredAccuracy { get; }
+
+        public TimeSpan Timeout { get; }
+    }
+
+    public class Location
+    {
+        public double Latitude { get; set; }
+
+        public double Longitude { get; set; }
+    }
+
+    public static class Geolocation
+    {
+        /// <summary>The device's fix, or null when it has no location service.</summary>
+        public static Task<Location> GetLocationAsync(GeolocationRequest request)
+        {
+            var position = DeviceState.Position;
+            if (position == null)
+            {
+                return Task.FromResult<Location>(null);
+            }
+
+            return Task.FromResult(new Location { Latitude = position.Value.Latitude, Longitude = position.Value.Longitude });
+        }
+    }
+}
