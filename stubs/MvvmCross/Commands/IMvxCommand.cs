@@ -1,0 +1,24 @@
+// Stands in for MvvmCross 7.1's IMvxCommand and IMvxCommand<T>.
+using System.Windows.Input;
+
+namespace MvvmCross.Commands
+{
+    public interface IMvxCommand : ICommand
+    {
+        void RaiseCanExecuteChanged();
+
+        /// <summary>
+        /// Executes with no parameter when CanExecute allows it.
+        /// </summary>
+        void Execute();
+
+        bool CanExecute();
+    }
+
+    public interface IMvxCommand<T> : IMvxCommand
+    {
+        void Execute(T parameter);
+
+        bool CanExecute(T parameter);
+    }
+}

@@ -1,0 +1,138 @@
+// Stands in for MvvmCross 7.1's IoC container (MvxIoCProvider).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+namespace MvvmCross.IoC
+{
+    /// <summary>
+    /// A container keeping, for each registered type, the function that yields its instance.
+    /// Singletons are made once (thread-safe); types are constructed on each Resolve.
+    /// </summary>
+    public class MvxIoCProvider : IMvxIoCProvider
+    {
+        private readonly Dictionary<Type, Func<object>> _resolvers = new Dictionary<Type, Func<object>>();
+        private readonly object _lock = new object();
+
+        /// <summary>
+        /// Makes a fresh, empty container the one Mvx.IoCProvider returns.
+        /// </summary>
+        public static IMvxIoCProvider Initialize()
+        {
+            var provider = new MvxIoCProvider();
+            Mvx.IoCProvider = provider;
+            return provider;
+        }
+
+        public bool CanResolve<T>() where T : class => CanResolve(typeof(T));
+
+        public bool CanResolve(Type type)
+        {
+            lock (_lock)
+            {
+                return _resolvers.ContainsKey(type);
+            }
+        }
+
+        public T Resolve<T>() where T : class => (T)Resolve(typeof(T));
+
+        public object Resolve(Type type)
+        {
+            if (!TryGetResolver(type, out var resolver))
+            {
+                throw new InvalidOperationException($"MvxIoCProvider: nothing is registered for {type.FullName}");
+            }
+            return resolver();
+        }
+
+        public bool TryResolve<T>(out T resolved) where T : class
+        {
+            if (TryGetResolver(typeof(T), out var resolver))
+            {
+                resolved = (T)resolver();
+                return true;
+            }
+            resolved = null;
+            return false;
+        }
+
+        public T IoCConstruct<T>() where T : class => (T)IoCConstruct(typeof(T));
+
+        public object IoCConstruct(Type type)
+        {
+            var constructor = type.GetConstructors(BindingFlags.Public | BindingFlags.Instance)
+                .OrderByDescending(c => c.GetParameters().Length)
+                .FirstOrDefault();
+            if (constructor == null)
+            {
+                throw new InvalidOperationException($"MvxIoCProvider: {type.FullName} has no public constructor");
+            }
+
+            var arguments = constructor.GetParameters().Select(p => ResolveParameter(type, p)).ToArray();
+            return constructor.Invoke(BindingFlags.DoNotWrapExceptions, null, arguments, null);
+        }
+
+        public void RegisterSingleton<TInterface>(TInterface theObject) where TInterface : class
+            => RegisterSingleton(typeof(TInterface), theObject);
+
+        public void RegisterSingleton(Type tInterface, object theObject) => SetResolver(tInterface, () => theObject);
+
+        public void RegisterSingleton<TInterface>(Func<TInterface> theConstructor) where TInterface : class
+        {
+            var instance = new Lazy<object>(() => theConstructor());
+            SetResolver(typeof(TInterface), () => instance.Value);
+        }
+
+        public void LazyConstructAndRegisterSingleton<TInterface, TType>()
+            where TInterface : class
+            where TType : class, TInterface
+            => LazyConstructAndRegisterSingleton(typeof(TInterface), typeof(TType));
+
+        public void LazyConstructAndRegisterSingleton(Type tInterface, Type tType)
+        {
+            var instance = new Lazy<object>(() => IoCConstruct(tType));
+            SetResolver(tInterface, () => instance.Value);
+        }
+
+        public void RegisterType<TFrom, TTo>()
+            where TFrom : class
+            where TTo : class, TFrom
+            => RegisterType(typeof(TFrom), typeof(TTo));
+
+        public void RegisterType(Type tFrom, Type tTo) => SetResolver(tFrom, () => IoCConstruct(tTo));
+
+        public void RegisterType<TInterface>(Func<TInterface> constructor) where TInterface : class
+            => SetResolver(typeof(TInterface), () => constructor());
+
+        private object ResolveParameter(Type constructedType, ParameterInfo parameter)
+        {
+            if (TryGetResolver(parameter.ParameterType, out var resolver))
+            {
+                return resolver();
+            }
+            if (parameter.HasDefaultValue)
+            {
+                return parameter.DefaultValue;
+            }
+            throw new InvalidOperationException(
+                $"MvxIoCProvider: cannot construct {constructedType.FullName}: nothing is registered for its parameter {parameter.Name} ({parameter.ParameterType.FullName})");
+        }
+
+        private bool TryGetResolver(Type type, out Func<object> resolver)
+        {
+            lock (_lock)
+            {
+                return _resolvers.TryGetValue(type, out resolver);
+            }
+        }
+
+        private void SetResolver(Type type, Func<object> resolver)
+        {
+            lock (_lock)
+            {
+                _resolvers[type] = resolver;
+            }
+        }
+    }
+}
