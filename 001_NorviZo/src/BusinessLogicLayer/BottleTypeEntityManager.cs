@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using NorviZo.Business_Logic_Layer.BusinessLogicLayer;
 using NorviZo.DataAccessLayer;
 using NorviZo.BusinessLogicLayer.Models;
 using MvvmCross;

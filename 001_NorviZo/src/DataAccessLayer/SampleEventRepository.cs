@@ -1,10 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
 using NorviZo.Business_Logic_Layer.Utilities;
-using NorviZo.BusinessLogicLayer.Analysis;
 using NorviZo.BusinessLogicLayer.Models;
 using NorviZo.BusinessLogicLayer.Utilities;
-using NorviZo.DataAccessLayer.Models;
 using Newtonsoft.Json;
 using SQLite;
 using static NorviZo.BusinessLogicLayer.Utilities.Constants;

@@ -4,7 +4,6 @@ using NorviZo.BusinessLogicLayer.Models;
 using NorviZo.DataAccessLayer.Interfaces;
 using NorviZo.Extensions;
 using NorviZo.Business_Logic_Layer.Utilities;
-using NorviZo.ServiceAccessLayer.Interfaces;
 using MvvmCross;
 using System;
 using System.Collections.Generic;

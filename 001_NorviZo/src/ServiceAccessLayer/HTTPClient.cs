@@ -236,7 +236,7 @@ namespace NorviZo.ServiceAccessLayer
             return IsConnected ? new APIException(HttpStatusCode.RequestTimeout) : new OfflineException() as Exception;
         }
 
-        public async Task<T> GetResponseAsync<T>(string api_uri, bool authorize, params object[] args)
+        public async Task<T> GetResponseAsync<T>(string api_uri, bool authorize = true, params object[] args)
         {
             if (!IsConnected)
                 throw new OfflineException();
@@ -340,7 +340,7 @@ namespace NorviZo.ServiceAccessLayer
             }
         }
 
-        public async Task<HttpStatusCode> DeleteDataAsync(string api_uri, bool authorize, params object[] args)
+        public async Task<HttpStatusCode> DeleteDataAsync(string api_uri, bool authorize = true, params object[] args)
         {
             if (!IsConnected)
                 throw new OfflineException();
@@ -587,7 +587,7 @@ namespace NorviZo.ServiceAccessLayer
             var userAccountStore = AccountStore.Create();
             // The account starts empty and is never loaded from the store, so the already-present
             // branch does not run and the id is always added fresh.
-            Account ac = new Account();
+            Xamarin.Auth.Account ac = new Xamarin.Auth.Account();
             var alreadyPresent = ac.Properties.FirstOrDefault(x => x.Key == uuidKey);
             if (string.IsNullOrWhiteSpace(alreadyPresent.Value))
             {

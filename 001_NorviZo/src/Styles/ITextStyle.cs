@@ -27,7 +27,7 @@ namespace NorviZo.Styles
         float LineHeight {
             get; }
 
-        Color TextColor {
+        System.Drawing.Color TextColor {
             get; }
 
         bool Underlined {

@@ -4,9 +4,8 @@ using System.Linq;
 using System.Threading.Tasks;
 using NorviZo.Business_Logic_Layer.Utilities;
 using NorviZo.BusinessLogicLayer.DTO;
-using NorviZo.BusinessLogicLayer.Interfaces;
 using NorviZo.BusinessLogicLayer.Models;
-using NorviZo.BusinessLogicLayer.Models.BusinessEntity;
+using static NorviZo.BusinessLogicLayer.Models.BusinessEntity;
 using NorviZo.DataAccessLayer.Interfaces;
 using NorviZo.Extensions;
 using NorviZo.ServiceAccessLayer;
@@ -107,7 +106,7 @@ namespace NorviZo.BusinessLogicLayer.Utilities
         /// compared by email ignoring case. When notifyUser is true, anyone else gets an error
         /// popup.
         /// </summary>
-        public static async Task<bool> CheckHasSampleEventEditPermissions(SampleEvent sampleEvent, bool notifyUser = true)
+        public static async Task<bool> CheckHasSampleEventEditPermissions(SampleEvent sampleEvent, bool notifyUser = true, bool enableFreeAgentCheck = false)
         {
             var userId = IdentityManager.Shared.UserId;
 

@@ -3,7 +3,7 @@ using System.Threading.Tasks;
 using NorviZo.Business_Logic_Layer.Utilities;
 using NorviZo.BusinessLogicLayer.DTO;
 using NorviZo.BusinessLogicLayer.Models;
-using NorviZo.BusinessLogicLayer.Models.BusinessEntity;
+using static NorviZo.BusinessLogicLayer.Models.BusinessEntity;
 using NorviZo.DataAccessLayer.Interfaces;
 using NorviZo.Extensions;
 using NorviZo.ServiceAccessLayer;

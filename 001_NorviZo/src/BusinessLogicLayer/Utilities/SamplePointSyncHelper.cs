@@ -9,7 +9,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Collections.Generic;
 using NorviZo.Extensions;
-using NorviZo.BusinessLogicLayer.Models.BusinessEntity;
+using static NorviZo.BusinessLogicLayer.Models.BusinessEntity;
 
 namespace NorviZo.BusinessLogicLayer.Utilities
 {

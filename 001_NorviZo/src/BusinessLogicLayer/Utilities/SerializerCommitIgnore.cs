@@ -1,4 +1,4 @@
-using NorviZo.BusinessLogicLayer.Models.BusinessEntity;
+using static NorviZo.BusinessLogicLayer.Models.BusinessEntity;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
 

@@ -1,4 +1,3 @@
-using NorviZo.BusinessLogicLayer.Managers;
 using NorviZo.BusinessLogicLayer.Models;
 
 namespace NorviZo.BusinessLogicLayer.Utilities

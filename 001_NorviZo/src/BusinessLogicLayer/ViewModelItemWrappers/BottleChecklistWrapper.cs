@@ -1,6 +1,5 @@
 namespace NorviZo.BusinessLogicLayer.ViewModelItemWrappers
 {
-	using NorviZo.Abstractions.Constants;
 	using NorviZo.BusinessLogicLayer.Utilities;
 
 	/// <summary>

@@ -2,10 +2,9 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using NorviZo.BusinessLogicLayer.Models;
-using NorviZo.BusinessLogicLayer.Models.BusinessEntity;
+using static NorviZo.BusinessLogicLayer.Models.BusinessEntity;
 using NorviZo.BusinessLogicLayer.ViewModelItemWrappers;
 using NorviZo.BusinessLogicLayer.ViewModels.Base;
-using NorviZo.DataAccessLayer.Entity;
 using NorviZo.DataAccessLayer.Interfaces;
 using NorviZo.ServiceAccessLayer;
 using NorviZo.ServiceAccessLayer.User;
@@ -171,7 +170,7 @@ namespace NorviZo.BusinessLogicLayer.ViewModels
         {
             // Indexes below the matrix id count are sample-type rows and the last index is the
             // button.
-            return (DTO.Form.ApplySampleTypesFormItemType?)(item < _sampleEvent.MatrixIds.Count() ? DTO.Form.ApplySampleTypesFormItemType.SampleType : DTO.Form.ApplySampleTypesFormItemType.Button);
+            return (DTO.Form.ApplySampleTypesFormItemType?)(item < _sampleEvent.MatrixIds.Count() ? DTO.Form.ApplySampleTypesFormItemType.DefaultSampleType : DTO.Form.ApplySampleTypesFormItemType.Save);
         }
         #endregion
     }

@@ -4,7 +4,6 @@ using NorviZo.BusinessLogicLayer.Models;
 using NorviZo.BusinessLogicLayer.Utilities;
 using NorviZo.BusinessLogicLayer.ViewModels.Base;
 using NorviZo.BusinessLogicLayer.ViewModelItemWrappers;
-using NorviZo.DataAccessLayer.EntityManagers;
 using NorviZo.DataAccessLayer.Interfaces;
 using NorviZo.Extensions;
 using MvvmCross;

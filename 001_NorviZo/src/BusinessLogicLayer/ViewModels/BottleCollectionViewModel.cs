@@ -7,7 +7,6 @@ using MvvmCross.Navigation;
 using MvvmCross.Logging;
 using MvvmCross.ViewModels;
 using NorviZo.BusinessLogicLayer.Models;
-using NorviZo.BusinessLogicLayer.Models.Responses;
 using NorviZo.BusinessLogicLayer.ViewModels.Base;
 using NorviZo.BusinessLogicLayer.Utilities;
 using NorviZo.Validations;
@@ -18,10 +17,10 @@ using NorviZo.Business_Logic_Layer.Utilities;
 using MvvmCross;
 using Plugin.Media.Abstractions;
 using System.IO;
-using NorviZo.BusinessLogicLayer.Models.BusinessEntity;
+using static NorviZo.BusinessLogicLayer.Models.BusinessEntity;
 using NorviZo.Extensions;
 using NorviZo.BusinessLogicLayer.ViewModelItemWrappers;
-using NorviZo.BusinessLogicLayer.Models.Image;
+using static NorviZo.BusinessLogicLayer.Models.Image;
 using Plugin.Geolocator.Abstractions;
 using Plugin.Geolocator;
 using System.Collections.Generic;
@@ -436,7 +435,7 @@ namespace NorviZo.BusinessLogicLayer.ViewModels
             if (imagesToBeUploaded.Count > 0)
             {
                 // The busy state is set only when there is something to upload.
-                this.BusyState.Value = BusyState.Upload;
+                this.BusyState.Value = Models.BusyState.Upload;
 
                 var successfullyUploadedImages = await UploadImages();
                 foreach (var image in successfullyUploadedImages)
@@ -445,7 +444,7 @@ namespace NorviZo.BusinessLogicLayer.ViewModels
                     fileHelper.RemoveFileAtPath(image);            
                 }
 
-                this.BusyState.Value = BusyState.Idle;
+                this.BusyState.Value = Models.BusyState.Idle;
             }
         }
         
@@ -629,7 +628,7 @@ namespace NorviZo.BusinessLogicLayer.ViewModels
                 if (_samplePoint.Id != null)
                 {
                     //remote remove
-                    this.BusyState.Value = BusyState.Delete;
+                    this.BusyState.Value = Models.BusyState.Delete;
 
                     try
                     {
@@ -646,7 +645,7 @@ namespace NorviZo.BusinessLogicLayer.ViewModels
                         ErrorMessage.Value = ex.Message;
                     }
 
-                    this.BusyState.Value = BusyState.Idle;
+                    this.BusyState.Value = Models.BusyState.Idle;
                 }
                 else
                 {
@@ -847,11 +846,11 @@ namespace NorviZo.BusinessLogicLayer.ViewModels
                         // Rows 2 and 3 shift by one depending on whether the reason row is
                         // present. For example, when contaminated, row 3 is Position; otherwise
                         // row 3 is Notes.
-                        return (this.IsContaminated.Value ? SamplePointBottleCollectionFormItemType.ReasonForContamination : SamplePointBottleCollectionFormItemType.Position);
+                        return (this.IsContaminated.Value ? SamplePointBottleCollectionFormItemType.ContaminationReason : SamplePointBottleCollectionFormItemType.GPSPosition);
                     }
                     else if (item == 3)
                     {
-                        return (this.IsContaminated.Value) ? SamplePointBottleCollectionFormItemType.Position : SamplePointBottleCollectionFormItemType.Notes;
+                        return (this.IsContaminated.Value) ? SamplePointBottleCollectionFormItemType.GPSPosition : SamplePointBottleCollectionFormItemType.Notes;
                     }
                     else if (item == 4)
                     {

@@ -1,5 +1,4 @@
 using NorviZo.BusinessLogicLayer.ViewModels.Base;
-using NorviZo.ServiceAccessLayer.Enums;
 using MvvmCross.Navigation;
 using MvvmCross.Plugin.Messenger;
 

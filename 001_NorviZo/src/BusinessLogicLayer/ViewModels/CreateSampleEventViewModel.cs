@@ -7,7 +7,6 @@ using System.Windows.Input;
 using NorviZo.Business_Logic_Layer.Utilities;
 using NorviZo.BusinessLogicLayer.DTO;
 using NorviZo.BusinessLogicLayer.DTO.Form;
-using NorviZo.BusinessLogicLayer.Enums;
 using NorviZo.BusinessLogicLayer.Models;
 using NorviZo.BusinessLogicLayer.Utilities;
 using NorviZo.BusinessLogicLayer.ViewModelItemWrappers;
@@ -309,9 +308,9 @@ namespace NorviZo.BusinessLogicLayer.ViewModels
 
         void DefaultSampleTypeSegmentIndex_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            // Choosing "Every" clears each type's chosen sub-matrix, so no per-type default is
+            // Choosing "None" clears each type's chosen sub-matrix, so no per-type default is
             // sent with the new event.
-            if (DefaultSampleTypeSegmentIndex.Value == (int)DefaultSampleTypeSegmentType.Every)
+            if (DefaultSampleTypeSegmentIndex.Value == (int)DefaultSampleTypeSegmentType.None)
             {
                 foreach (var type in SelectedSampleTypes)
                 {
@@ -814,7 +813,7 @@ namespace NorviZo.BusinessLogicLayer.ViewModels
         {
             switch ((DefaultSampleTypeSegmentType)DefaultSampleTypeSegmentIndex.Value)
             {
-                case DefaultSampleTypeSegmentType.Every:
+                case DefaultSampleTypeSegmentType.None:
                     return 1;
                 case DefaultSampleTypeSegmentType.Select:
                     // In Select mode there is one toggle row plus one row per chosen sample type.

@@ -70,8 +70,8 @@ namespace NorviZo.BusinessLogicLayer.ViewModels
 			bool flag = !this._sampleEvent.Id.HasValue;
 			if (!flag)
 			{
-				int projectId = this._sampleEvent.ProjectId;
-				int valueOrDefault = this._sampleEvent.Id.GetValueOrDefault();
+				string projectId = this._sampleEvent.ProjectId;
+				long valueOrDefault = this._sampleEvent.Id.GetValueOrDefault();
 				await this.RequestSampleEventReport(projectId, valueOrDefault, this._sampleEventService);
 			}
 			else

@@ -1,4 +1,3 @@
-using NorviZo.Business_Logic_Layer.Resources;
 using NorviZo.BusinessLogicLayer.Models;
 using NorviZo.BusinessLogicLayer.Utilities;
 using NorviZo.BusinessLogicLayer.ViewModels.Base;

@@ -6,6 +6,10 @@ namespace NorviZo.BusinessLogicLayer.ViewModels
     public enum SampleDetailSegmentType
     {
         Manual,
-        Import
+        Import,
+        /// <summary>
+        /// No segment chosen yet: no sample points are made with the event.
+        /// </summary>
+        Auto
     }
 }

@@ -1,5 +1,5 @@
 using NorviZo.BusinessLogicLayer.Models;
-using NorviZo.BusinessLogicLayer.Models.BusinessEntity;
+using static NorviZo.BusinessLogicLayer.Models.BusinessEntity;
 using NorviZo.BusinessLogicLayer.Utilities;
 using NorviZo.BusinessLogicLayer.ViewModelItemWrappers;
 using NorviZo.BusinessLogicLayer.ViewModels.Base;
@@ -252,7 +252,7 @@ namespace NorviZo.BusinessLogicLayer.ViewModels
 				try
 				{
 					// Update state.
-					BusyState.Value = BusyState.Update;
+					BusyState.Value = Models.BusyState.Update;
 
 					// Sync sample event.
 					var editableSampleEvent = _sampleEvent.ToEditableSampleEvent();
@@ -271,7 +271,7 @@ namespace NorviZo.BusinessLogicLayer.ViewModels
 				}
 				finally
 				{
-					BusyState.Value = BusyState.Idle;
+					BusyState.Value = Models.BusyState.Idle;
 				}
 			}
 		}

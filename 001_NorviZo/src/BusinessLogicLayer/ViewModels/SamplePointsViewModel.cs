@@ -346,7 +346,7 @@ namespace NorviZo.BusinessLogicLayer.ViewModels
 
             try
             {
-                BusyState.Value = BusyState.Delete;
+                BusyState.Value = Models.BusyState.Delete;
                 var result = await _samplePointService.BatchRemoveSamplePoints(
                     membersToDelete,
                     _sampleEvent.ProjectId,
@@ -364,7 +364,7 @@ namespace NorviZo.BusinessLogicLayer.ViewModels
             }
             finally
             {
-                BusyState.Value = BusyState.Idle;
+                BusyState.Value = Models.BusyState.Idle;
             }
             return resultFlag;
         }
@@ -547,13 +547,13 @@ namespace NorviZo.BusinessLogicLayer.ViewModels
             try
             {
                 IsBusy.Value = true;
-                BusyState.Value = BusyState.Request;
+                BusyState.Value = Models.BusyState.Request;
                 await _syncService.ExecuteBlockingSyncTasks();
             }
             finally
             {
                 IsBusy.Value = false;
-                BusyState.Value = BusyState.Idle;
+                BusyState.Value = Models.BusyState.Idle;
             }
         }
 
@@ -735,7 +735,7 @@ namespace NorviZo.BusinessLogicLayer.ViewModels
         {
             try
             {
-                BusyState.Value = BusyState.Create;
+                BusyState.Value = Models.BusyState.Create;
                 var newSampleEvent = await _sampleEventSyncHelper.SyncNewSampleEvent(editableSampleEvent, _sampleEvent.QuoteId.Value, _sampleEvent.ProjectId);
                 var syncedPointsInNewSampleEvent = await _samplePointSyncHelper.SyncNewSamplePoints(newSampleEvent, createSamplePoints);
                 newSampleEvent.SamplePoints = syncedPointsInNewSampleEvent;
@@ -749,7 +749,7 @@ namespace NorviZo.BusinessLogicLayer.ViewModels
             }
             finally
             {
-                BusyState.Value = BusyState.Idle;
+                BusyState.Value = Models.BusyState.Idle;
             }
             return null;
         }
@@ -775,7 +775,7 @@ namespace NorviZo.BusinessLogicLayer.ViewModels
             {
                 try
                 {
-                    BusyState.Value = BusyState.Delete;
+                    BusyState.Value = Models.BusyState.Delete;
                     deleteSuccess = await _sampleEventService.DeleteSampleEvent(
                         _sampleEvent.ProjectId,
                         _sampleEvent.Id.Value);
@@ -804,7 +804,7 @@ namespace NorviZo.BusinessLogicLayer.ViewModels
                 }
                 finally
                 {
-                    BusyState.Value = BusyState.Idle;
+                    BusyState.Value = Models.BusyState.Idle;
                 }
             }
 

@@ -15,7 +15,7 @@ namespace NorviZo.BusinessLogicLayer.DTO.Form
         public TSectionType Type;
         public string Title;
 
-        public FormSection(TSectionType type, string title)
+        public FormSection(TSectionType type, string title = null)
         {
             Type = type;
             Title = title;

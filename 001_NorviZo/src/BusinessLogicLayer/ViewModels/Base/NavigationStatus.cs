@@ -23,5 +23,10 @@ namespace NorviZo.BusinessLogicLayer.ViewModels.Base
         /// Indicates deleting an existing entity.
         /// </summary>
         Delete,
+
+        /// <summary>
+        /// Indicates that the navigation failed.
+        /// </summary>
+        Failure,
     }
 }
