@@ -89,7 +89,7 @@ namespace NorviZo.Android.Views.Activities
 
         private void _registerButton_Click(object sender, EventArgs e)
         {
-            this.ViewModel.DoRegisterCommand.Execute();
+            this.ViewModel.DoRegisterCommand.Execute(null);
         }
 
         //

@@ -22,7 +22,6 @@ using NorviZo.BusinessLogicLayer.ViewModels.Base;
 using NorviZo.BusinessLogicLayer.Models;
 using NorviZo.BusinessLogicLayer.Utilities;
 using MvvmCross.Base;
-using NorviZo.BusinessLogicLayer.Enums;
 using NorviZo.Android.ApplicationServices;
 using Google.Android.Material.Snackbar;
 using Google.Android.Material.FloatingActionButton;
@@ -76,26 +75,26 @@ namespace NorviZo.Android.Views.Activities
 
                     switch (_busyState)
                     {
-                        case BusyState.None:
+                        case BusyState.Idle:
                             // Hide busy thing!
                             HideLoader();
                             break;
-                        case BusyState.Creating:
+                        case BusyState.Create:
                             ShowLoader("Creating");
                             break;
-                        case BusyState.Deleting:
+                        case BusyState.Delete:
                             ShowLoader("Deleting");
                             break;
-                        case BusyState.Loading:
+                        case BusyState.Load:
                             ShowLoader("Loading");
                             break;
-                        case BusyState.Updating:
+                        case BusyState.Update:
                             ShowLoader("Updating");
                             break;
-                        case BusyState.Uploading:
+                        case BusyState.Upload:
                             ShowLoader("Uploading");
                             break;
-                        case BusyState.Requesting:
+                        case BusyState.Request:
                             ShowLoader("Requesting");
                             break;
                     }

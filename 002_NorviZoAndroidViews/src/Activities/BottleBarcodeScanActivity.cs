@@ -1,6 +1,7 @@
 using Android.App;
 using Android.OS;
 using AndroidX.AppCompat.Widget;
+using Toolbar = AndroidX.AppCompat.Widget.Toolbar;
 using Android.Views;
 using Android.Widget;
 using Android.Content;

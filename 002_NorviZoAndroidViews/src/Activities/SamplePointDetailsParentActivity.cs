@@ -5,7 +5,6 @@ using AndroidX.AppCompat.Widget;
 using NorviZo.Android.Presentation;
 using NorviZo.Android.Views.Fragments;
 using MvvmCross.Platforms.Android.Views.Fragments;
-using NorviZo.Android.Resources;
 using Android.Views;
 using AndroidX.RecyclerView.Widget;
 using Android.App;

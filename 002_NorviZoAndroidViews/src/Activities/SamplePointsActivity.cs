@@ -4,7 +4,6 @@ using Android.OS;
 using AndroidX.AppCompat.Widget;
 using AndroidX.Fragment.App;
 using NorviZo.Android.Presentation;
-using NorviZo.Android.Resources;
 using NorviZo.Android.Views.Adapters;
 using NorviZo.Android.Views.Alerts;
 using NorviZo.Android.Views.Fragments;
@@ -21,7 +20,6 @@ using MvvmCross.ViewModels;
 using MvvmCross.Platforms.Android.Presenters;
 using NorviZo.Android.Presenters.Attributes;
 using AndroidX.Core.Content;
-using NorviZo.BusinessLogicLayer.Enums;
 using NorviZo.BusinessLogicLayer.Models;
 using AndroidX.RecyclerView.Widget;
 using Java.Security;
@@ -181,7 +179,7 @@ namespace NorviZo.Android.Views.Activities
 			// Cancel has no icon and no command.
 			var cancelOption = new SampleEventOptionAction(0, "Cancel", SampleEventOptionActionStyle.Cancel, null);
 
-			var optionsAdapter = new SampleEventOptionsAdapter(this);
+			var optionsAdapter = new SampleEventOptionsAdapter(this, null);
 
 			if (ViewModel.IsTemplate)
 			{

@@ -7,7 +7,6 @@ using Android.Widget;
 using AndroidX.AppCompat.Widget;
 using AndroidX.RecyclerView.Widget;
 using NorviZo.Android.Presenters.Attributes;
-using NorviZo.Android.Resources;
 using NorviZo.Android.Views.Adapters;
 using NorviZo.Android.Views.Popup;
 using NorviZo.BusinessLogicLayer.ViewModels;

@@ -87,7 +87,7 @@ namespace NorviZo.Android.Views.Adapters
             {
                 switch(itemType.Value)
                 {
-                    case ApplySampleTypesFormItemType.SubMatrix:
+                    case ApplySampleTypesFormItemType.DefaultSampleType:
                         {
                             // Sub-matrix rows must sit at the same indices as SelectedSampleTypes,
                             // with row i showing element i.
@@ -97,7 +97,7 @@ namespace NorviZo.Android.Views.Adapters
                             ((MatrixSelectionViewHolder)holder).Configure(title, item.SelectedSubMatrix);
                         }
                         break;
-                    case ApplySampleTypesFormItemType.ActivityButton:
+                    case ApplySampleTypesFormItemType.Save:
                         {
                             ((ActivityButtonViewHolder)holder).Configure("Apply to Samples", new MvxCommand(PresentConfirmationAlert), _viewModel.IsBusy);
                         }
@@ -130,9 +130,9 @@ namespace NorviZo.Android.Views.Adapters
             {
                 switch(itemType.Value)
                 {
-                    case ApplySampleTypesFormItemType.SubMatrix:
+                    case ApplySampleTypesFormItemType.DefaultSampleType:
                         return ViewTypes.SubMatrixDropdown;
-                    case ApplySampleTypesFormItemType.ActivityButton:
+                    case ApplySampleTypesFormItemType.Save:
                         return ViewTypes.ActivityButton;
                 }
             }
@@ -159,7 +159,7 @@ namespace NorviZo.Android.Views.Adapters
             {
                 switch(itemType.Value)
                 {
-                    case ApplySampleTypesFormItemType.SubMatrix:
+                    case ApplySampleTypesFormItemType.DefaultSampleType:
                         {
                             var item = _viewModel.SelectedSampleTypes[index];
 

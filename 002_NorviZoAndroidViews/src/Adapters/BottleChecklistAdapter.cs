@@ -131,21 +131,21 @@ namespace NorviZo.Android.Views.Adapters
                 {
                     switch (viewtype)
                     {
-                        case BottleChecklistFormItemType.BasedOffSegment:
+                        case BottleChecklistFormItemType.DisplayFilterType:
                             (holder as SegmentSelectionViewHolder)
                                 .Configure("Based on COC",
                                     "Based on Quote",
                                     _viewModel.BottlesBasedOffSegmentIndex);
                             break;
-                        case BottleChecklistFormItemType.Bottle:
+                        case BottleChecklistFormItemType.BottleChecklist:
                             (holder as BottleChecklistViewHolder)
                                 .Configure(_viewModel.CurrentDisplayBottles[index], index);
                             break;
-                        case BottleChecklistFormItemType.Empty:
+                        case BottleChecklistFormItemType.EmptyChecklist:
                             (holder as EmptyContentViewHolder)
                                 .Configure(Resource.Drawable.no_bottle_bag, "There are no bottles available.");
                             break;
-                        case BottleChecklistFormItemType.Action:
+                        case BottleChecklistFormItemType.ActionButton:
                             (holder as ActionButtonViewHolder)
                                 .Configure("I need to order bottles");
                             break;
@@ -207,13 +207,13 @@ namespace NorviZo.Android.Views.Adapters
                 {
                     switch (viewtype)
                     {
-                        case BottleChecklistFormItemType.BasedOffSegment:
+                        case BottleChecklistFormItemType.DisplayFilterType:
                             return ViewTypes.DisplayFilterType;
-                        case BottleChecklistFormItemType.Bottle:
+                        case BottleChecklistFormItemType.BottleChecklist:
                             return ViewTypes.BottleChecklist;
-                        case BottleChecklistFormItemType.Empty:
+                        case BottleChecklistFormItemType.EmptyChecklist:
                             return ViewTypes.Empty;
-                        case BottleChecklistFormItemType.Action:
+                        case BottleChecklistFormItemType.ActionButton:
                             return ViewTypes.ActionButton;
                         default: break;
                     }
@@ -242,7 +242,7 @@ namespace NorviZo.Android.Views.Adapters
                 switch (viewtype)
                 {
                     // Only the action row reacts, and it runs the order command with no parameter.
-                    case BottleChecklistFormItemType.Action:
+                    case BottleChecklistFormItemType.ActionButton:
                         _viewModel.DoOrderBottleCommand.Execute(null);
                         break;
                     default: break;

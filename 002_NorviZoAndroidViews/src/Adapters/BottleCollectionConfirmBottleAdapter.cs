@@ -3,7 +3,6 @@ using Android.Text;
 using Android.Views;
 using AndroidX.AppCompat.App;
 using AndroidX.RecyclerView.Widget;
-using NorviZo.Android.Collections.Generic;
 using NorviZo.Android.Views.Adapters.ViewHolders;
 using NorviZo.Android.Views.Extensions;
 using NorviZo.Android.Views.Fragments;
@@ -66,10 +65,10 @@ namespace NorviZo.Android.Views.Adapters
             {
                 switch (type.Value)
                 {
-                    case BottleCollectionConfirmBottleFormItemType.BottleSize:
+                    case BottleCollectionConfirmBottleFormItemType.Volume:
                         (holder as DropdownViewHolder).Configure("Bottle Volume", _viewModel.Volume.Value, "Please select");
                         break;
-                    case BottleCollectionConfirmBottleFormItemType.BottleType:
+                    case BottleCollectionConfirmBottleFormItemType.Name:
                         (holder as DropdownViewHolder).Configure("Bottle Name", _viewModel.Name.Value, "Please select");
                         break;
                     case BottleCollectionConfirmBottleFormItemType.Filtered:
@@ -111,10 +110,10 @@ namespace NorviZo.Android.Views.Adapters
             {
                 switch (type.Value)
                 {
-                    case BottleCollectionConfirmBottleFormItemType.BottleSize:
+                    case BottleCollectionConfirmBottleFormItemType.Volume:
                         return ViewTypes.Dropdown;
 
-                    case BottleCollectionConfirmBottleFormItemType.BottleType:
+                    case BottleCollectionConfirmBottleFormItemType.Name:
                         return ViewTypes.Dropdown;
 
                     case BottleCollectionConfirmBottleFormItemType.Filtered:
@@ -142,7 +141,7 @@ namespace NorviZo.Android.Views.Adapters
             {
                 switch (type.Value)
                 {
-                    case BottleCollectionConfirmBottleFormItemType.BottleSize:
+                    case BottleCollectionConfirmBottleFormItemType.Volume:
                         // The choices are read from the view model at click time. The pick is
                         // handed to DoVolumeSelectedCommand.
                         var volumesDialog = SelectItemFragment<BottleType>.NewInstance(_viewModel.GetBottleTypesWithUniqueVolumes(), _recyclerView.Context!, GetVolumeForBottleType, _viewModel.DoVolumeSelectedCommand);
@@ -150,7 +149,7 @@ namespace NorviZo.Android.Views.Adapters
                         // With any other context the null-forgiving access fails here.
                         volumesDialog.Show((_recyclerView.Context as AppCompatActivity)!.SupportFragmentManager, "selectVolume");
                         break;
-                    case BottleCollectionConfirmBottleFormItemType.BottleType:
+                    case BottleCollectionConfirmBottleFormItemType.Name:
                         // Name choices are also read at click time, so they reflect the view
                         // model's state when the row is tapped.
                         var namesDialog = SelectItemFragment<BottleType>.NewInstance(_viewModel.GetBottleTypesFilteredByVolume(), _recyclerView.Context!, GetNameForBottleType, _viewModel.DoNameSelectedCommand);

@@ -1,7 +1,6 @@
 using Android.OS;
 using Android.Views;
 using AndroidX.RecyclerView.Widget;
-using NorviZo.Android.Collections.Generic;
 using NorviZo.Android.Views.Adapters.ViewHolders;
 using NorviZo.BusinessLogicLayer.ViewModels;
 using NorviZo.BusinessLogicLayer.ViewModels.Base;

@@ -93,17 +93,17 @@ namespace NorviZo.Android.Views.Adapters
 
             switch (CurrentSection.Type)
             {
-                case CreateProjectFormSectionType.QuoteHeader:
+                case CreateProjectFormSectionType.Header:
                     return 0;
-                case CreateProjectFormSectionType.ProjectInformation:
+                case CreateProjectFormSectionType.ProjectInfo:
                     return 6;
-                case CreateProjectFormSectionType.NotificationOfResults:
+                case CreateProjectFormSectionType.SendResultsTo:
                     return _viewModel.NotificationResults.Count + 1;
-                case CreateProjectFormSectionType.NotificationOfInvoices:
+                case CreateProjectFormSectionType.SendInvoicesTo:
                     return _viewModel.NotificationInvoices.Count + 1;
-                case CreateProjectFormSectionType.SamplersAssigned:
+                case CreateProjectFormSectionType.AssignSamplers:
                     return _viewModel.Samplers.Count;
-                case CreateProjectFormSectionType.ActivityButton:
+                case CreateProjectFormSectionType.OtherInformation:
                     return 2;
                 default:
                     return 0;
@@ -366,7 +366,7 @@ namespace NorviZo.Android.Views.Adapters
                         labSI.Show(((FragmentActivity)(_recyclerView.Context as AppCompatActivity)).SupportFragmentManager, "selectLab");
                         break;
 
-                    case CreateProjectFormItemType.Sampler:
+                    case CreateProjectFormItemType.SelectSampler:
                         // Here index is the position within the sampler section, which matches the
                         // Samplers list. Samplers is not among the subscribed sources, so the list
                         // is redrawn to show the new assignment state.

@@ -155,15 +155,15 @@ namespace NorviZo.Android.Views.Adapters
 
 			switch (formType)
 			{
-				case CreateSampleEventFormItemType.COCSegmentSelectable:
-					(holder as COCSegmentViewHolder).Configure(
+				case CreateSampleEventFormItemType.CreateToggle:
+					(holder as SegmentSelectionViewHolder).Configure(
 						_viewModel.CreateNewSegmentIndex,
 						new SegmentConfig("Blank COC", false),
 						new SegmentConfig("Based off COC template", false),
 						new SegmentConfig("Based off previous COC", false));
 					break;
 
-				case CreateSampleEventFormItemType.TextInput:
+				case CreateSampleEventFormItemType.SiteName:
 					(holder as InputViewHolder).Configure(
 						"Site Name *", "Enter Site Name", _viewModel.SampleEventName, InputTypes.ClassText);
 					break;
@@ -185,12 +185,12 @@ namespace NorviZo.Android.Views.Adapters
 					(holder as SampleTypeSelectableViewHolder).Configure(message, description, assigned);
 					break;
 
-				case CreateSampleEventFormItemType.DefaultSampleSegmentSelectable:
-					(holder as DefaultSampleSegmentViewHolder).Configure(
+				case CreateSampleEventFormItemType.DefaultSampleTypeToggle:
+					(holder as SegmentSelectionViewHolder).Configure(
 						"None", "Select Default Matrix", _viewModel.DefaultSampleTypeSegmentIndex);
 					break;
 
-				case CreateSampleEventFormItemType.SubMatrixType:
+				case CreateSampleEventFormItemType.DefaultSampleType:
 					// Row index i shows SelectedSampleTypes[i - 1], so one row comes before the
 					// first sub-matrix row. For example, index 1 shows entry 0. ItemClicked uses
 					// the same offset, and the two must change together.
@@ -199,54 +199,54 @@ namespace NorviZo.Android.Views.Adapters
 					(holder as MatrixSelectionViewHolder).Configure(text, matrix.SelectedSubMatrix);
 					break;
 
-				case CreateSampleEventFormItemType.DataSegmentSelectable:
-					(holder as CreateSampleSegmentViewHolder).Configure(
+				case CreateSampleEventFormItemType.CreateSamplePointToggle:
+					(holder as SegmentSelectionViewHolder).Configure(
 						_viewModel.SampleDetailsSegmentIndex,
 						new SegmentConfig("New Samples", _viewModel.ManuallyAddSamplePointsDisabled.Value),
 						new SegmentConfig("Import Sample Data", false));
 					break;
 
-				case CreateSampleEventFormItemType.SamplePointsNumberInput:
+				case CreateSampleEventFormItemType.NumSamplePoints:
 					(holder as InputViewHolder).Configure(
 						"No. of sample points", "Set No.", _viewModel.NumberOfSamplePoints, InputTypes.ClassNumber);
 					break;
 
-				case CreateSampleEventFormItemType.SamplePointPrefixInput:
+				case CreateSampleEventFormItemType.SamplePointPrefix:
 					(holder as InputViewHolder).Configure(
 						"Sample name reference prefix", "None", _viewModel.SamplePointPrefix, InputTypes.ClassText);
 					break;
 
-				case CreateSampleEventFormItemType.Biosecurity:
+				case CreateSampleEventFormItemType.IsBiosecurityRisk:
 					(holder as ToggleViewHolder).Configure(
 						"Does the site contain a biosecurity risk?", "Sites that may contain fire ants, weed or contaminant.",
 						_viewModel.BiosecurityRisk, ToggleColor.Green);
 					break;
 
-				case CreateSampleEventFormItemType.BiosecurityRisk:
+				case CreateSampleEventFormItemType.TypeOfRisk:
 					(holder as InputViewHolder).Configure(
 						"Type of risk?", "Add details", _viewModel.TypeOfRisk, InputTypes.ClassText);
 					break;
 
-				case CreateSampleEventFormItemType.AnalysisGroups:
+				case CreateSampleEventFormItemType.ActiveAnalysisGroups:
 					(holder as ValueDisclosureViewHolder).Configure(
 						"Active Analysis Groups", _viewModel.AssignedAnalysisGroupStatus);
 					break;
 
-				case CreateSampleEventFormItemType.TurnaroundInput:
+				case CreateSampleEventFormItemType.TurnaroundTime:
 					(holder as InputViewHolder).Configure(
 						"Turn around time (Days) *", "Standard 5-7 days", _viewModel.TurnAroundTimeInDays, InputTypes.ClassNumber);
 					break;
 
-				case CreateSampleEventFormItemType.CreateCOCButton:
+				case CreateSampleEventFormItemType.Submit:
 					(holder as ActivityButtonViewHolder).Configure(
 						"Create COC", _viewModel.DoCreateSampleEventCommand, _viewModel.IsBusy);
 					break;
 
-				case CreateSampleEventFormItemType.CSVFileSelection ://File is selected
+				case CreateSampleEventFormItemType.FileSelected ://File is selected
 					(holder as FileSelectedViewHolder).Configure(_viewModel.CSVFileName.Value);
 					break;
 				// Nothing to bind; the tap is handled in ItemClicked.
-				case CreateSampleEventFormItemType.CSVFileBrowse:
+				case CreateSampleEventFormItemType.FileBrowse:
 					break;
 
 				case CreateSampleEventFormItemType.PreviousSampleEvent:
@@ -267,7 +267,7 @@ namespace NorviZo.Android.Views.Adapters
 						template.TemplateName, template.Name, template.SamplePoints.Count, template.Matrices);
 					templateHolder.Selected = _viewModel.SelectedSampleEventIndex.HasValue && index == _viewModel.SelectedSampleEventIndex.Value;
 					break;
-				case CreateSampleEventFormItemType.EmptyPreviousSampleEvents:
+				case CreateSampleEventFormItemType.SampleEventsEmpty:
 					(holder as SampleEventsEmptyViewHolder).Configure(_viewModel.GetEmptySampleEventMessage());
 					break;
 			}
@@ -317,15 +317,15 @@ namespace NorviZo.Android.Views.Adapters
 
 				case ViewTypes.COCToggle:
 					var segment = inflator.Inflate(Resource.Layout.form_item_segment, parent, false);
-					return new COCSegmentViewHolder(segment);
+					return new SegmentSelectionViewHolder(segment);
 
 				case ViewTypes.DefaultSampleToggle:
 					var defaultSegment = inflator.Inflate(Resource.Layout.form_item_segment, parent, false);
-					return new DefaultSampleSegmentViewHolder(defaultSegment);
+					return new SegmentSelectionViewHolder(defaultSegment);
 
 				case ViewTypes.CreateSampleToggle:
 					var previousSegment = inflator.Inflate(Resource.Layout.form_item_segment, parent, false);
-					return new CreateSampleSegmentViewHolder(previousSegment);
+					return new SegmentSelectionViewHolder(previousSegment);
 
 				case ViewTypes.SegmentCollection:
 					var segmentCollection = inflator.Inflate(Resource.Layout.form_item_segment, parent, false);
@@ -395,16 +395,16 @@ namespace NorviZo.Android.Views.Adapters
 
 			switch (formType.Value)
 			{
-				case CreateSampleEventFormItemType.COCSegmentSelectable:
+				case CreateSampleEventFormItemType.CreateToggle:
 					return ViewTypes.COCToggle;
 
-				case CreateSampleEventFormItemType.DefaultSampleSegmentSelectable:
+				case CreateSampleEventFormItemType.DefaultSampleTypeToggle:
 					return ViewTypes.DefaultSampleToggle;
 
-				case CreateSampleEventFormItemType.DataSegmentSelectable:
+				case CreateSampleEventFormItemType.CreateSamplePointToggle:
 					return ViewTypes.CreateSampleToggle;
 
-				case CreateSampleEventFormItemType.EmptyPreviousSampleEvents:
+				case CreateSampleEventFormItemType.SampleEventsEmpty:
 					return ViewTypes.SampleEventsEmpty;
 
 				case CreateSampleEventFormItemType.PreviousSampleEvent:
@@ -420,29 +420,29 @@ namespace NorviZo.Android.Views.Adapters
 				case CreateSampleEventFormItemType.SampleType:
 					return ViewTypes.SampleTypeSelectable;
 
-				case CreateSampleEventFormItemType.SubMatrixType:
+				case CreateSampleEventFormItemType.DefaultSampleType:
 					return ViewTypes.SubMatrixDropdown;
 
-				case CreateSampleEventFormItemType.CSVFileBrowse:
+				case CreateSampleEventFormItemType.FileBrowse:
 					return ViewTypes.FileBrowse;
 
-				case CreateSampleEventFormItemType.CSVFileSelection:
+				case CreateSampleEventFormItemType.FileSelected:
 					return ViewTypes.FileSelected;
 
-				case CreateSampleEventFormItemType.SamplePointsNumberInput:
-				case CreateSampleEventFormItemType.SamplePointPrefixInput:
-				case CreateSampleEventFormItemType.TextInput:
-				case CreateSampleEventFormItemType.BiosecurityRisk:
-				case CreateSampleEventFormItemType.TurnaroundInput:
+				case CreateSampleEventFormItemType.NumSamplePoints:
+				case CreateSampleEventFormItemType.SamplePointPrefix:
+				case CreateSampleEventFormItemType.SiteName:
+				case CreateSampleEventFormItemType.TypeOfRisk:
+				case CreateSampleEventFormItemType.TurnaroundTime:
 					return ViewTypes.Input;
 
-				case CreateSampleEventFormItemType.Biosecurity:
+				case CreateSampleEventFormItemType.IsBiosecurityRisk:
 					return ViewTypes.Toggle;
 
-				case CreateSampleEventFormItemType.AnalysisGroups:
+				case CreateSampleEventFormItemType.ActiveAnalysisGroups:
 					return ViewTypes.Value;
 
-				case CreateSampleEventFormItemType.CreateCOCButton:
+				case CreateSampleEventFormItemType.Submit:
 					return ViewTypes.Button;
 
 				default:
@@ -454,7 +454,7 @@ namespace NorviZo.Android.Views.Adapters
 		public void HandleDocumentUri(global::Android.Net.Uri uri)
 		{
 			// Set the name first; the rebind at the end then shows it in the file-selected row.
-			var resolver = Application.Context.ContentResolver;
+			var resolver = global::Android.App.Application.Context.ContentResolver;
 			_viewModel.CSVFileName.Value = QueryName(resolver, uri);
 			// The reader is handed to the view model and is not closed here.
 			_viewModel.CSVStreamReader = new StreamReader(resolver.OpenInputStream(uri));
@@ -498,9 +498,9 @@ namespace NorviZo.Android.Views.Adapters
 			switch (formType)
 			{
 				// These rows take input in their own views, so a row tap does nothing.
-				case CreateSampleEventFormItemType.TextInput:
-				case CreateSampleEventFormItemType.SamplePointPrefixInput:
-				case CreateSampleEventFormItemType.SamplePointsNumberInput:
+				case CreateSampleEventFormItemType.SiteName:
+				case CreateSampleEventFormItemType.SamplePointPrefix:
+				case CreateSampleEventFormItemType.NumSamplePoints:
 					break;
 				case CreateSampleEventFormItemType.SampleType:
 					_viewModel.DoAssignSampleTypeTappedCommand.Execute(index);
@@ -520,14 +520,14 @@ namespace NorviZo.Android.Views.Adapters
 					secondarySamplerSelectFragment.Show((_recyclerView.Context as AppCompatActivity).SupportFragmentManager, "secondarySampler");
 					break;
 
-				case CreateSampleEventFormItemType.SubMatrixType:
+				case CreateSampleEventFormItemType.DefaultSampleType:
 					// Same index - 1 offset as in OnBindViewHolder.
 					var selectableMatrix = _viewModel.SelectedSampleTypes[index - 1];
 					var matrixSelectFragment = SelectItemFragment<SubMatrixInfo>.NewInstance(selectableMatrix.Submatrices, view.Context, GetDescriptionForSubMatrix, selectableMatrix.DoSampleTypeSelectedCommand);
 					matrixSelectFragment.Show((_recyclerView.Context as AppCompatActivity).SupportFragmentManager, "MatrixSelect");
 					break;
 
-				case CreateSampleEventFormItemType.AnalysisGroups:
+				case CreateSampleEventFormItemType.ActiveAnalysisGroups:
 					_viewModel.DoAssignAnalysisGroupTappedCommand.Execute(null);
 					// Rebinds so the analysis-group status row shows any change the command made.
 					NotifyDataSetChanged();
@@ -540,14 +540,14 @@ namespace NorviZo.Android.Views.Adapters
 					NotifyDataSetChanged();
 					break;
 
-				case CreateSampleEventFormItemType.CSVFileBrowse:
+				case CreateSampleEventFormItemType.FileBrowse:
 					var activity = _recyclerView.Context as Activity;
 					// The picked document comes back through HandleDocumentUri, called by the
 					// hosting activity or fragment.
 					activity.ShowDocumentPicker("Please select a file");
 					break;
 
-				case CreateSampleEventFormItemType.CSVFileSelection:
+				case CreateSampleEventFormItemType.FileSelected:
 					// Tapping the selected-file row removes the file. The rebind then swaps the
 					// row back.
 					_viewModel.RemoveSelectedCSVFile();
@@ -555,11 +555,11 @@ namespace NorviZo.Android.Views.Adapters
 					break;
 
 				// These rows handle input in their own controls.
-				case CreateSampleEventFormItemType.DataSegmentSelectable:
-				case CreateSampleEventFormItemType.DefaultSampleSegmentSelectable:
-				case CreateSampleEventFormItemType.COCSegmentSelectable:
-				case CreateSampleEventFormItemType.Biosecurity:
-				case CreateSampleEventFormItemType.BiosecurityRisk:
+				case CreateSampleEventFormItemType.CreateSamplePointToggle:
+				case CreateSampleEventFormItemType.DefaultSampleTypeToggle:
+				case CreateSampleEventFormItemType.CreateToggle:
+				case CreateSampleEventFormItemType.IsBiosecurityRisk:
+				case CreateSampleEventFormItemType.TypeOfRisk:
 					break;
 			}
 		}

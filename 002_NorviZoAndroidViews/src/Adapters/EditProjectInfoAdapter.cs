@@ -99,27 +99,27 @@ namespace NorviZo.Android.Views.Adapters
             // item type must map to the same holder in all three places. For example,
             // InputRemovableEmail maps to AddEmail, which becomes an AddEmailViewHolder.
             switch (formItem) {
-                case EditProjectInfoFormItemType.ReadOnly:
+                case EditProjectInfoFormItemType.QuoteNumber:
                     return ViewTypes.Value;
-                case EditProjectInfoFormItemType.InputText:
+                case EditProjectInfoFormItemType.ProjectName:
                     return ViewTypes.Input;
-                case EditProjectInfoFormItemType.InputSelector:
+                case EditProjectInfoFormItemType.ProjectManager:
                     return ViewTypes.SamplerDropdown;
-                case EditProjectInfoFormItemType.InputSamplerSelector:
+                case EditProjectInfoFormItemType.Office:
                     return ViewTypes.Input;
-                case EditProjectInfoFormItemType.InputSamplerDropdown:
+                case EditProjectInfoFormItemType.Lab:
                     return ViewTypes.Dropdown;
-                case EditProjectInfoFormItemType.InputAddEmail:
+                case EditProjectInfoFormItemType.PurchaseOrder:
                     return ViewTypes.Input;
-                case EditProjectInfoFormItemType.InputRemovableEmail:
+                case EditProjectInfoFormItemType.AddEmail:
                     return ViewTypes.AddEmail;
-                case EditProjectInfoFormItemType.Sampler:
+                case EditProjectInfoFormItemType.RemovableEmail:
                     return ViewTypes.Removable;
-                case EditProjectInfoFormItemType.InputToggle:
+                case EditProjectInfoFormItemType.SelectSampler:
                     return ViewTypes.SamplerSelectable;
-                case EditProjectInfoFormItemType.Activity:
+                case EditProjectInfoFormItemType.ReviewRequired:
                     return ViewTypes.Toggle;
-                case EditProjectInfoFormItemType.TEMP:
+                case EditProjectInfoFormItemType.Save:
                     return ViewTypes.Button;
             }
             // A null or unlisted form item type falls back to the base view type.
@@ -166,45 +166,45 @@ namespace NorviZo.Android.Views.Adapters
             RemovableViewHolder removable;
             int itemAdjustedForSectionPlacement;
             switch (formItemType) {
-                case EditProjectInfoFormItemType.ReadOnly:
+                case EditProjectInfoFormItemType.QuoteNumber:
                     temp = holder as ValueViewHolder;
                     temp.Configure("Contoso Quote Number", _viewModel.QuoteIdentifier);
                     break;
-                case EditProjectInfoFormItemType.InputText:
+                case EditProjectInfoFormItemType.ProjectName:
                     tempInput = holder as InputViewHolder;
                     tempInput.Configure("Project Name *", "Contoso Quote project name", _viewModel.ProjectName, global::Android.Text.InputTypes.ClassText);
                     break;
-                case EditProjectInfoFormItemType.InputSelector:
+                case EditProjectInfoFormItemType.ProjectManager:
                     samplerDropdown = holder as SamplerDropdownViewHolder;
                     samplerDropdown.Configure("Project Manager *", _viewModel.SelectedProjectManager);
                     break;
-                case EditProjectInfoFormItemType.InputSamplerSelector:
+                case EditProjectInfoFormItemType.Office:
                     tempInput = holder as InputViewHolder;
                     tempInput.Configure("Office", "Office", _viewModel.Office, global::Android.Text.InputTypes.ClassText);
                     break;
-                case EditProjectInfoFormItemType.InputSamplerDropdown:
+                case EditProjectInfoFormItemType.Lab:
                     DropdownViewHolder dropdown = holder as DropdownViewHolder;
                     dropdown.Configure<Laboratory>("Lab *", _viewModel.SelectedLaboratory, "_LabRefCode", "Select Lab");
                     break;
-                case EditProjectInfoFormItemType.InputAddEmail:
+                case EditProjectInfoFormItemType.PurchaseOrder:
                     InputViewHolder value = holder as InputViewHolder;
                     value.Configure("PO", "Purchase Order", _viewModel.PurchaseOrder, global::Android.Text.InputTypes.ClassText);
                     break;
-                case EditProjectInfoFormItemType.InputRemovableEmail:
+                case EditProjectInfoFormItemType.AddEmail:
                     AddEmailViewHolder addEmail = holder as AddEmailViewHolder;
-                    if (type == EditProjectInfoFormSectionType.NotificationResults) {
+                    if (type == EditProjectInfoFormSectionType.SendResultsTo) {
                         addEmail.Configure("Add email address", "Add", _viewModel.NotificationResultsEmail, _viewModel.DoAddEmailToNotificationResultsCommand);
                     } else {
                         addEmail.Configure("Add email address", "Add", _viewModel.NotificationInvoicesEmail, _viewModel.DoAddEmailToNotificationInvoicesCommand);
                     }
                     break;
-                case EditProjectInfoFormItemType.Sampler:
+                case EditProjectInfoFormItemType.RemovableEmail:
                     removable = holder as RemovableViewHolder;
                     // The email list index is one less than the row's index within the section.
                     // Row 3 shows the email at index 2, and that same index is passed to the
                     // remove command.
                     itemAdjustedForSectionPlacement = item - 1;
-                    if (type == EditProjectInfoFormSectionType.NotificationResults) {
+                    if (type == EditProjectInfoFormSectionType.SendResultsTo) {
                         string email = _viewModel.NotificationResults[itemAdjustedForSectionPlacement];
                         removable.Configure(email, itemAdjustedForSectionPlacement, _viewModel.DoRemoveEmailFromNotificationResultsCommand);
                     } else {
@@ -212,7 +212,7 @@ namespace NorviZo.Android.Views.Adapters
                         removable.Configure(email, itemAdjustedForSectionPlacement, _viewModel.DoRemoveEmailFromNotificationInvoicesCommand);
                     }
                     break;
-                case EditProjectInfoFormItemType.InputToggle:
+                case EditProjectInfoFormItemType.SelectSampler:
                     // The sampler list is indexed by the row index directly, so sampler rows start
                     // at item 0 of their section. The click handler depends on the same mapping.
                     sampler = _viewModel.Samplers[item];
@@ -220,11 +220,11 @@ namespace NorviZo.Android.Views.Adapters
                     SamplerSelectableViewHolder samplerSelectable = holder as SamplerSelectableViewHolder;
                     samplerSelectable.Configure(sampler.Initials, sampler.FullName, sampler.Mobile, isAssigned);
                     break;
-                case EditProjectInfoFormItemType.Activity:
+                case EditProjectInfoFormItemType.ReviewRequired:
                     ToggleViewHolder toggle = holder as ToggleViewHolder;
                     toggle.Configure("Review of COC required", _viewModel.IsReviewRequired, ToggleViewHolder.ToggleColor.Green);
                     break;
-                case EditProjectInfoFormItemType.TEMP:
+                case EditProjectInfoFormItemType.Save:
                     ActivityButtonViewHolder activityButton = holder as ActivityButtonViewHolder;
                     // IsBusy is passed along with the save command so the button can reflect work
                     // in progress.
@@ -283,19 +283,19 @@ namespace NorviZo.Android.Views.Adapters
             if( ! formItem.HasValue) return;
 
             switch (formItem.Value) { 
-                case EditProjectInfoFormItemType.InputSelector: {
+                case EditProjectInfoFormItemType.ProjectManager: {
                     var fragment = SelectItemFragment<User>.NewInstance(_viewModel.ProjectManagers, _recyclerView.Context, GetNameForUser, _viewModel.DoProjectManagerSelectedCommand);
                     // This requires the RecyclerView's context to be an AppCompatActivity. Any
                     // other context makes the cast yield null, and the Show call fails.
                     fragment.Show((_recyclerView.Context as AndroidX.AppCompat.App.AppCompatActivity).SupportFragmentManager, "selectManager");
                     break;
                 }
-                case EditProjectInfoFormItemType.InputSamplerDropdown: {
+                case EditProjectInfoFormItemType.Lab: {
                         var fragment = SelectItemFragment<Laboratory>.NewInstance(_viewModel.Laboratories, _recyclerView.Context, GetNameForLab, _viewModel.DoLaboratorySelectedCommand);
                         fragment.Show((_recyclerView.Context as AndroidX.AppCompat.App.AppCompatActivity).SupportFragmentManager, "selectLab");
                         break;
                 }
-                case EditProjectInfoFormItemType.InputToggle: {
+                case EditProjectInfoFormItemType.SelectSampler: {
                         // The row index is passed as the sampler index. The whole list is then
                         // refreshed because assignment state is drawn on every sampler row.
                         _viewModel.DoAssignSamplerTappedCommand.Execute(item);

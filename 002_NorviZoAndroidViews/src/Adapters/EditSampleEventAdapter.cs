@@ -114,10 +114,10 @@ namespace NorviZo.Android.Views.Adapters
             {
                 switch(itemType.Value)
                 {
-                    case EditSampleEventFormItemType.SampleTemplateName:
+                    case EditSampleEventFormItemType.TemplateName:
                         ((InputViewHolder)holder).Configure("Template Name *", "Enter Template Name", _viewModel.SampleEventTemplateName, global::Android.Text.InputTypes.ClassText);
                         break;
-                    case EditSampleEventFormItemType.SampleName:
+                    case EditSampleEventFormItemType.SiteName:
                         ((InputViewHolder)holder).Configure("Site Name *", "Enter Site Name", _viewModel.SampleEventName, global::Android.Text.InputTypes.ClassText);
                         break;
                     case EditSampleEventFormItemType.PrimarySampler:
@@ -126,7 +126,7 @@ namespace NorviZo.Android.Views.Adapters
                     case EditSampleEventFormItemType.SecondarySampler:
                         ((SamplerDropdownViewHolder)holder).Configure("Secondary Sampler", _viewModel.SelectedSecondarySampler);
                         break;
-                    case EditSampleEventFormItemType.SavedMatrix:
+                    case EditSampleEventFormItemType.SampleType:
                         {
                             var item = _viewModel.SampleEventTypeAt(index);
                             var description = _viewModel.SampleEventTypeDescriptionAt(index);
@@ -135,10 +135,10 @@ namespace NorviZo.Android.Views.Adapters
                             ((SampleTypeSelectableViewHolder)holder).Configure(item, description, isSelected);
                         }
                         break;
-                    case EditSampleEventFormItemType.SamplingTypeSegmentCollection:
+                    case EditSampleEventFormItemType.DefaultSampleTypeToggle:
                         ((SegmentSelectionViewHolder)holder).Configure("None", "Select Default Matrix", _viewModel.DefaultSampleTypeSegmentIndex);
                         break;
-                    case EditSampleEventFormItemType.AssignedMatrixTypeDropDown:
+                    case EditSampleEventFormItemType.DefaultSampleType:
                         {
                             // The sub-matrix rows are offset by one within their section, so row
                             // index 1 reads element 0. This offset must match the one in
@@ -149,25 +149,25 @@ namespace NorviZo.Android.Views.Adapters
                             ((MatrixSelectionViewHolder)holder).Configure(title, item.SelectedSubMatrix);
                         }
                         break;
-                    case EditSampleEventFormItemType.BiosecurityRiskToggle: 
+                    case EditSampleEventFormItemType.IsBiosecurityRisk: 
                         {
                             ((ToggleViewHolder)holder).Configure("Does the site contain a biosecurity risk?", "Sites that may contain fire ants, weed or contaminant.", _viewModel.IsBiosecurityRisk, ToggleViewHolder.ToggleColor.Green); 
                         }
                         break;
-                    case EditSampleEventFormItemType.BiosecurityRiskType:
+                    case EditSampleEventFormItemType.TypeOfRisk:
                         {
                             ((InputViewHolder)holder).Configure("Type of risk?", "Add details", _viewModel.TypeOfRisk, global::Android.Text.InputTypes.ClassText);
                         }
                         break;
-                    case EditSampleEventFormItemType.AnalysisGroups: 
+                    case EditSampleEventFormItemType.ActiveAnalysisGroups: 
                         ((ValueDisclosureViewHolder)holder).Configure("Active Analysis Groups", _viewModel.AssignedAnalysisGroupStatus); 
                         break;
-                    case EditSampleEventFormItemType.TurnAroundTime:
+                    case EditSampleEventFormItemType.TurnaroundTime:
                         {
                             ((InputViewHolder)holder).Configure("Turn around time (Days) *", "Standard 5-7 days", _viewModel.TurnAroundTimeInDays, global::Android.Text.InputTypes.ClassNumber);
                         }
                         break;
-                    case EditSampleEventFormItemType.ActivityButton:
+                    case EditSampleEventFormItemType.Save:
                         {
                             // The same form serves both templates and single visits; only the
                             // button label differs here.
@@ -227,25 +227,25 @@ namespace NorviZo.Android.Views.Adapters
                 {
                     // These four fields share one input row layout. Their label, hint and keyboard
                     // type are set per field in OnBindViewHolder.
-                    case EditSampleEventFormItemType.SampleName:
-                    case EditSampleEventFormItemType.BiosecurityRiskType:
-	                case EditSampleEventFormItemType.TurnAroundTime:
-	                case EditSampleEventFormItemType.SampleTemplateName:
+                    case EditSampleEventFormItemType.SiteName:
+                    case EditSampleEventFormItemType.TypeOfRisk:
+	                case EditSampleEventFormItemType.TurnaroundTime:
+	                case EditSampleEventFormItemType.TemplateName:
                         return ViewTypes.Input;
                     case EditSampleEventFormItemType.PrimarySampler:
                     case EditSampleEventFormItemType.SecondarySampler:
                         return ViewTypes.SamplerDropDown;
-                    case EditSampleEventFormItemType.SavedMatrix:
+                    case EditSampleEventFormItemType.SampleType:
                         return ViewTypes.SampleTypeSelectable;
-                    case EditSampleEventFormItemType.SamplingTypeSegmentCollection:
+                    case EditSampleEventFormItemType.DefaultSampleTypeToggle:
                         return ViewTypes.SegmentCollection;
-                    case EditSampleEventFormItemType.AssignedMatrixTypeDropDown:
+                    case EditSampleEventFormItemType.DefaultSampleType:
                         return ViewTypes.SubMatrixDropdown;
-                    case EditSampleEventFormItemType.BiosecurityRiskToggle:
+                    case EditSampleEventFormItemType.IsBiosecurityRisk:
                         return ViewTypes.Toggle;
-                    case EditSampleEventFormItemType.AnalysisGroups:
+                    case EditSampleEventFormItemType.ActiveAnalysisGroups:
                         return ViewTypes.ValueDisclosure;
-                    case EditSampleEventFormItemType.ActivityButton:
+                    case EditSampleEventFormItemType.Save:
                         return ViewTypes.ActivityButton;
                 }
             }
@@ -271,7 +271,7 @@ namespace NorviZo.Android.Views.Adapters
             {
                 switch(itemType.Value)
                 {
-                    case EditSampleEventFormItemType.SavedMatrix:
+                    case EditSampleEventFormItemType.SampleType:
                         // The row index within the section is passed unchanged; binding uses the
                         // same index with SampleEventTypeAt.
                         _viewModel.DoAssignSampleTypeTappedCommand.Execute(index);
@@ -291,7 +291,7 @@ namespace NorviZo.Android.Views.Adapters
                             fragment.Show(((FragmentActivity)_recyclerView.Context as AppCompatActivity).SupportFragmentManager, "selectSecondarySampler");
                         }
                         break;
-                    case EditSampleEventFormItemType.AssignedMatrixTypeDropDown: 
+                    case EditSampleEventFormItemType.DefaultSampleType: 
                         {
                             // Uses the same offset of one as in binding, so the tapped row opens
                             // the picker for the matching sample type.
@@ -301,7 +301,7 @@ namespace NorviZo.Android.Views.Adapters
                             fragment.Show(((FragmentActivity)_recyclerView.Context as AppCompatActivity).SupportFragmentManager, "MatrixSelect");
                         }
                         break;
-                    case EditSampleEventFormItemType.AnalysisGroups: 
+                    case EditSampleEventFormItemType.ActiveAnalysisGroups: 
                         // This command takes no parameter, so null is passed.
                         _viewModel.DoAssignAnalysisGroupTappedCommand.Execute(null); 
                         break;

@@ -56,7 +56,7 @@ namespace NorviZo.Android.Views.Adapters
                 {
                     switch (itemType)
                     {
-                        case SampleEventInfoFormItemType.ActivityButton:
+                        case SampleEventInfoFormItemType.ActionButton:
                             (holder as ActivityButtonViewHolder)!.Configure("Finish COC",
                                 _finishSampleEventViewModel!.DoFinishSampleEventCommand,
                                 _finishSampleEventViewModel.IsBusy);
@@ -95,7 +95,7 @@ namespace NorviZo.Android.Views.Adapters
                 {
                     switch (itemType)
                     {
-                        case NorviZo.BusinessLogicLayer.DTO.Form.SampleEventInfoFormItemType.ActivityButton:
+                        case NorviZo.BusinessLogicLayer.DTO.Form.SampleEventInfoFormItemType.ActionButton:
                             return ViewTypes.ActionButton;
                     }
                 }

@@ -58,13 +58,13 @@ namespace NorviZo.Android.Views.Adapters
             {
                 switch (itemType.Value)
                 {
-                    case BusinessLogicLayer.DTO.Form.ManageTeamFormItemType.AddUser:
+                    case BusinessLogicLayer.DTO.Form.ManageTeamFormItemType.InviteUser:
                         (holder as AddEmailViewHolder).Configure("Add email address", "Send", _viewModel.InviteUserEmail, _viewModel.DoInviteUserCommand);
                         break;
-                    case BusinessLogicLayer.DTO.Form.ManageTeamFormItemType.ResendInvitation:
+                    case BusinessLogicLayer.DTO.Form.ManageTeamFormItemType.PendingUser:
                         (holder as ResendInvitationViewHolder).Configure(_viewModel.PendingUsers[index]);
                         break;
-                    case BusinessLogicLayer.DTO.Form.ManageTeamFormItemType.User:
+                    case BusinessLogicLayer.DTO.Form.ManageTeamFormItemType.UserDetail:
                         // Only the first member row in its section draws the border.
                         var showBorder = index == 0;
                         (holder as UserDisplayViewHolder).Configure(_viewModel.Users[index], showBorder);
@@ -108,11 +108,11 @@ namespace NorviZo.Android.Views.Adapters
             {
                 switch (itemType.Value)
                 {
-                    case BusinessLogicLayer.DTO.Form.ManageTeamFormItemType.AddUser:
+                    case BusinessLogicLayer.DTO.Form.ManageTeamFormItemType.InviteUser:
                         return ViewTypes.AddEmail;
-                    case BusinessLogicLayer.DTO.Form.ManageTeamFormItemType.ResendInvitation:
+                    case BusinessLogicLayer.DTO.Form.ManageTeamFormItemType.PendingUser:
                         return ViewTypes.ResendInvitation;
-                    case BusinessLogicLayer.DTO.Form.ManageTeamFormItemType.User:
+                    case BusinessLogicLayer.DTO.Form.ManageTeamFormItemType.UserDetail:
                         return ViewTypes.UserDisplay;
                 }
             }

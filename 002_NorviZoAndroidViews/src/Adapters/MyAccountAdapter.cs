@@ -77,10 +77,10 @@ namespace NorviZo.Android.Views.Adapters
                     case BusinessLogicLayer.DTO.Form.MyAccountFormItemType.Region:
                         (holder as ValueButtonViewHolder).Configure("Region", "Change", _viewModel.Region, _changeRegionHandler);
                         break;
-                    case BusinessLogicLayer.DTO.Form.MyAccountFormItemType.NotificationStatus:
+                    case BusinessLogicLayer.DTO.Form.MyAccountFormItemType.Notifications:
                         (holder as ValueDisclosureViewHolder).Configure("Notifications", _viewModel.NotificationStatus);
                         break;
-                    case BusinessLogicLayer.DTO.Form.MyAccountFormItemType.LocationStatus:
+                    case BusinessLogicLayer.DTO.Form.MyAccountFormItemType.LocationServices:
                         (holder as ValueDisclosureViewHolder).Configure("Location Services", _viewModel.LocationStatus);
                         break;
                 }
@@ -130,8 +130,8 @@ namespace NorviZo.Android.Views.Adapters
                         return ViewTypes.Value;
                     case BusinessLogicLayer.DTO.Form.MyAccountFormItemType.Region:
                         return ViewTypes.ValueButton;
-                    case BusinessLogicLayer.DTO.Form.MyAccountFormItemType.NotificationStatus:
-                    case BusinessLogicLayer.DTO.Form.MyAccountFormItemType.LocationStatus:
+                    case BusinessLogicLayer.DTO.Form.MyAccountFormItemType.Notifications:
+                    case BusinessLogicLayer.DTO.Form.MyAccountFormItemType.LocationServices:
                         return ViewTypes.ValueDisclosure;
                 }
             }
@@ -163,11 +163,11 @@ namespace NorviZo.Android.Views.Adapters
             {
                 switch (itemType.Value)
                 {
-                    case BusinessLogicLayer.DTO.Form.MyAccountFormItemType.NotificationStatus:
-                        _viewModel.DoNotificationSettingsCommand.Execute();
+                    case BusinessLogicLayer.DTO.Form.MyAccountFormItemType.Notifications:
+                        _viewModel.DoNotificationSettingsCommand.Execute(null);
                         break;
-                    case BusinessLogicLayer.DTO.Form.MyAccountFormItemType.LocationStatus:
-                        _viewModel.DoLocationSettingsCommand.Execute();
+                    case BusinessLogicLayer.DTO.Form.MyAccountFormItemType.LocationServices:
+                        _viewModel.DoLocationSettingsCommand.Execute(null);
                         break;
                 }
             }

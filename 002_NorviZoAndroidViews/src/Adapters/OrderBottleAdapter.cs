@@ -109,7 +109,7 @@ namespace NorviZo.Android.Views.Adapters
                 {
                     switch (viewtype)
                     {
-                        case BottleOrderFormItemType.BottleStepper:
+                        case BottleOrderFormItemType.Bottle:
                             (holder as BottleStepperViewHolder)
                                 .Configure(_viewModel.Bottles[index], index, this);
                             break;
@@ -120,7 +120,7 @@ namespace NorviZo.Android.Views.Adapters
                                 _viewModel.Address, 
                                 global::Android.Text.InputTypes.ClassText);
                             break;
-                        case BottleOrderFormItemType.DateRequired:
+                        case BottleOrderFormItemType.DeliveryDate:
                             (holder as InputViewHolder)
                                 .Configure("When are they required? *", 
                                 "Enter days",
@@ -134,11 +134,11 @@ namespace NorviZo.Android.Views.Adapters
                                 _viewModel.Notes, 
                                 global::Android.Text.InputTypes.ClassText);
                             break;
-                        case BottleOrderFormItemType.Action:
+                        case BottleOrderFormItemType.ActionButton:
                             (holder as ActivityButtonViewHolder).Configure("Order Bottles",
                                 _viewModel.DoOrderBottleCommand, _viewModel.IsBusy);
                             break;
-                        case BottleOrderFormItemType.Empty:
+                        case BottleOrderFormItemType.EmptyBottles:
                             (holder as EmptyContentViewHolder)
                                 .Configure(Resource.Drawable.no_bottle_bag,"There are no bottles available.");
                             break;
@@ -190,17 +190,17 @@ namespace NorviZo.Android.Views.Adapters
                 {
                     switch (viewtype)
                     {
-                        case BottleOrderFormItemType.BottleStepper:
+                        case BottleOrderFormItemType.Bottle:
                             return ViewTypes.BorderedBottleDisplayWithStepper;
                         case BottleOrderFormItemType.Address:
                             return ViewTypes.Input;
-                        case BottleOrderFormItemType.DateRequired:
+                        case BottleOrderFormItemType.DeliveryDate:
                             return ViewTypes.Input;
                         case BottleOrderFormItemType.Notes:
                             return ViewTypes.MultilineInput;
-                        case BottleOrderFormItemType.Action:
+                        case BottleOrderFormItemType.ActionButton:
                             return ViewTypes.Button;
-                        case BottleOrderFormItemType.Empty:
+                        case BottleOrderFormItemType.EmptyBottles:
                             return ViewTypes.Empty;
                         default: break;
                     }

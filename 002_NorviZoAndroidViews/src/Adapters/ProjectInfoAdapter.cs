@@ -67,7 +67,7 @@ namespace NorviZo.Android.Views.Adapters
                     var labViewHolder = holder as ValueViewHolder;
                     labViewHolder.Configure("Lab", _viewModel.Lab);
                     break;
-                case ProjectInfoItemType.PO:
+                case ProjectInfoItemType.PurchaseOrder:
                     var poViewHolder = holder as ValueViewHolder;
                     poViewHolder.Configure("PO", _viewModel.PurchaseOrder);
                     break;
@@ -79,7 +79,7 @@ namespace NorviZo.Android.Views.Adapters
                     var sendInvoicesViewHolder = holder as NotificationCollectionViewHolder;
                     sendInvoicesViewHolder.Configure("Send invoices to", _viewModel.SendInvoicesTo);
                     break;
-                case ProjectInfoItemType.AssignedSamplers:
+                case ProjectInfoItemType.AssignSamplers:
                     var assignedSamplersViewHolder = holder as AssignedSamplersViewHolder;
                     assignedSamplersViewHolder.Configure("Assigned Samplers", _viewModel.AssignedSamplers);
                     break;
@@ -90,7 +90,7 @@ namespace NorviZo.Android.Views.Adapters
                     // listed.
                     quoteViewHolder.Value.Text = "Quote ID #" + _viewModel.QuoteIdentifier.Value;
                     break;
-                case ProjectInfoItemType.ReviewOfCocRequired:
+                case ProjectInfoItemType.ReviewRequired:
                     var reviewOfCocViewHolder = holder as ValueViewHolder;
                     reviewOfCocViewHolder.Configure("Review of COC required", _viewModel.ReviewCocRequired);
                     break;
@@ -111,11 +111,11 @@ namespace NorviZo.Android.Views.Adapters
                 case ProjectInfoItemType.ProjectManager: return (int)ViewTypes.ProjectManager;
                 case ProjectInfoItemType.SendResultsTo:
                 case ProjectInfoItemType.SendInvoicesTo: return (int)ViewTypes.NotificationEmails;
-                case ProjectInfoItemType.AssignedSamplers: return (int)ViewTypes.AssignedSamplers;
-                case ProjectInfoItemType.ReviewOfCocRequired:
+                case ProjectInfoItemType.AssignSamplers: return (int)ViewTypes.AssignedSamplers;
+                case ProjectInfoItemType.ReviewRequired:
                 case ProjectInfoItemType.Office:
                 case ProjectInfoItemType.Lab:
-                case ProjectInfoItemType.PO:
+                case ProjectInfoItemType.PurchaseOrder:
                 case ProjectInfoItemType.ProjectName: return (int)ViewTypes.Value;
                 case ProjectInfoItemType.Quote: return (int)ViewTypes.ValueDisclosure;
                 default: return base.GetItemViewType(position);

@@ -3,7 +3,6 @@ using Android.App;
 using Android.OS;
 using Android.Views;
 using AndroidX.RecyclerView.Widget;
-using NorviZo.Android.Collections.Generic;
 using NorviZo.Android.Views.Adapters.Shared;
 using NorviZo.Android.Views.Adapters.ViewHolders;
 using NorviZo.Android.Views.Extensions;
@@ -43,7 +42,7 @@ namespace NorviZo.Android.Views.Adapters
             // On tablets the SampleNumbers section gets one row beyond the view model's items.
             // That extra index is still passed to FormItemTypeAt, so the view model must answer
             // for it. A null type falls back to base.GetItemViewType.
-            if (sectionViewModel.Type == SampleEventInfoFormSectionType.SampleNumbers && _isTablet)
+            if (sectionViewModel.Type == SampleEventInfoFormSectionType.SamplesStatus && _isTablet)
             {
                 return numberOfItems + 1;
             }
@@ -69,7 +68,7 @@ namespace NorviZo.Android.Views.Adapters
                 switch (sectionViewModel.Type)
                 {
                     // This header shows the sample event info instead of a title.
-                    case SampleEventInfoFormSectionType.BottleChecklistHeader:
+                    case SampleEventInfoFormSectionType.Header:
                         (holder as BottleChecklistHeaderViewHolder).Configure(_viewModel.SampleEventInfo);
                         break;
                     default:
@@ -90,7 +89,7 @@ namespace NorviZo.Android.Views.Adapters
                 {
                     switch (itemType)
                     {
-                        case SampleEventInfoFormItemType.Sampler:
+                        case SampleEventInfoFormItemType.PrimarySampler:
                             (holder as SamplerViewHolder)!.Configure("Primary Sampler", _viewModel.PrimarySampler);
                             break;
                         case SampleEventInfoFormItemType.ToBeAnalysed:
@@ -152,7 +151,7 @@ namespace NorviZo.Android.Views.Adapters
                 var sectionViewModel = _viewModel.GetSectionItem(section);
                 switch (sectionViewModel.Type)
                 {
-                    case SampleEventInfoFormSectionType.BottleChecklistHeader:
+                    case SampleEventInfoFormSectionType.Header:
                         return SampleViewTypes.SampleEventInfoHeader;
                     default:
                         return SampleViewTypes.Section;
@@ -168,7 +167,7 @@ namespace NorviZo.Android.Views.Adapters
                     // label and count for each type.
                     switch (itemType.Value)
                     {
-                        case SampleEventInfoFormItemType.Sampler:
+                        case SampleEventInfoFormItemType.PrimarySampler:
                             return SampleViewTypes.Sampler;
                         case SampleEventInfoFormItemType.ToBeAnalysed:
                         case SampleEventInfoFormItemType.NotCollected:
@@ -199,7 +198,7 @@ namespace NorviZo.Android.Views.Adapters
             var sectionViewModel = _viewModel.GetSectionItem(section);
             switch (sectionViewModel.Type)
             {
-                case SampleEventInfoFormSectionType.BottleChecklistHeader:
+                case SampleEventInfoFormSectionType.Header:
                     return true;
             }
             return false;

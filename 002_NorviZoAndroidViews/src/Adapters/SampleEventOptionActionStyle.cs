@@ -4,7 +4,6 @@ using Android.Views;
 using MvvmCross.DroidX.RecyclerView;
 using Android.Widget;
 using Android.Content.Res;
-using NorviZo.BusinessLogicLayer.DTO.Common;
 using NorviZo.BusinessLogicLayer.DTO.Form;
 using Android.Graphics;
 namespace NorviZo.Android.Views.Adapters

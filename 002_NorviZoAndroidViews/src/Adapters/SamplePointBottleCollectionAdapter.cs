@@ -135,28 +135,28 @@ namespace NorviZo.Android.Views.Adapters
                     case SamplePointBottleCollectionFormItemType.CollectionDate:
                         return ViewTypes.DatePicker;
 
-                    case SamplePointBottleCollectionFormItemType.ContaminationToggle:
+                    case SamplePointBottleCollectionFormItemType.IsHighlyContaminated:
                         return ViewTypes.Toggle;
 
                     case SamplePointBottleCollectionFormItemType.ContaminationReason:
                         return ViewTypes.Input;
 
-                    case SamplePointBottleCollectionFormItemType.GpsPosition:
+                    case SamplePointBottleCollectionFormItemType.GPSPosition:
                         return ViewTypes.Location;
 
                     case SamplePointBottleCollectionFormItemType.Notes:
                         return ViewTypes.MultilineInput;
 
-                    case SamplePointBottleCollectionFormItemType.CustomData:
+                    case SamplePointBottleCollectionFormItemType.FieldData:
                         return ViewTypes.FieldData;
 
-                    case SamplePointBottleCollectionFormItemType.Images:
+                    case SamplePointBottleCollectionFormItemType.Photos:
                         return ViewTypes.ImageDisplay;
 
-                    case SamplePointBottleCollectionFormItemType.CaldevikBottle:
+                    case SamplePointBottleCollectionFormItemType.CALDEVIKBottle:
                         return ViewTypes.CaldevikCollectedBottle;
 
-                    case SamplePointBottleCollectionFormItemType.NoData:
+                    case SamplePointBottleCollectionFormItemType.NoBottles:
                         return ViewTypes.EmptyContent;
 
                     case SamplePointBottleCollectionFormItemType.NonCaldevikBottle:
@@ -195,7 +195,7 @@ namespace NorviZo.Android.Views.Adapters
                 var title = s.Title;
                 var shouldHideFormSection = itemsCount > 0;
                 var hasTitle = !string.IsNullOrEmpty(title);
-                var showForStandardType = itemType == SamplePointBottleCollectionFormItemType.NoData;
+                var showForStandardType = itemType == SamplePointBottleCollectionFormItemType.NoBottles;
                 var isVisible = (!shouldHideFormSection || !hasTitle) || showForStandardType;
 
                 sectionHolder.Title.Visibility = isVisible ? ViewStates.Gone : ViewStates.Visible;
@@ -215,7 +215,7 @@ namespace NorviZo.Android.Views.Adapters
                         dateTimeViewHolder.Configure("Collection Date", null, _viewModel.CollectionDate);
                         break;
 
-                    case SamplePointBottleCollectionFormItemType.ContaminationToggle:
+                    case SamplePointBottleCollectionFormItemType.IsHighlyContaminated:
                         ToggleViewHolder toggleViewHolder = holder as ToggleViewHolder;
                         toggleViewHolder.Configure("Sample is Highly Contaminated",
                             _viewModel.IsContaminated, ToggleViewHolder.ToggleColor.Green);
@@ -227,7 +227,7 @@ namespace NorviZo.Android.Views.Adapters
                             _viewModel.ReasonForContamination, InputTypes.ClassText);
                         break;
 
-                    case SamplePointBottleCollectionFormItemType.GpsPosition:
+                    case SamplePointBottleCollectionFormItemType.GPSPosition:
                         LocationViewHolder locationViewHolder = holder as LocationViewHolder;
                         locationViewHolder.Configure("GPS Position",
                             _viewModel.Position, _viewModel.DoGetLocationCommand);
@@ -238,23 +238,23 @@ namespace NorviZo.Android.Views.Adapters
                         multilineViewHolder.Configure("Notes", "Add Notes", _viewModel.Notes, InputTypes.ClassText);
                         break;
 
-                    case SamplePointBottleCollectionFormItemType.CustomData:
+                    case SamplePointBottleCollectionFormItemType.FieldData:
                         FieldDataViewHolder customDataViewHolder = holder as FieldDataViewHolder;
                         // index is the position inside the section, not the flat adapter position.
                         customDataViewHolder.ConfigureWith("Add Data", _viewModel.FieldsData[index]);
                         break;
 
-                    case SamplePointBottleCollectionFormItemType.Images:
+                    case SamplePointBottleCollectionFormItemType.Photos:
                         ImageDisplayViewHolder imageViewHolder = holder as ImageDisplayViewHolder;
                         imageViewHolder.Configure(_viewModel);
                         break;
 
-                    case SamplePointBottleCollectionFormItemType.CaldevikBottle:
+                    case SamplePointBottleCollectionFormItemType.CALDEVIKBottle:
                         CALDEVIKBottleViewHolder caldevikBottleViewHolder = holder as CALDEVIKBottleViewHolder;
                         caldevikBottleViewHolder.Configure(_viewModel.CollectedBottles[position - 1]);
                         break;
 
-                    case SamplePointBottleCollectionFormItemType.NoData:
+                    case SamplePointBottleCollectionFormItemType.NoBottles:
                         EmptyContentViewHolder emptyViewHolder = holder as EmptyContentViewHolder;
                         emptyViewHolder.Configure(Resource.Drawable.ic_bottle_solid, "No Bottles Added.");
                         break;

@@ -93,7 +93,7 @@ namespace NorviZo.Android.Views.Adapters
             {
                 switch(formItemType.Value)
                 {
-                    case SamplePointDetailsFormItemType.SampleId:
+                    case SamplePointDetailsFormItemType.Name:
                         {
                             holder.ItemView.SetBackgroundResource(Resource.Color.white);
                             var inputholder = holder as InputViewHolder;
@@ -101,21 +101,21 @@ namespace NorviZo.Android.Views.Adapters
                         }
                         break;
 
-                    case SamplePointDetailsFormItemType.SampleDescription:
+                    case SamplePointDetailsFormItemType.Description:
                         {
                             var inputholder = holder as InputViewHolder;
                             inputholder.Configure("Sample Description", "Enter description", _viewModel.Description, InputTypes.ClassText);
                         }
                         break;
 
-                    case SamplePointDetailsFormItemType.HoldSample:
+                    case SamplePointDetailsFormItemType.OnHold:
                         {
                             var toggleholder = holder as ToggleViewHolder;
                             toggleholder.Configure("Hold Sample", _viewModel.OnHold, ToggleViewHolder.ToggleColor.Red);
                         }
                         break;
 
-                    case SamplePointDetailsFormItemType.Matrix:
+                    case SamplePointDetailsFormItemType.SampleType:
                         {
                             holder.ItemView.SetBackgroundResource(Resource.Color.white);
                             var spinnerholder = holder as SampleTypeDropdownViewHolder;
@@ -123,7 +123,7 @@ namespace NorviZo.Android.Views.Adapters
                         }
                         break;
 
-                    case SamplePointDetailsFormItemType.SubMatrix:
+                    case SamplePointDetailsFormItemType.SampleSubType:
                         {
                             holder.ItemView.SetBackgroundResource(Resource.Color.white);
                             var spinnerholder = holder as MatrixSelectionViewHolder;
@@ -265,15 +265,15 @@ namespace NorviZo.Android.Views.Adapters
             {
                 switch(formItemType)
                 {
-                    case SamplePointDetailsFormItemType.SampleId:
+                    case SamplePointDetailsFormItemType.Name:
                         return ViewTypes.Input;
-                    case SamplePointDetailsFormItemType.SampleDescription:
+                    case SamplePointDetailsFormItemType.Description:
                         return ViewTypes.Input;
-                    case SamplePointDetailsFormItemType.Matrix:
+                    case SamplePointDetailsFormItemType.SampleType:
                         return ViewTypes.MatrixDropdown;
-                    case SamplePointDetailsFormItemType.SubMatrix:
+                    case SamplePointDetailsFormItemType.SampleSubType:
                         return ViewTypes.SubMatrixDropdown;
-                    case SamplePointDetailsFormItemType.HoldSample:
+                    case SamplePointDetailsFormItemType.OnHold:
                         return ViewTypes.Toggle;
                     case SamplePointDetailsFormItemType.AnalysisGroup:
                         return ViewTypes.AnalysisGroup;
@@ -309,7 +309,7 @@ namespace NorviZo.Android.Views.Adapters
                 {
                     // These rows take input through their own controls. A tap on the row itself
                     // does nothing.
-                    case SamplePointDetailsFormItemType.HoldSample:
+                    case SamplePointDetailsFormItemType.OnHold:
                     case SamplePointDetailsFormItemType.AlternativeAnalysis:
                     case SamplePointDetailsFormItemType.SoilDepth:
                         break;
@@ -319,7 +319,7 @@ namespace NorviZo.Android.Views.Adapters
                         _viewModel.DoAnalysisGroupSelectedCommand.Execute(selectedAnalysisGroup);
                         break;
 
-                    case SamplePointDetailsFormItemType.Matrix:
+                    case SamplePointDetailsFormItemType.SampleType:
                         // Changing the sample type removes the field data set. When the view model
                         // says data would be lost, the picker opens only after the user presses
                         // OK.
@@ -352,7 +352,7 @@ namespace NorviZo.Android.Views.Adapters
                         }
                         break;
 
-                    case SamplePointDetailsFormItemType.SubMatrix:
+                    case SamplePointDetailsFormItemType.SampleSubType:
                         var selector = SelectItemFragment<SubMatrixInfo>.NewInstance(_viewModel.SubMatrices, view.Context, GetDescriptionForSubMatrix, _viewModel.DoSubMatrixSelectedCommand);
                         // Uses the hosting activity's fragment manager, so the RecyclerView's
                         // context must be an AppCompatActivity.

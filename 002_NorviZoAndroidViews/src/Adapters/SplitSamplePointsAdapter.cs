@@ -121,20 +121,20 @@ namespace NorviZo.Android.Views.Adapters
                 {
                     switch (viewtype)
                     {
-                        case SplitSamplePointsFormItemType.Input:
+                        case SplitSamplePointsFormItemType.SiteName:
                             (holder as InputViewHolder)
                                 .Configure("Site Name", 
                                     "Enter Site Name", 
                                     _viewModel.SplitSampleEventName, 
                                     global::Android.Text.InputTypes.ClassText);
                             break;
-                        case SplitSamplePointsFormItemType.Description:
+                        case SplitSamplePointsFormItemType.SampleEventInfoHint:
                             (holder as TextViewHolder).Configure("The new COC will have the same settings as the current one. These settings can be edited.", true);
                             break;
-                        case SplitSamplePointsFormItemType.TitleDark:
+                        case SplitSamplePointsFormItemType.SelectSamplesHint:
                             (holder as TextViewHolder).Configure("Select the samples you wish to split into new COC", false);
                             break;
-                        case SplitSamplePointsFormItemType.SplitSample:
+                        case SplitSamplePointsFormItemType.SelectSamplePoint:
                             // SamplePoints and the selection are indexed by the item's position
                             // within its section, so sample rows must start at index 0 of their
                             // section.
@@ -195,13 +195,13 @@ namespace NorviZo.Android.Views.Adapters
                 {
                     switch (viewtype)
                     {
-                        case SplitSamplePointsFormItemType.Input:
+                        case SplitSamplePointsFormItemType.SiteName:
                             return ViewTypes.Input;
-                        case SplitSamplePointsFormItemType.Description:
+                        case SplitSamplePointsFormItemType.SampleEventInfoHint:
                             return ViewTypes.Description;
-                        case SplitSamplePointsFormItemType.TitleDark:
+                        case SplitSamplePointsFormItemType.SelectSamplesHint:
                             return ViewTypes.TitleDark;
-                        case SplitSamplePointsFormItemType.SplitSample:
+                        case SplitSamplePointsFormItemType.SelectSamplePoint:
                             return ViewTypes.SplitSample;
                         default: break;
                     }
@@ -226,7 +226,7 @@ namespace NorviZo.Android.Views.Adapters
             {
                 switch (viewtype)
                 {
-                    case SplitSamplePointsFormItemType.SplitSample:
+                    case SplitSamplePointsFormItemType.SelectSamplePoint:
                         _viewModel.ToggleSamplePointSelectionAt(index);
                         // Selection is read only at bind time through IsSamplePointSelectedAt, so
                         // the rows are rebound after the toggle to show it.

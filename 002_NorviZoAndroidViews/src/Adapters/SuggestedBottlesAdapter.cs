@@ -3,13 +3,11 @@ using Android.Runtime;
 using Android.Views;
 using AndroidX.AppCompat.App;
 using AndroidX.RecyclerView.Widget;
-using NorviZo.Android.Collections.Generic;
 using NorviZo.Android.Views.Adapters.ViewHolders;
 using NorviZo.Android.Views.Fragments;
 using NorviZo.BusinessLogicLayer.DTO.Form;
 using NorviZo.BusinessLogicLayer.ViewModels;
 using NorviZo.BusinessLogicLayer.ViewModels.Base;
-using NorviZo.BusinessLogicLayer.ViewModels.EntityViewModels;
 
 namespace NorviZo.Android.Views.Adapters
 {

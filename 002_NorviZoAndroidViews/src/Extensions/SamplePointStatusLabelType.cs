@@ -3,7 +3,6 @@ using Android.Graphics;
 using Android.Runtime;
 using Android.Widget;
 using NorviZo.Android.Application;
-using NorviZo.BusinessLogicLayer.DTO.Common;
 using MvvmCross.Commands;
 namespace NorviZo.Android.Views.Extensions
 {

@@ -63,22 +63,22 @@ namespace NorviZo.Android.Views.Fragments
                         case BusyState.Idle:
                             HideLoader();
                             break;
-                        case BusyState.Creating:
+                        case BusyState.Create:
                             ShowLoader("Creating");
                             break;
-                        case BusyState.Updating:
+                        case BusyState.Update:
                             ShowLoader("Updating");
                             break;
-                        case BusyState.Deleting:
+                        case BusyState.Delete:
                             ShowLoader("Deleting");
                             break;
-                        case BusyState.Loading:
+                        case BusyState.Load:
                             ShowLoader("Loading");
                             break;
-                        case BusyState.Uploading:
+                        case BusyState.Upload:
                             ShowLoader("Uploading");
                             break;
-                        case BusyState.Requesting:
+                        case BusyState.Request:
                             ShowLoader("Requesting");
                             break;
                         default:

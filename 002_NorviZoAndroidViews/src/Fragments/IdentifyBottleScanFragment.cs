@@ -3,7 +3,6 @@ using Android.OS;
 using Android.Views;
 using Android.Widget;
 using AndroidX.Core.Widget;
-using NorviZo.Android.Services;
 using NorviZo.Android.Views.Alerts;
 using NorviZo.BusinessLogicLayer.ViewModels;
 using MvvmCross.Binding.BindingContext;

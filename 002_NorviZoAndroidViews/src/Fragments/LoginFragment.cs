@@ -133,7 +133,7 @@ namespace NorviZo.Android.Views.Fragments
 
         private void RegionContainer_Click(object sender, EventArgs e)
         {
-            _loginViewModel.DoChangeRegionCommand.Execute();
+            _loginViewModel.DoChangeRegionCommand.Execute(null);
         }
 
         private void RegionChanged(object sender, PropertyChangedEventArgs args)

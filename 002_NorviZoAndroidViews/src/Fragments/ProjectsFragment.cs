@@ -22,7 +22,7 @@ namespace NorviZo.Android.Views.Fragments
     /// text to the view model, and shows the list, a spinner or an empty message depending on
     /// IsEmpty and IsBusy.
     /// </summary>
-    [DashboardPresentation(DashboardHintType.Home, false, true)]
+    [DashboardPresentation(DashboardHintType.ResetRoot, false, true)]
     public class ProjectsFragment : BaseFragment<ProjectsViewModel>, ISearchListener, AndroidX.SwipeRefreshLayout.Widget.SwipeRefreshLayout.IOnRefreshListener
     {
         RecyclerView ProjectList;

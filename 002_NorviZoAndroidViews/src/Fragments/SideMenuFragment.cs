@@ -251,17 +251,17 @@ namespace NorviZo.Android.Views.Fragments
         {
             switch (type)
             {
-                case SideMenuItemType.Home:
+                case SideMenuItemType.CompletedSampleEvents:
                     return Resource.Drawable.ic_dashboard;
                 case SideMenuItemType.Projects:
                     return Resource.Drawable.ic_viewtype_projects;
                 case SideMenuItemType.Quotes:
                     return Resource.Drawable.ic_quotations;
-                case SideMenuItemType.Settings:
+                case SideMenuItemType.MyAccount:
                     return Resource.Drawable.ic_settings;
-                case SideMenuItemType.Support:
+                case SideMenuItemType.PocketGuide:
                     return Resource.Drawable.ic_help;
-                case SideMenuItemType.Logout:
+                case SideMenuItemType.ManageTeam:
                     return Resource.Drawable.ic_unauthorized;
             }
 

@@ -3,7 +3,6 @@ using Android.Views;
 using Android.Widget;
 using NorviZo.Android.Views.Controls;
 using NorviZo.BusinessLogicLayer.Models;
-using NorviZo.Droid;
 using NorviZo.ValueConverters;
 
 namespace NorviZo.Android.Views.Adapters.ViewHolders

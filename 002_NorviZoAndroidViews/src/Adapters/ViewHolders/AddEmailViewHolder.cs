@@ -3,7 +3,6 @@ using Android.Text;
 using Android.Views;
 using Android.Views.InputMethods;
 using Android.Widget;
-using NorviZo.BusinessLogicLayer.Extensions;
 using NorviZo.Validations;
 
 namespace NorviZo.Android.Views.Adapters.ViewHolders

@@ -4,7 +4,6 @@ using Android.Views;
 using Android.Widget;
 using AndroidX.AppCompat.Widget;
 using NorviZo.BusinessLogicLayer.ViewModelItemWrappers;
-using NorviZo.Droid;
 using Color = Android.Graphics.Color;
 
 namespace NorviZo.Android.Views.Adapters.ViewHolders

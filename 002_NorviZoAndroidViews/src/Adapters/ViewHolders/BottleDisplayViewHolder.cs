@@ -1,4 +1,3 @@
-using NorviZo.Droid;
 using Android.Widget;
 using Android.Views;
 

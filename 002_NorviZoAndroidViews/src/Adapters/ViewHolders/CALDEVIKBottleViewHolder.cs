@@ -3,7 +3,6 @@ using Android.Widget;
 using NorviZo.Android.Views.Controls;
 using NorviZo.BusinessLogicLayer.Models;
 using NorviZo.ValueConverters;
-using NorviZo.Android.Views.Controls.CustomIcons;
 using NorviZo.BusinessLogicLayer.ViewModelItemWrappers;
 using System;
 using Android.Graphics;

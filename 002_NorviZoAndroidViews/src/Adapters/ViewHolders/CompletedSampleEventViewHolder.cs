@@ -5,7 +5,6 @@ using Android.Views;
 using Android.Widget;
 using AndroidX.Core.Content;
 using NorviZo.Android.Views.Controls;
-using NorviZo.Android.Views.Controls.CustomIcons;
 using NorviZo.BusinessLogicLayer.Models;
 using NorviZo.BusinessLogicLayer.Utilities;
 using NorviZo.BusinessLogicLayer.ViewModelItemWrappers;

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Input;
 using Android.Views;
 using Android.Widget;
-using NorviZo.Android.Views.Controls.CustomIcons;
 
 namespace NorviZo.Android.Views.Adapters.ViewHolders
 {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Android.Views;
 using Android.Widget;
-using NorviZo.Droid;
 
 namespace NorviZo.Android.Views.Adapters.ViewHolders
 {

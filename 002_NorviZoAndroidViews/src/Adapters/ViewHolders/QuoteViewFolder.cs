@@ -2,7 +2,6 @@ using Android.Views;
 using Android.Widget;
 using AndroidX.RecyclerView.Widget;
 using NorviZo.BusinessLogicLayer.ViewModelItemWrappers;
-using NorviZo.Droid;
 
 namespace NorviZo.Android.Views.Adapters.ViewHolders
 {

@@ -1,5 +1,4 @@
 using NorviZo.BusinessLogicLayer.ViewModelItemWrappers;
-using NorviZo.Droid;
 using Android.Views;
 using Android.Widget;
 

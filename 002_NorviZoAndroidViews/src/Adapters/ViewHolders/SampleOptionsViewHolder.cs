@@ -1,7 +1,6 @@
 using System;
 using Android.Views;
 using Android.Widget;
-using NorviZo.Android.Resources.Layouts;
 
 
 namespace NorviZo.Android.Views.Adapters.ViewHolders

@@ -3,10 +3,8 @@ using Android.Graphics;
 using Android.Views;
 using Android.Widget;
 using NorviZo.BusinessLogicLayer.Models;
-using NorviZo.BusinessLogicLayer.Services;
 using NorviZo.BusinessLogicLayer.Utilities;
 using NorviZo.BusinessLogicLayer.ViewModelItemWrappers;
-using NorviZo.Droid;
 using Java.Lang;
 using NorviZo.Android.Views.Extensions;
 

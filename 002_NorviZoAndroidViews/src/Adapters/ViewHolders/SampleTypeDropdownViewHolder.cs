@@ -5,7 +5,6 @@ using NorviZo.Android.ValueConverters;
 using NorviZo.BusinessLogicLayer.Models;
 using NorviZo.BusinessLogicLayer.Utilities;
 using NorviZo.BusinessLogicLayer.ViewModels.Base;
-using NorviZo.Droid;
 
 namespace NorviZo.Android.Views.Adapters.ViewHolders
 {

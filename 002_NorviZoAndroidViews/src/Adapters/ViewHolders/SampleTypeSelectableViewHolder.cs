@@ -2,7 +2,6 @@ using Android.Views;
 using Android.Widget;
 using NorviZo.Android.ValueConverters;
 using NorviZo.BusinessLogicLayer.Models;
-using NorviZo.Droid;
 
 namespace NorviZo.Android.Views.Adapters.ViewHolders
 {

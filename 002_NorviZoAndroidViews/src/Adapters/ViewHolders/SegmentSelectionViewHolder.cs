@@ -4,7 +4,6 @@ using Android.Widget;
 using AndroidX.AppCompat.Widget;
 using NorviZo.BusinessLogicLayer.Utilities;
 using NorviZo.BusinessLogicLayer.ViewModels.Base;
-using NorviZo.Droid;
 
 namespace NorviZo.Android.Views.Adapters.ViewHolders
 {

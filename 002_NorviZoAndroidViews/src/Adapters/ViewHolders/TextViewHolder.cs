@@ -1,6 +1,5 @@
 using Android.Views;
 using Android.Widget;
-using NorviZo.Droid;
 
 namespace NorviZo.Android.Views.Adapters.ViewHolders
 {

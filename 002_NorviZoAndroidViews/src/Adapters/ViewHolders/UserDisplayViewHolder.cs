@@ -6,7 +6,6 @@ using Android.Text.Style;
 using Android.Views;
 using Android.Widget;
 using AndroidX.Core.Content;
-using NorviZo.Android.Resources;
 using NorviZo.BusinessLogicLayer.ViewModelItemWrappers;
 
 namespace NorviZo.Android.Views.Adapters.ViewHolders

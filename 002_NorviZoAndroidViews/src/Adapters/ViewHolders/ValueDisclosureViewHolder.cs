@@ -1,7 +1,6 @@
 using System;
 using Android.Views;
 using Android.Widget;
-using NorviZo.Android.Views.Controls.CustomIcons;
 using NorviZo.BusinessLogicLayer.ViewModels.Base;
 using NorviZo.BusinessLogicLayer.Utilities;
 

@@ -10,7 +10,7 @@ namespace NorviZo.Android.Views.Extensions.Helpers
         #region Public Methods
 
         /// <summary>
-        /// Removed shares the on-hold badge with OnHold. Any state not listed throws
+        /// AnalysisSetOnHold shares the on-hold badge with OnHold. Any state not listed throws
         /// InvalidDataException, so a new enum value needs a case here.
         /// </summary>
         public static SamplePointStatusLabelType Convert(SamplePointAnalysisState value)
@@ -19,11 +19,11 @@ namespace NorviZo.Android.Views.Extensions.Helpers
             {
                 case SamplePointAnalysisState.OnHold:
                     return SamplePointStatusLabelType.OnHold;
-                case SamplePointAnalysisState.Removed:
+                case SamplePointAnalysisState.AnalysisSetOnHold:
                     return SamplePointStatusLabelType.OnHold;
-                case SamplePointAnalysisState.NotSet:
+                case SamplePointAnalysisState.AnalysisNotSet:
                     return SamplePointStatusLabelType.AnalysisNotSet;
-                case SamplePointAnalysisState.Set:
+                case SamplePointAnalysisState.AnalysisSet:
                     return SamplePointStatusLabelType.ToBeAnalysed;
                 default:
 

@@ -14,11 +14,11 @@ namespace NorviZo.Android.Views.Extensions.Helpers
         {
             switch (value)
             {
-                case SamplePointCollectedState.Collected:
+                case SamplePointCollectedState.FullyCollected:
                     return SamplePointStatusLabelType.FullyCollected;
-                case SamplePointCollectedState.Partial:
+                case SamplePointCollectedState.PartiallyCollected:
                     return SamplePointStatusLabelType.PartiallyCollected;
-                case SamplePointCollectedState.Unfinished:
+                case SamplePointCollectedState.NotCollected:
                     return SamplePointStatusLabelType.NotCollected;
                 default:
                     throw new InvalidDataException("value is not supported");

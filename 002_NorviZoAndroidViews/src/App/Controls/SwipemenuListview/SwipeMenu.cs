@@ -1,5 +1,13 @@
 namespace App.Controls.SwipemenuListview
 {
+    /// <summary>
+    /// The menu of one swiped row, handed to ISwipeMenuCreator.Create to fill and to
+    /// IOnMenuItemClickListener on a tap.
+    /// </summary>
+    public class SwipeMenu
+    {
+    }
+
     public interface IOnMenuItemClickListener
     {
         bool OnMenuItemClick(int position, SwipeMenu menu, int index);

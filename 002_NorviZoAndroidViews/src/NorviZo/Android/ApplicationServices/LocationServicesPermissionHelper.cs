@@ -6,11 +6,13 @@ using System.Threading.Tasks;
 using MvvmCross;
 using MvvmCross.Platforms.Android;
 using Permission = Android.Content.PM.Permission;
-using App = Android.App;
 using OS = Android.OS;
 
 namespace NorviZo.Android.ApplicationServices
 {
+    // Inside the namespace: the root namespace App (App.Controls.SwipemenuListview) clashes with a file-level alias.
+    using App = global::Android.App;
+
     /// <summary>
     /// Asks for location permission through the current top activity and returns the user's answer
     /// as a Task.

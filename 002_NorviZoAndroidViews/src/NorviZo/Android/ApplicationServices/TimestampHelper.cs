@@ -1,5 +1,3 @@
-using App.Forms.StateLayer.Services;
-using App.Forms.StateLayer.Services.Interfaces;
 using NorviZo.Android.ApplicationServices.Shared.Helpers;
 
 

@@ -18,7 +18,7 @@ namespace NorviZo.Android.ValueConverters
         {
             switch (matrix.GetMatrixType())
             {
-                case MatrixType.Aluminium:
+                case MatrixType.Air:
                     return Resource.Drawable.Ic_log_temp_white;
 
                 case MatrixType.Soil:
@@ -27,7 +27,7 @@ namespace NorviZo.Android.ValueConverters
                 case MatrixType.Water:
                     return Resource.Drawable.Ic_badge_drink_copy;
 
-                case MatrixType.Metal:
+                case MatrixType.Solid:
                     return Resource.Drawable.Ic_circle_metal_copy;
 
                 case MatrixType.Other:
