@@ -143,6 +143,10 @@ namespace Android.App
         {
         }
 
+        public void SetTheme(int resid)
+        {
+        }
+
         /// <summary>Moves the activity's fragments along with it (FragmentActivity).</summary>
         internal virtual void DispatchState(int state)
         {

@@ -63,6 +63,8 @@ namespace Android.Widget
 
         public string Hint { get; set; }
 
+        public Typeface Typeface { get; set; }
+
         public GravityFlags Gravity { get; set; }
 
         public InputTypes InputType { get; set; }

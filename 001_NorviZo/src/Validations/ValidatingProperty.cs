@@ -5,13 +5,25 @@ using NorviZo.BusinessLogicLayer.Utilities;
 namespace NorviZo.Validations
 {
     /// <summary>
-    /// An observable value with rules. Setting the value does not validate; Validate runs every
-    /// rule, fills Errors with the failed rules' messages and sets IsValid, which starts as true.
+    /// An observable value with rules. Validate runs every rule, fills Errors with the failed
+    /// rules' messages and sets IsValid, which starts as true; setting the value validates it, so
+    /// the views that read IsValid on a change see the new value's state.
     /// </summary>
     public class ValidatingProperty<T> : ObservableProperty<T>, IValidity
     {
         private List<string> _errors = new List<string>();
         private bool _isValid = true;
+
+        public ValidatingProperty()
+        {
+            PropertyChanged += (sender, e) =>
+            {
+                if (e.PropertyName == nameof(Value))
+                {
+                    Validate();
+                }
+            };
+        }
 
         public List<IValidationRule<T>> Validations { get; } = new List<IValidationRule<T>>();
 

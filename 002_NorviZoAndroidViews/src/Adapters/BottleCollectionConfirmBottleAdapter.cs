@@ -184,7 +184,7 @@ namespace NorviZo.Android.Views.Adapters
         class ViewTypes
         {
             /// <summary>
-            /// BottleSize and BottleType both use Dropdown. The form item type, not the view type,
+            /// Volume and Name both use Dropdown. The form item type, not the view type,
             /// tells them apart when binding.
             /// </summary>
             public const int Dropdown = 0x00000000;

@@ -84,7 +84,7 @@ namespace NorviZo.Android.Views.Adapters
 
         /// <summary>
         /// Counts exclude the section header. Each email section has an extra leading add-email
-        /// row. The 6 for ProjectInformation must match the cases in BindProjectInformationSection
+        /// row. The 6 for ProjectInfo must match the cases in BindProjectInformationSection
         /// and GetProjectViewType.
         /// </summary>
         public override int GetItemCountInSection(int section)

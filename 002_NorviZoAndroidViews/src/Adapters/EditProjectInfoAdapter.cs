@@ -97,7 +97,7 @@ namespace NorviZo.Android.Views.Adapters
             // The view type chosen here decides which holder OnCreateViewHolder builds.
             // OnBindViewHolder then casts to the holder for the same form item type, so a form
             // item type must map to the same holder in all three places. For example,
-            // InputRemovableEmail maps to AddEmail, which becomes an AddEmailViewHolder.
+            // the AddEmail item maps to the AddEmail view type, which becomes an AddEmailViewHolder.
             switch (formItem) {
                 case EditProjectInfoFormItemType.QuoteNumber:
                     return ViewTypes.Value;

@@ -65,7 +65,7 @@ namespace NorviZo.Android.Views.Adapters
                 }
             }
             // Base is still called for the button row because it attaches the click handler. Its
-            // item switch has no ActivityButton case, so it never overwrites the button.
+            // item switch has no ActionButton case, so it never overwrites the button.
             base.OnBindViewHolder(holder, position);
         }
         

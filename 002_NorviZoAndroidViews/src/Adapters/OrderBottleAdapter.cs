@@ -16,7 +16,7 @@ namespace NorviZo.Android.Views.Adapters
     {
         #region Top Level Constructs
         /// <summary>
-        /// GetItemViewType and OnCreateViewHolder share these values. Address and DateRequired both
+        /// GetItemViewType and OnCreateViewHolder share these values. Address and DeliveryDate both
         /// map to Input, so they reuse the same holder kind.
         /// </summary>
         class ViewTypes

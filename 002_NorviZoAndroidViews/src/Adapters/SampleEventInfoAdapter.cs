@@ -39,7 +39,7 @@ namespace NorviZo.Android.Views.Adapters
             var sectionViewModel = _viewModel.GetSectionItem(section);
             var numberOfItems = _viewModel.GetItemsCount(section);
 
-            // On tablets the SampleNumbers section gets one row beyond the view model's items.
+            // On tablets the SamplesStatus section gets one row beyond the view model's items.
             // That extra index is still passed to FormItemTypeAt, so the view model must answer
             // for it. A null type falls back to base.GetItemViewType.
             if (sectionViewModel.Type == SampleEventInfoFormSectionType.SamplesStatus && _isTablet)
@@ -191,7 +191,7 @@ namespace NorviZo.Android.Views.Adapters
 
         /// <summary>
         /// Only the section type is checked and the index is ignored. Every row of a
-        /// BottleChecklistHeader section answers true.
+        /// Header section answers true.
         /// </summary>
         public bool HasSectionTitleAt(int section, int index)
         {

@@ -1,3 +1,4 @@
+using MvvmCross.Binding.BindingContext;
 using System;
 using System.ComponentModel;
 using System.Linq;

@@ -1,3 +1,4 @@
+using MvvmCross.Platforms.Android.Binding.BindingContext;
 using System;
 using System.ComponentModel;
 using System.Collections.Specialized;

@@ -1,3 +1,4 @@
+using MvvmCross.Platforms.Android.Binding.BindingContext;
 using System.Net;
 using Android.OS;
 using Android.Views;

@@ -198,6 +198,71 @@ namespace NorviZo.BusinessLogicLayer.ViewModels
 			}
 		}
 
+		/// <summary>
+		/// Lets the user pick the cell's analyses; the pick becomes the point's subset of the group.
+		/// An empty pick leaves the wrapper unselected, for the caller to remove the cell.
+		/// </summary>
+		public async Task<ActiveAnalysisGroupSelectedAnalysesItemWrapper> CustomiseItemAt(int samplePointIndex, int analysisGroupIndex)
+		{
+			var wrapper = GetItemAt(samplePointIndex, analysisGroupIndex);
+			var items = await _navigationService.Navigate<ActiveAnalysesViewModel, List<ActiveListItem>, List<ActiveListItem>>(wrapper.GetActiveListItems());
+			if (items == null)
+			{
+				return wrapper;
+			}
+
+			wrapper.UpdateSelectedAnalysis(items.Where(item => item.IsSelected.Value).Select(item => item.Id.Value));
+			var samplePoint = SamplePoints[samplePointIndex];
+			var selectedSamplePointAnalysisGroup = samplePoint.SelectedAnalysis.Find(obj => obj.AnalysisGroupid == wrapper.GroupId);
+			if (selectedSamplePointAnalysisGroup != null)
+			{
+				selectedSamplePointAnalysisGroup.AnalysisSubsets = wrapper.GetSelectedAnalysisIds()
+					.Select(id => new SelectedSamplePointAnalysis { AnalysisId = id }).ToList();
+				SamplePointUpdated(samplePoint);
+			}
+			return wrapper;
+		}
+
+		/// <summary>
+		/// Uploads the points changed in the grid, stores them with the sample event and closes with
+		/// it. Offline or on failure they stay marked for the next sync; a conflict with the server
+		/// copy opens the conflicts screen.
+		/// </summary>
+		public async void Done()
+		{
+			var changedSamplePoints = SamplePoints.Where(obj => obj.CommitStatus == CommitStatusEnum.Update).ToList();
+			List<SamplePoint> syncedSamplePoints = null;
+			try
+			{
+				BusyState.Value = Models.BusyState.Update;
+				if (_sampleEvent.Id.HasValue && changedSamplePoints.Count > 0)
+				{
+					syncedSamplePoints = await _samplePointSyncHelper.SyncSamplePointsForSampleEvent(changedSamplePoints, _sampleEvent);
+				}
+			}
+			catch (Exception exception)
+			{
+				Logger.Error("Failed to save the grid's sample points", exception);
+				if (exception is APIException apiException && apiException.StatusCode == System.Net.HttpStatusCode.Conflict
+					&& await _mergeConflictChecker.ShouldShowConflictForSampleEvent(_sampleEvent.Id.Value, _sampleEvent.ProjectId))
+				{
+					await _navigationService.Navigate<ConflictsViewModel, ConflictsViewModel.Command, bool>(new ConflictsViewModel.Command
+					{
+						ProjectId = _sampleEvent.ProjectId,
+						SampleEventId = _sampleEvent.Id.Value,
+						ErrorMessage = exception.Message
+					});
+				}
+			}
+			finally
+			{
+				BusyState.Value = Models.BusyState.Idle;
+			}
+
+			_sampleEvent = SampleEventHelper.CacheSampleEventAndSamplePoints(_sampleEvent, syncedSamplePoints, _sampleEventsItemManager, Logger);
+			await _navigationService.Close(this, _sampleEvent);
+		}
+
 		public void EditGroups()
 		{
 			DoEditGroupsAction();
