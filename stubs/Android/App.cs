@@ -244,6 +244,12 @@ namespace Android.App
                     activity.RequestCode = requestCode;
                 }
 
+                // ClearTask: the activities already there are finished, the new one is the root.
+                if (intent.Flags.HasFlag(ActivityFlags.ClearTask))
+                {
+                    Host.ActivityStack.ForEach(a => a.Finish());
+                }
+
                 var below = Host.TopActivity;
                 below?.MoveTo(Activity.Started);
                 Host.ActivityStack.Add(activity);
@@ -446,6 +452,7 @@ namespace Android.Content
     public enum ActivityFlags
     {
         NewTask = 0x10000000,
+        ClearTask = 0x8000,
     }
 
     public enum FileCreationMode

@@ -11,19 +11,24 @@ using MvvmCross.ViewModels;
 
 using NorviZo.Android.Presenters.Attributes;
 using NorviZo.Android.Views.Fragments;
+using NorviZo.BusinessLogicLayer.ViewModels;
 using NorviZo.BusinessLogicLayer.ViewModels.Base;
+using NorviZo.PresentationAttributes;
 
 namespace NorviZo.Android.Presentation
 {
     /// <summary>
     /// Starts activities (a [ModalPresentation] one with its enter animation or sheet theme) and
     /// hands fragment view models to the IFragmentViewHost registered under the request's
-    /// "ViewHost" value, or to the host registered last when the request names none.
+    /// "ViewHost" value, or to the host registered last when the request names none. A
+    /// [DashboardPresentation] fragment goes to the dashboard, which is started when not up.
     /// </summary>
     public class AndroidPresenter : MvxAndroidViewPresenter
     {
+        private const string DashboardHostId = "DashboardView";
         private readonly Dictionary<string, IFragmentViewHost> _hosts = new Dictionary<string, IFragmentViewHost>();
         private readonly Dictionary<IMvxViewModel, string> _fragmentHostIds = new Dictionary<IMvxViewModel, string>();
+        private readonly List<MvxViewModelRequest> _waitingForDashboard = new List<MvxViewModelRequest>();
         private string _currentHostId;
 
         public AndroidPresenter(IEnumerable<Assembly> androidViewAssemblies) : base(androidViewAssemblies)
@@ -38,6 +43,12 @@ namespace NorviZo.Android.Presentation
         {
             _hosts[containerId] = host;
             _currentHostId = containerId;
+            if (containerId == DashboardHostId)
+            {
+                var waiting = _waitingForDashboard.ToArray();
+                _waitingForDashboard.Clear();
+                Array.ForEach(waiting, request => Show(request));
+            }
         }
 
         protected override Task<bool> ShowActivity(Type viewType, MvxBasePresentationAttribute attribute, MvxViewModelRequest request)
@@ -69,11 +80,27 @@ namespace NorviZo.Android.Presentation
             return shown;
         }
 
+        /// <summary>
+        /// The sign-in and the dashboard are roots: what led to them (sign-in and permissions, or the
+        /// dashboard on logout) is left behind.
+        /// </summary>
+        protected override global::Android.Content.Intent CreateIntentForRequest(Type viewType, MvxViewModelRequest request)
+        {
+            var intent = base.CreateIntentForRequest(viewType, request);
+            return request.ViewModelType == typeof(DashboardViewModel) || request.ViewModelType == typeof(AuthenticateViewModel) ? intent.AddFlags(global::Android.Content.ActivityFlags.NewTask | global::Android.Content.ActivityFlags.ClearTask) : intent;
+        }
+
         protected override Task<bool> ShowFragment(Type viewType, MvxBasePresentationAttribute attribute, MvxViewModelRequest request)
         {
-            var hostId = request.PresentationValues != null && request.PresentationValues.TryGetValue(ViewModelBase.ViewHost, out var id)
+            var hostId = attribute is DashboardPresentationAttribute ? DashboardHostId
+                : request.PresentationValues != null && request.PresentationValues.TryGetValue(ViewModelBase.ViewHost, out var id)
                 ? id
                 : _currentHostId;
+            if (hostId == DashboardHostId && (!_hosts.TryGetValue(hostId, out var dashboard) || (dashboard as global::Android.App.Activity).IsFinishing))
+            {
+                _waitingForDashboard.Add(request);
+                return _waitingForDashboard.Count == 1 ? Show(new MvxViewModelRequest(typeof(DashboardViewModel))) : Task.FromResult(true);
+            }
             if (hostId == null || !_hosts.TryGetValue(hostId, out var host))
             {
                 return Task.FromResult(false);
