@@ -1,6 +1,7 @@
 // Stand-in for Android: AndroidX (AppCompat, Core, Fragment, SwipeRefreshLayout) and Material
 // (Snackbar, TextField). Fragment transactions run on the main loop and move each fragment through
-// its lifecycle along with its activity.
+// its lifecycle along with its activity. Permission checks and requests answer from the phone's
+// one permission state, Plugins.Device.DeviceState.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,6 +17,7 @@ using Android.Views;
 using Android.Widget;
 using AndroidX.AppCompat.Widget;
 using AndroidX.Fragment.App;
+using Plugins.Device;
 
 namespace AndroidX.AppCompat.App
 {
@@ -111,7 +113,7 @@ namespace AndroidX.Core.Content
         public static Drawable GetDrawable(Context context, int id) => new ResourceDrawable(id);
 
         public static Permission CheckSelfPermission(Context context, string permission) =>
-            Host.Denied.Contains(permission) ? Permission.Denied : Permission.Granted;
+            DeviceState.IsGranted(permission) ? Permission.Granted : Permission.Denied;
     }
 }
 
@@ -119,10 +121,10 @@ namespace AndroidX.Core.App
 {
     public class ActivityCompat : Java.Lang.Object
     {
-        /// <summary>Answers at once from Host.DeniedPermissions.</summary>
+        /// <summary>The user answers at once, as DeviceState.RequestPermission says.</summary>
         public static void RequestPermissions(Activity activity, string[] permissions, int requestCode) =>
             MainLoop.Post(() => activity.OnRequestPermissionsResult(requestCode, permissions,
-                permissions.Select(p => Host.Denied.Contains(p) ? Permission.Denied : Permission.Granted).ToArray()));
+                permissions.Select(p => DeviceState.RequestPermission(p) ? Permission.Granted : Permission.Denied).ToArray()));
     }
 }
 

@@ -21,7 +21,7 @@
 //   Feeds       Host.Scan(code) hands a barcode to the running camera source's detector;
 //               Host.FeedToken(token) answers the Firebase token request; Host.PickFile(path)
 //               answers the last file-picker intent started for a result (content:// uri that the
-//               ContentResolver reads); Host.DeniedPermissions makes permission checks fail.
+//               ContentResolver reads). Permissions: Plugins.Device.DeviceState.
 //   Reset       Host.Reset() forgets the running app, so another can start in the same process.
 //   Views       Host.IdName(id) gives the resource name of an id; ViewGroup.ChildCount/GetChildAt
 //               walk a tree. View.PerformClick(), TextView.Text, CompoundButton.Checked,
@@ -54,7 +54,6 @@ namespace Android.StandIn
         internal static readonly List<object> WindowList = new List<object>();
         internal static readonly List<string> ToastList = new List<string>();
         internal static readonly List<Intent> OutsideList = new List<Intent>();
-        internal static readonly HashSet<string> Denied = new HashSet<string>();
         internal static readonly Dictionary<string, string> PickedFiles = new Dictionary<string, string>();
         internal static (Activity Activity, int RequestCode) PendingPick;
         internal static CameraSource RunningCamera;
@@ -92,9 +91,6 @@ namespace Android.StandIn
         public static IReadOnlyList<string> Toasts => ToastList.ToList();
 
         public static IReadOnlyList<Intent> OutsideIntents => OutsideList.ToList();
-
-        /// <summary>Permissions (e.g. Manifest.Permission.Camera) that checks report as denied.</summary>
-        public static ISet<string> DeniedPermissions => Denied;
 
         public static void StartApplication(Type applicationType)
         {
@@ -150,7 +146,6 @@ namespace Android.StandIn
             WindowList.Clear();
             ToastList.Clear();
             OutsideList.Clear();
-            Denied.Clear();
             PickedFiles.Clear();
             PendingPick = default;
             RunningCamera = null;

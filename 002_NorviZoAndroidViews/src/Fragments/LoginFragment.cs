@@ -25,6 +25,7 @@ namespace NorviZo.Android.Views.Fragments
         TextView regionValueTextView;
         TextInputLayout usernameError, passwordError;
         TextView regionError;
+        Button forgotPassword;
 
 
         #region View Models
@@ -99,6 +100,7 @@ namespace NorviZo.Android.Views.Fragments
 
             usernameError = parent.FindViewById<TextInputLayout>(Resource.Id.txtInputLayoutEmail);
             passwordError = parent.FindViewById<TextInputLayout>(Resource.Id.txtInputLayoutPassword);
+            forgotPassword = parent.FindViewById<Button>(Resource.Id.forgotPassword);
 
             // Sets the initial enabled state before any change event has fired.
             UpdateLoginState();
@@ -115,6 +117,7 @@ namespace NorviZo.Android.Views.Fragments
             set.Bind(loginBtn).For(c => c.Visibility).To(vm => vm.IsBusy.Value).WithConversion<BoolToVisibilityInverseConverter>();
             set.Bind(loginBtn).To(vm => vm.DoLoginCommand);
             set.Bind(stayLoggedIn).For(c => c.Checked).To(vm => vm.IsSingleSignIn);
+            set.Bind(forgotPassword).To(vm => vm.DoForgotPasswordCommand);
             set.Bind(progress).For(c => c.Visibility).To(vm => vm.IsBusy.Value).WithConversion<BoolToVisibilityConverter>();
 
             // Shows "Not Set" while Region.Value is null and the Name path cannot be resolved.

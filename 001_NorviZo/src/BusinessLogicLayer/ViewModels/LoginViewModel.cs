@@ -356,17 +356,14 @@ namespace NorviZo.BusinessLogicLayer.ViewModels
         }
 
         /// <summary>
-        /// Returns the device id that is sent with the login and used for push registration.
+        /// Returns the device id that is sent with the login and used for push registration: the
+        /// Firebase token stored under "DeviceUuid", else a new "default-" id.
         /// </summary>
         private string GetDeviceUUID()
         {
             var accountStore = AccountStore.Create();
             var serviceId = "DeviceUuid";
             var storedDeviceUuid = accountStore.FindAccountsForService(serviceId).FirstOrDefault();
-            if (storedDeviceUuid != null)
-            {
-                storedDeviceUuid.Properties?.Remove(serviceId);
-            }
             if (storedDeviceUuid != null && storedDeviceUuid.Properties != null &&
                 storedDeviceUuid.Properties.ContainsKey(serviceId))
             {
