@@ -7,18 +7,21 @@
 // - DataFolder: the app's data folder (Xamarin.Auth's account store, photos); default NORVIZO_DATA, else
 //   ./norvizo-data.
 // - Permissions by Android name ("android.permission.CAMERA"): as on a fresh install none is granted
-//   until requested; a request grants it unless the device set it refused (SetPermission).
+//   until requested; a request grants it unless the device set it refused (SetPermission). The answers
+//   are kept in permissions.json in the data folder, as the phone keeps them from one start to the next.
 // - Model, VersionString, Tablet: what Xamarin.Essentials' DeviceInfo reports.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Text.Json;
 using Plugin.Connectivity;
 
 namespace Plugins.Device
 {
     public static class DeviceState
     {
-        private static readonly Dictionary<string, bool> _permissions = new Dictionary<string, bool>();
+        private static readonly object _permissionsLock = new object();
+        private static Dictionary<string, bool> _permissions;
         private static bool _online = true;
         private static (double Latitude, double Longitude)? _position;
         private static string _dataFolder;
@@ -76,43 +79,57 @@ namespace Plugins.Device
 
         public static bool Tablet { get; set; }
 
+        private static string PermissionsFile => Path.Combine(DataFolder, "permissions.json");
+
+        private static Dictionary<string, bool> Permissions => _permissions ??= File.Exists(PermissionsFile)
+            ? JsonSerializer.Deserialize<Dictionary<string, bool>>(File.ReadAllText(PermissionsFile))
+            : new Dictionary<string, bool>();
+
+        private static void SavePermissions()
+        {
+            Directory.CreateDirectory(DataFolder);
+            File.WriteAllText(PermissionsFile, JsonSerializer.Serialize(_permissions));
+        }
+
         public static bool IsGranted(string permission)
         {
-            lock (_permissions)
+            lock (_permissionsLock)
             {
-                return _permissions.TryGetValue(permission, out var granted) && granted;
+                return Permissions.TryGetValue(permission, out var granted) && granted;
             }
         }
 
         /// <summary>True once the user has refused the permission (Android then shows a rationale).</summary>
         public static bool IsRefused(string permission)
         {
-            lock (_permissions)
+            lock (_permissionsLock)
             {
-                return _permissions.TryGetValue(permission, out var granted) && !granted;
+                return Permissions.TryGetValue(permission, out var granted) && !granted;
             }
         }
 
         /// <summary>The user's answer, given ahead (device) or recorded from a permission result.</summary>
         public static void SetPermission(string permission, bool granted)
         {
-            lock (_permissions)
+            lock (_permissionsLock)
             {
-                _permissions[permission] = granted;
+                Permissions[permission] = granted;
+                SavePermissions();
             }
         }
 
         /// <summary>Asks the user for the permission; returns whether it is granted.</summary>
         public static bool RequestPermission(string permission)
         {
-            lock (_permissions)
+            lock (_permissionsLock)
             {
-                if (!_permissions.ContainsKey(permission))
+                if (!Permissions.ContainsKey(permission))
                 {
-                    _permissions[permission] = true;
+                    Permissions[permission] = true;
+                    SavePermissions();
                 }
 
-                return _permissions[permission];
+                return Permissions[permission];
             }
         }
     }

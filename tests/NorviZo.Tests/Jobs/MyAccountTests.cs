@@ -40,9 +40,14 @@ namespace NorviZo.Tests.Jobs
         public void TheLocationAnswerAfterSignInIsTheAppsPermission(string answer, string status)
         {
             using var server = new Server();
-            using var phone = new Phone(server);
-            SignInTests.SignInToProjects(phone, location: answer);
+            var data = Directory.CreateTempSubdirectory("norvizo-phone").FullName;
+            using (var firstStart = new Phone(server, data))
+            {
+                SignInTests.SignInToProjects(firstStart, stayLoggedIn: true, location: answer);
+            }
 
+            // The phone keeps the answer from one start of the app to the next.
+            using var phone = new Phone(server, data);
             phone.Do("tap menuButton");
             phone.Do("tap sideMenu 5");
 
