@@ -26,6 +26,7 @@
 //   Views       Host.IdName(id) gives the resource name of an id; ViewGroup.ChildCount/GetChildAt
 //               walk a tree. View.PerformClick(), TextView.Text, CompoundButton.Checked,
 //               TextView.OnEditorAction(action), AdapterView.PerformItemClick(view, position, id),
+//               AdapterView.PerformItemLongClick(view, position, id),
 //               DatePicker.UpdateDate(y, m, d) and TimePicker.Hour/Minute act as a user would.
 using System;
 using System.Collections.Generic;

@@ -363,6 +363,22 @@ namespace Android.Widget
             return ItemClick != null;
         }
 
+        public event EventHandler<ItemLongClickEventArgs> ItemLongClick;
+
+        /// <summary>A long press on a row.</summary>
+        public bool PerformItemLongClick(View view, int position, long id)
+        {
+            ItemLongClick?.Invoke(this, new ItemLongClickEventArgs(this, view, position, id));
+            return ItemLongClick != null;
+        }
+
+        public class ItemLongClickEventArgs : ItemClickEventArgs
+        {
+            public ItemLongClickEventArgs(AdapterView parent, View view, int position, long id) : base(parent, view, position, id)
+            {
+            }
+        }
+
         public class ItemClickEventArgs : EventArgs
         {
             public ItemClickEventArgs(AdapterView parent, View view, int position, long id)

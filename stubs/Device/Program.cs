@@ -1,8 +1,8 @@
 // The phone (Android's own part, not an Android API): starts the app named by the manifest as
 // Android would (the Application, then the MainLauncher activity) and takes a user's commands from
 // standard input, one a line, each run on the main thread until the app is idle:
-//   screen | tap ID | tap LISTID ROW [ID] | type ID TEXT | back | scan CODE | gps LAT LNG |
-//   photo FILE | file FILE | net on|off | quit
+//   screen | tap ID | tap LISTID ROW [ROW...] [ID] | hold LISTID ROW | type ID TEXT | type LISTID ROW ID TEXT |
+//   back | scan CODE | gps LAT LNG | photo FILE | file FILE | net on|off | quit
 // The prompt "> " says that the app is idle and the next command is welcome.
 // The app's data folder: --data DIR, else NORVIZO_DATA, else ./norvizo-data.
 using System;
@@ -99,11 +99,19 @@ namespace Device
                         break;
                     case "tap" when w.Length > 2:
                         var parts = (Arg(2)).Split(' ', StringSplitOptions.RemoveEmptyEntries);
-                        var list = (ViewGroup)Find(Arg(1));
+                        // The list is LISTID, else the first list inside it, else LISTID's children; more numbers pick rows of a list inside the row.
+                        var list = (ViewGroup)(Shown(Find(Arg(1))).FirstOrDefault(v => v is RecyclerView || v is AdapterView) ?? Find(Arg(1)));
                         var row = list.GetChildAt(int.Parse(parts[0])) ?? throw new ArgumentException("no row " + parts[0]);
-                        if (parts.Length > 1)
+                        var next = 1;
+                        for (; next < parts.Length && int.TryParse(parts[next], out var inner); next++)
                         {
-                            Tap(Find(parts[1], row));
+                            list = (ViewGroup)row;
+                            row = list.GetChildAt(inner) ?? throw new ArgumentException("no row " + inner);
+                        }
+
+                        if (parts.Length > next)
+                        {
+                            Tap(Find(parts[next], row));
                         }
                         else if (list is AdapterView adapterView)
                         {
@@ -119,8 +127,21 @@ namespace Device
                         Tap(Find(Arg(1)));
                         break;
                     case "type":
-                        var field = (TextView)Find(Arg(1));
+                        var field = Find(Arg(1)) as TextView;
+                        if (field == null)
+                        {
+                            // type LISTID ROW ID TEXT: a field inside a list row.
+                            var inRow = Arg(2).Split(' ', 3);
+                            field = (TextView)Find(inRow[1], ((ViewGroup)Find(Arg(1))).GetChildAt(int.Parse(inRow[0])) ?? throw new ArgumentException("no row " + inRow[0]));
+                            w[2] = inRow.Length > 2 ? inRow[2] : "";
+                        }
+
                         field.Text = w.Length > 2 ? w[2] : "";
+                        break;
+                    case "hold":
+                        var held = (AdapterView)Find(Arg(1));
+                        var heldRow = int.Parse(Arg(2));
+                        held.PerformItemLongClick(held.GetChildAt(heldRow) ?? throw new ArgumentException("no row " + heldRow), heldRow, heldRow);
                         break;
                     case "back":
                         Host.Back();

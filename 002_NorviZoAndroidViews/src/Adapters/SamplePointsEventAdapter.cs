@@ -32,11 +32,13 @@ namespace NorviZo.Android.Views.Adapters
             // The adapter subscribes here. Cleanup must be called to detach it, or the ListView
             // keeps calling into this adapter and its view model.
             _recyclerView.ItemClick += ItemClicked;
+            _recyclerView.ItemLongClick += ItemLongClicked;
         }
 
         public void Cleanup()
         {
             _recyclerView.ItemClick -= ItemClicked;
+            _recyclerView.ItemLongClick -= ItemLongClicked;
         }
 
         public override int Count => _viewModel.SamplePoints?.Count ?? 0;
@@ -76,6 +78,11 @@ namespace NorviZo.Android.Views.Adapters
             // args.Position indexes SamplePoints directly, so the ListView must add no header rows
             // ahead of the items.
             _viewModel.DoSelectSamplePointCommand.Execute(_viewModel.SamplePoints[args.Position]);
+        }
+
+        private void ItemLongClicked(object sender, AdapterView.ItemLongClickEventArgs args)
+        {
+            _viewModel.DoDeleteSamplePointCommand.Execute(_viewModel.SamplePoints[args.Position]);
         }
     }
 }
