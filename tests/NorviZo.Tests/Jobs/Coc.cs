@@ -16,7 +16,7 @@ namespace NorviZo.Tests.Jobs
         public static Phone OpenProject(Server server, string email = "pm@norvizo.test", string password = "manager123")
         {
             var phone = new Phone(server);
-            phone.SignIn(email, password);
+            SignInTests.SignInToProjects(phone, email, password);
             phone.Do("tap recyclerView 0 projectItem_viewbutton");
             return phone;
         }
