@@ -101,12 +101,14 @@ namespace Device
                         var parts = (Arg(2)).Split(' ', StringSplitOptions.RemoveEmptyEntries);
                         // The list is LISTID, else the first list inside it, else LISTID's children; more numbers pick rows of a list inside the row.
                         var list = (ViewGroup)(Shown(Find(Arg(1))).FirstOrDefault(v => v is RecyclerView || v is AdapterView) ?? Find(Arg(1)));
-                        var row = list.GetChildAt(int.Parse(parts[0])) ?? throw new ArgumentException("no row " + parts[0]);
+                        var rowAt = int.Parse(parts[0]);
+                        var row = list.GetChildAt(rowAt) ?? throw new ArgumentException("no row " + rowAt);
                         var next = 1;
                         for (; next < parts.Length && int.TryParse(parts[next], out var inner); next++)
                         {
                             list = (ViewGroup)row;
-                            row = list.GetChildAt(inner) ?? throw new ArgumentException("no row " + inner);
+                            rowAt = inner;
+                            row = list.GetChildAt(rowAt) ?? throw new ArgumentException("no row " + rowAt);
                         }
 
                         if (parts.Length > next)
@@ -115,7 +117,7 @@ namespace Device
                         }
                         else if (list is AdapterView adapterView)
                         {
-                            adapterView.PerformItemClick(row, int.Parse(parts[0]), int.Parse(parts[0]));
+                            adapterView.PerformItemClick(row, rowAt, rowAt);
                         }
                         else
                         {

@@ -40,14 +40,21 @@ namespace NorviZo.Tests.Jobs
             Coc.CreateBlank(phone, "Dock", 1);
             phone.Do("tap ok");
             phone.Do("tap recyclerView 1");
+            Coc.Menu(phone, 2);
+            phone.Do("tap recyclerView 6");
+            phone.Do("tap actionButton");
             phone.Do("tap samplePointsList 0");
 
             phone.Do("type dataView 1 input_editText Bore 7");
             phone.Do("type dataView 2 input_editText Near the gate");
-            phone.Do("tap dataView 6 switchBtn");
-            phone.Do("tap dataView 5");
+            phone.Do("tap dataView 3");
+            phone.Do("tap lvalertfragmentlist 1");
+            phone.Do("type dataView 5 MinInput 1.5");
+            phone.Do("type dataView 5 MaxInput 2.5");
+            phone.Do("tap dataView 6");
             phone.Do("tap doneButton");
-            phone.Do("tap dataView 9");
+            phone.Do("tap dataView 7 switchBtn");
+            phone.Do("tap dataView 10");
             phone.Do("tap dataView 1 switchBtn");
             phone.Do("tap done");
             phone.Do("tap dataView 4");
@@ -59,7 +66,10 @@ namespace NorviZo.Tests.Jobs
             Assert.Equal("Near the gate", point.GetProperty("description").GetString());
             Assert.True(point.GetProperty("onHold").GetBoolean());
             Assert.True(point.TryGetProperty("samplingStartDate", out _));
-            Assert.Equal(12, point.GetProperty("additional").GetProperty("subMatrixId").GetInt32());
+            Assert.Equal(2, point.GetProperty("additional").GetProperty("matrixId").GetInt32());
+            Assert.Equal(22, point.GetProperty("additional").GetProperty("subMatrixId").GetInt32());
+            Assert.Equal(1.5, point.GetProperty("minimumSoilDepth").GetDouble());
+            Assert.Equal(2.5, point.GetProperty("maximumSoilDepth").GetDouble());
             var analysis = point.GetProperty("selectedAnalysis").EnumerateArray().Single();
             Assert.Equal(302, analysis.GetProperty("analysisGroupid").GetInt32());
             Assert.Equal(404, analysis.GetProperty("analysisSubsets")[0].GetProperty("analysisId").GetInt32());
