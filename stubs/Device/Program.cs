@@ -169,7 +169,7 @@ namespace Device
                         break;
                 }
             }
-            catch (Exception e) when (e is ArgumentException || e is InvalidCastException || e is FormatException || e is NullReferenceException)
+            catch (Exception e) when (e is ArgumentException || e is InvalidCastException || e is FormatException || e is NullReferenceException || e is IndexOutOfRangeException)
             {
                 Console.WriteLine(e.Message);
             }
