@@ -269,18 +269,22 @@ namespace Android.App
             var wasTop = Host.TopActivity == activity;
             activity.MoveTo(Activity.Started);
             Host.ActivityStack.Remove(activity);
-            activity.SendResultTo();
-            if (wasTop)
+            // The system resumes the activity below in a later message, after work already posted.
+            MainLoop.Post(() =>
             {
-                Host.TopActivity?.MoveTo(Activity.Resumed);
-            }
+                activity.SendResultTo();
+                if (wasTop)
+                {
+                    Host.TopActivity?.MoveTo(Activity.Resumed);
+                }
 
-            activity.MoveTo(Activity.Created);
-            activity.MoveTo(Activity.Destroyed);
-            foreach (var window in Host.WindowList.Where(w => (w as Dialog)?.Owner == activity).ToList())
-            {
-                Host.WindowList.Remove(window);
-            }
+                activity.MoveTo(Activity.Created);
+                activity.MoveTo(Activity.Destroyed);
+                foreach (var window in Host.WindowList.Where(w => (w as Dialog)?.Owner == activity).ToList())
+                {
+                    Host.WindowList.Remove(window);
+                }
+            });
         }
     }
 

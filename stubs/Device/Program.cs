@@ -118,6 +118,10 @@ namespace Device
                     case "tap":
                         Tap(Find(Arg(1)));
                         break;
+                    case "type" when Find(Arg(1)) is RecyclerView || Find(Arg(1)) is AdapterView:
+                        var cell = Arg(2).Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+                        ((TextView)Find(cell[1], ((ViewGroup)Find(Arg(1))).GetChildAt(int.Parse(cell[0])))).Text = cell.Length > 2 ? cell[2] : "";
+                        break;
                     case "type":
                         var field = (TextView)Find(Arg(1));
                         field.Text = w.Length > 2 ? w[2] : "";
@@ -207,7 +211,7 @@ namespace Device
             Console.WriteLine();
         }
 
-        /// <summary>One line a view: id name, type, text or hint, checked, error, selected,
+        /// <summary>One line a view: id name, type, text or hint, checked, error, web page, selected,
         /// disabled, hidden; rows of lists numbered. Containers without an id are left out, their children shown.</summary>
         private static void Print(View v, string indent, int? row)
         {
@@ -229,6 +233,7 @@ namespace Device
             parts.Add(text == null ? null : text.Text != "" ? "\"" + text.Text + "\"" : string.IsNullOrEmpty(text.Hint) ? null : "hint \"" + text.Hint + "\"");
             parts.Add(v is CompoundButton c ? (c.Checked ? "checked" : "unchecked") : null);
             parts.Add(v is TextInputLayout l && l.ErrorEnabled && !string.IsNullOrEmpty(l.Error) ? "error \"" + l.Error + "\"" : null);
+            parts.Add(v is Android.Webkit.WebView web && web.Url != null ? "url " + web.Url : null);
             parts.Add(v.Selected ? "selected" : null);
             parts.Add(v.Enabled ? null : "disabled");
             parts.Add(v.Visibility == ViewStates.Visible ? null : v.Visibility.ToString().ToLowerInvariant());

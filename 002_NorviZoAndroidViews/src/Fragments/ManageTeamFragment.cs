@@ -101,9 +101,9 @@ namespace NorviZo.Android.Views.Fragments
 			// A null user or a locked user gets no dialog.
 			if (user != null && User.StatusEnum.Locked != user.Status)
 			{
-				// Registered users are offered Suspend. Every other non-locked status is offered
+				// Active users are offered Suspend. Every other non-locked status is offered
 				// Activate.
-				var updateAction = user.Status == User.StatusEnum.Registered ? "Suspend" : "Activate";
+				var updateAction = user.Status == User.StatusEnum.Active ? "Suspend" : "Activate";
 				var alert = SuspendUserAlert.NewInstance(updateAction + " " + user.FullName, async () =>
 				{
 					var successful = await _viewModel.UpdateUserStatus(user);

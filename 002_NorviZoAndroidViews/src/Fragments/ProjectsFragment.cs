@@ -115,6 +115,7 @@ namespace NorviZo.Android.Views.Fragments
             // Set once here, so a later change to CanCreateProjects shows only after the view is
             // recreated.
             addBtn.Visibility = _projectsViewModel.CanCreateProjects ? ViewStates.Visible : ViewStates.Gone;
+            addBtn.Click += (sender, e) => _projectsViewModel.DoAddProjectCommand.Execute(null);
 
             // Applies the starting state, because the change handlers fire only on later changes.
             UpdateVisibility();

@@ -86,5 +86,19 @@ namespace NorviZo.BusinessLogicLayer.Models
         {
             return string.IsNullOrEmpty(name) ? string.Empty : name.Substring(0, 1);
         }
+
+        /// <summary>
+        /// The same user by e-mail, so a project's copy of a user matches the account's.
+        /// </summary>
+        public override bool Equals(object obj)
+        {
+            var other = obj as User;
+            return other != null && string.Equals(Email, other.Email, System.StringComparison.OrdinalIgnoreCase);
+        }
+
+        public override int GetHashCode()
+        {
+            return Email == null ? 0 : Email.ToLowerInvariant().GetHashCode();
+        }
     }
 }

@@ -376,7 +376,7 @@ namespace NorviZo.BusinessLogicLayer.ViewModels
                 if (result)
                 {
                     user.Mobile = user.Mobile == "0000000000" ? string.Empty: user.Mobile;
-                    _userItemManager.Update(user);
+                    SaveUser(user);
                 }
                 else
                 {

@@ -29,6 +29,7 @@ namespace NorviZo.Android.Views.Adapters.ViewHolders
         {
             Title.Text = title;
             var inflater = LayoutInflater.FromContext(Title.Context);
+            UserParent.RemoveAllViews();
             foreach (var sampler in samplers)
             {
                 // Inflated with attachToRoot false, so the view comes back detached. It is added
