@@ -152,8 +152,9 @@ namespace NorviZo.BusinessLogicLayer.ViewModels
             // refreshes from the server in the background.
             ReloadUser();
             // Not awaited, so Initialize finishes before the fetch; a failure only sets
-            // ErrorMessage and the cached lists stay.
-            Task.Run(FetchUser);
+            // ErrorMessage and the cached lists stay. Started on the calling (main) thread, so the
+            // lists the screen is showing are reloaded there, not from a pool thread.
+            _ = FetchUser();
             return base.Initialize();
         }
 
