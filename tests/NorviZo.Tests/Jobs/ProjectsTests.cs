@@ -26,7 +26,9 @@ namespace NorviZo.Tests.Jobs
             EditSamplers(pm, 14, 15);
             using var sampler = new Phone(server);
             sampler.SignIn("sampler@norvizo.test", "sampler123");
-            Assert.Contains("\"There are no projects available.\"", sampler.Screen());
+            var empty = sampler.Screen();
+            Assert.Contains("\"There are no projects available.\"", empty);
+            Assert.Contains("addBtn ImageView gone", empty);
             sampler.Do("net off");
             Assert.Contains("\"No Connection. Please check your internet and try again.\"", sampler.Screen());
 
@@ -84,6 +86,12 @@ namespace NorviZo.Tests.Jobs
             }
 
             pm.Do("tap editInfo");
+            pm.Do("type dataView 2 input_editText");
+            pm.Do("tap dataView 15");
+            pm.Do("tap dataView 18 actionButton");
+            Assert.Contains("toast: • A project name is required.\n• Must assign samplers to the project.", pm.Screen());
+            pm.Do("type dataView 2 input_editText Harbour foreshore monitoring");
+            pm.Do("tap dataView 15");
             pm.Do("type dataView 6 input_editText PO-9000");
             pm.Do("tap dataView 18 actionButton");
             info = pm.Screen();
