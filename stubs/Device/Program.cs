@@ -230,7 +230,7 @@ namespace Device
             Console.WriteLine();
         }
 
-        /// <summary>One line a view: id name, type, text or hint, checked, error, selected,
+        /// <summary>One line a view: id name, type, text or hint, checked, error, web page, selected,
         /// disabled, hidden; rows of lists numbered. Containers without an id are left out, their children shown.</summary>
         private static void Print(View v, string indent, int? row)
         {
@@ -252,6 +252,7 @@ namespace Device
             parts.Add(text == null ? null : text.Text != "" ? "\"" + text.Text + "\"" : string.IsNullOrEmpty(text.Hint) ? null : "hint \"" + text.Hint + "\"");
             parts.Add(v is CompoundButton c ? (c.Checked ? "checked" : "unchecked") : null);
             parts.Add(v is TextInputLayout l && l.ErrorEnabled && !string.IsNullOrEmpty(l.Error) ? "error \"" + l.Error + "\"" : null);
+            parts.Add(v is Android.Webkit.WebView web && web.Url != null ? "url " + web.Url : null);
             parts.Add(v.Selected ? "selected" : null);
             parts.Add(v.Enabled ? null : "disabled");
             parts.Add(v.Visibility == ViewStates.Visible ? null : v.Visibility.ToString().ToLowerInvariant());

@@ -99,6 +99,19 @@ namespace NorviZo.Tests
             return Do("tap LoginButton");
         }
 
+        /// <summary>
+        /// Signs in and answers the location and notification screens that a fresh phone shows
+        /// next (location with LOCATION: request or skip), ending on the projects list.
+        /// </summary>
+        public string SignInToProjects(string email = "pm@norvizo.test", string password = "manager123", string region = "North",
+            bool stayLoggedIn = false, string location = "skip")
+        {
+            SignIn(email, password, region, stayLoggedIn);
+            Do("tap " + location);
+            Do("tap skip");
+            return Screen();
+        }
+
         private string ReadToPrompt()
         {
             var output = new StringBuilder();

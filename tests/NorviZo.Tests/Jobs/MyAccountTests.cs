@@ -12,7 +12,7 @@ namespace NorviZo.Tests.Jobs
             var data = Directory.CreateTempSubdirectory("norvizo-phone").FullName;
             using (var phone = new Phone(server, data))
             {
-                SignInTests.SignInToProjects(phone, stayLoggedIn: true);
+                phone.SignInToProjects(stayLoggedIn: true);
                 phone.Do("tap menuButton");
                 phone.Do("tap sideMenu 5");
                 var screen = phone.Screen();
@@ -43,7 +43,7 @@ namespace NorviZo.Tests.Jobs
             var data = Directory.CreateTempSubdirectory("norvizo-phone").FullName;
             using (var firstStart = new Phone(server, data))
             {
-                SignInTests.SignInToProjects(firstStart, stayLoggedIn: true, location: answer);
+                firstStart.SignInToProjects(stayLoggedIn: true, location: answer);
             }
 
             // The phone keeps the answer from one start of the app to the next.

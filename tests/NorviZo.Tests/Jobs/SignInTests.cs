@@ -6,16 +6,6 @@ namespace NorviZo.Tests.Jobs
 {
     public class SignInTests
     {
-        /// <summary>Signs in and answers both permission screens (location, then notification).</summary>
-        internal static string SignInToProjects(Phone phone, string email = "pm@norvizo.test", string password = "manager123",
-            bool stayLoggedIn = false, string location = "skip")
-        {
-            phone.SignIn(email, password, "North", stayLoggedIn);
-            phone.Do("tap " + location);
-            phone.Do("tap skip");
-            return phone.Screen();
-        }
-
         [Fact]
         public void ProjectManagerSignsInAndSeesTheProjects()
         {
@@ -117,7 +107,7 @@ namespace NorviZo.Tests.Jobs
             var data = Directory.CreateTempSubdirectory("norvizo-phone").FullName;
             using (var phone = new Phone(server, data))
             {
-                Assert.Contains("DashboardActivity", SignInToProjects(phone, stayLoggedIn: stayLoggedIn));
+                Assert.Contains("DashboardActivity", phone.SignInToProjects(stayLoggedIn: stayLoggedIn));
             }
 
             using var nextStart = new Phone(server, data);
@@ -131,12 +121,12 @@ namespace NorviZo.Tests.Jobs
             var data = Directory.CreateTempSubdirectory("norvizo-phone").FullName;
             using (var phone = new Phone(server, data))
             {
-                SignInToProjects(phone);
+                phone.SignInToProjects();
                 phone.Do("tap menuButton");
                 phone.Do("tap sideMenu 5");
                 phone.Do("tap actionButton");
                 phone.Do("tap logoutbtn");
-                Assert.DoesNotContain("Harbour", SignInToProjects(phone, "ridge@norvizo.test", "ridge123"));
+                Assert.DoesNotContain("Harbour", phone.SignInToProjects("ridge@norvizo.test", "ridge123"));
             }
 
             using var store = new SQLiteConnection(Path.Combine(data, "Documents", "Library", "Databases", "NorviZo.sqlite"));
