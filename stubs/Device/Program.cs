@@ -1,7 +1,7 @@
 // The phone (Android's own part, not an Android API): starts the app named by the manifest as
 // Android would (the Application, then the MainLauncher activity) and takes a user's commands from
 // standard input, one a line, each run on the main thread until the app is idle:
-//   screen | tap ID | tap LISTID ROW [ID] | type ID TEXT | back | scan CODE | gps LAT LNG |
+//   screen | tap ID | tap LISTID ROW [ID] | type ID TEXT | type LISTID ROW ID TEXT | back | scan CODE | gps LAT LNG |
 //   photo FILE | file FILE | net on|off | quit
 // The prompt "> " says that the app is idle and the next command is welcome.
 // The app's data folder: --data DIR, else NORVIZO_DATA, else ./norvizo-data.
@@ -119,8 +119,16 @@ namespace Device
                         Tap(Find(Arg(1)));
                         break;
                     case "type":
-                        var field = (TextView)Find(Arg(1));
-                        field.Text = w.Length > 2 ? w[2] : "";
+                        var field = Find(Arg(1));
+                        if (field is not TextView && w.Length > 2)
+                        {
+                            // type LISTID ROW ID TEXT: the field ID inside row ROW of a list.
+                            var rest = w[2].Split(' ', 3);
+                            var item = ((ViewGroup)field).GetChildAt(int.Parse(rest[0])) ?? throw new ArgumentException("no row " + rest[0]);
+                            field = Find(rest.Length > 1 ? rest[1] : "", item);
+                            w = new[] { w[0], w[1], rest.Length > 2 ? rest[2] : "" };
+                        }
+                        ((TextView)field).Text = w.Length > 2 ? w[2] : "";
                         break;
                     case "back":
                         Host.Back();

@@ -34,8 +34,7 @@ namespace NorviZo.Server
         public static readonly JsonNodeOptions CI = new JsonNodeOptions { PropertyNameCaseInsensitive = true };
         public static readonly JsonSerializerOptions JsonOut = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 
-        public readonly List<JsonObject> Accounts, Users, Regions, BottleTypes, Quotes, Projects;
-        public readonly List<JsonObject> Events = new List<JsonObject>();
+        public readonly List<JsonObject> Accounts, Users, Regions, BottleTypes, Quotes, Projects, Events;
         public readonly List<JsonObject> Outbox = new List<JsonObject>();
         public readonly List<Photo> Photos = new List<Photo>();
         public readonly HashSet<string> Files = new HashSet<string>();
@@ -56,6 +55,7 @@ namespace NorviZo.Server
             BottleTypes = list("bottleTypes");
             Quotes = list("quotes");
             Projects = list("projects");
+            Events = list("sampleEvents");
             CollectFiles(seed);
         }
 

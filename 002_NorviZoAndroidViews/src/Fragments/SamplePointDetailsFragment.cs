@@ -1,5 +1,6 @@
 using Android.OS;
 using Android.Views;
+using Android.Widget;
 using AndroidX.RecyclerView.Widget;
 using MvvmCross.Binding.BindingContext;
 using MvvmCross.Platforms.Android.Binding.BindingContext;
@@ -15,6 +16,7 @@ namespace NorviZo.Android.Views.Fragments
     public class SamplePointDetailsFragment : BaseFragment<SamplePointDetailsViewModel>
     {
         RecyclerView dataView;
+        Button collectBottles;
         SamplePointDetailsAdapter _adapter;
         SamplePointDetailsViewModel _viewModel;
 
@@ -27,6 +29,7 @@ namespace NorviZo.Android.Views.Fragments
             _viewModel = ViewModel as SamplePointDetailsViewModel;
 
             dataView = view.FindViewById<RecyclerView>(Resource.Id.dataView);
+            collectBottles = view.FindViewById<Button>(Resource.Id.collectBottles);
             dataView.SetLayoutManager(new LinearLayoutManager(Activity));
             _adapter = new SamplePointDetailsAdapter(dataView, _viewModel, Activity.SupportFragmentManager);
             dataView.SetAdapter(_adapter);
@@ -59,6 +62,8 @@ namespace NorviZo.Android.Views.Fragments
             set.Bind(this)
                 .For(v => v.BusyState)
                 .To(vm => vm.BusyState.Value);
+            set.Bind(collectBottles)
+                .To(vm => vm.DoCollectBottlesCommand);
 
             set.Apply();
         }

@@ -61,6 +61,7 @@ namespace NorviZo.BusinessLogicLayer.ViewModels
         public ICommand DoAnalysisGroupSelectedCommand => new MvxCommand<ActiveAnalysisGroupSelectedAnalysesItemWrapper>(AnalysisGroupSelected);
         public ICommand DoSampleTypeSelectedCommand => new MvxCommand<Matrix>(SampleTypeSelected);
         public ICommand DoSubMatrixSelectedCommand => new MvxCommand<SubMatrixInfo>(SubMatrixSelected);
+        public ICommand DoCollectBottlesCommand => new MvxAsyncCommand(CollectBottles);
 
         /// <summary>
         /// Setting it shows the formatted date and saves the point.
@@ -153,6 +154,19 @@ namespace NorviZo.BusinessLogicLayer.ViewModels
         public void Close()
         {
             _navigationService.Close(this);
+        }
+
+        /// <summary>
+        /// Opens bottle collection for the point; the point it saves replaces this one.
+        /// </summary>
+        private async Task CollectBottles()
+        {
+            var samplePoint = await _navigationService.Navigate<BottleCollectionViewModel, Tuple<SamplePoint, SampleEvent>, SamplePoint>(Tuple.Create(_samplePoint, _sampleEvent));
+            if (samplePoint != null)
+            {
+                _samplePoint = samplePoint;
+                _messenger.Publish(new SamplePointUpdatedMessage(this, _samplePoint));
+            }
         }
 
         /// <summary>
