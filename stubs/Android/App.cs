@@ -272,7 +272,9 @@ namespace Android.App
             activity.SendResultTo();
             if (wasTop)
             {
-                Host.TopActivity?.MoveTo(Activity.Resumed);
+                // As on Android, the activity below resumes in a later message, after the work
+                // already queued (such as the finished view model's result).
+                MainLoop.Post(() => Host.TopActivity?.MoveTo(Activity.Resumed));
             }
 
             activity.MoveTo(Activity.Created);
