@@ -1,8 +1,8 @@
 // The phone (Android's own part, not an Android API): starts the app named by the manifest as
 // Android would (the Application, then the MainLauncher activity) and takes a user's commands from
 // standard input, one a line, each run on the main thread until the app is idle:
-//   screen | tap ID | tap LISTID ROW [ID] | type ID TEXT | type LISTID ROW ID TEXT | back | scan CODE | gps LAT LNG |
-//   photo FILE | file FILE | net on|off | quit
+//   screen | tap ID | tap LISTID ROW [ID] | type ID TEXT | type LISTID ROW ID TEXT | back |
+//   scan CODE | gps LAT LNG | photo FILE | file FILE | net on|off | quit
 // The prompt "> " says that the app is idle and the next command is welcome.
 // The app's data folder: --data DIR, else NORVIZO_DATA, else ./norvizo-data.
 using System;

@@ -55,7 +55,7 @@ namespace NorviZo.Server
             BottleTypes = list("bottleTypes");
             Quotes = list("quotes");
             Projects = list("projects");
-            Events = list("sampleEvents");
+            Events = seed["sampleEvents"] != null ? list("sampleEvents") : new List<JsonObject>();
             CollectFiles(seed);
         }
 

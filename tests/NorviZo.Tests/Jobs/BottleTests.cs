@@ -5,6 +5,7 @@ using System.Net.Http.Headers;
 using System.Text;
 using System.Text.Json.Nodes;
 using System.Threading;
+using SQLite;
 using Xunit;
 
 namespace NorviZo.Tests.Jobs
@@ -21,11 +22,15 @@ namespace NorviZo.Tests.Jobs
         }
 
         /// <summary>Taps item N of the COC's options menu (0 Finish, 1 Request COC, 3 Bottle Checklist, 4 Identify Bottle).</summary>
-        public static string Menu(Phone phone, int item)
+        public static void Menu(Phone phone, int item)
         {
             phone.Do("tap popupMenu");
-            return phone.Do($"tap menuParent {item} optionsParent");
+            phone.Do($"tap menuParent {item} optionsParent");
         }
+
+        /// <summary>The phone's SQLite store.</summary>
+        public static SQLiteConnection Store(Phone phone) =>
+            new SQLiteConnection(Path.Combine(phone.DataFolder, "Documents", "Library", "Databases", "NorviZo.sqlite"));
 
         /// <summary>The screen once the named view is on top: some screens close after a short delay.</summary>
         public static string Await(Phone phone, string view)
@@ -114,6 +119,8 @@ namespace NorviZo.Tests.Jobs
             Assert.Equal(new[] { "PN000123" }, point["bottleCollections"].AsArray().Select(b => (string)b["barcode"]));
             Assert.Equal(1, (int)point["unknownCollections"]);
             Assert.Single(Coc.Get(server, "project/PRJ-0001/sampleevent/901/samplepoint/4001/image")["images"].AsArray());
+            using var store = Coc.Store(phone);
+            Assert.Contains("\"reason\":\"Oily sheen\"", store.ExecuteScalar<string>("select _samplePoints from SampleEvent where Id = 901"));
         }
 
         [Fact]

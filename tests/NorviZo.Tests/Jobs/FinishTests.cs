@@ -1,7 +1,5 @@
-using System.IO;
 using System.Text.RegularExpressions;
 using NorviZo.BusinessLogicLayer.Models;
-using SQLite;
 using Xunit;
 
 namespace NorviZo.Tests.Jobs
@@ -15,7 +13,7 @@ namespace NorviZo.Tests.Jobs
             using var phone = new Phone(server);
             Coc.Open(phone);
             // A group the phone still holds for the quote, which the server's quote no longer has.
-            using (var store = new SQLiteConnection(Path.Combine(phone.DataFolder, "Documents", "Library", "Databases", "NorviZo.sqlite")))
+            using (var store = Coc.Store(phone))
             {
                 store.Insert(new AnalysisGroup { _guId = "removed-group", Id = 399, Name = "Field filtering", _QuoteId = 2001, _analysisList = "[]", _bottles = "[]" });
             }
