@@ -1,9 +1,13 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Text;
 using System.Text.Json;
+using System.Text.Json.Nodes;
+using System.Threading;
+using SQLite;
 
 namespace NorviZo.Tests.Jobs
 {
@@ -21,6 +25,31 @@ namespace NorviZo.Tests.Jobs
             return phone;
         }
 
+        /// <summary>Signs in as the project manager and opens the seeded COC-901 (points Wharf-1 and
+        /// Wharf-2 of PRJ-0001).</summary>
+        public static void Open(Phone phone)
+        {
+            phone.SignInToProjects();
+            phone.Do("tap recyclerView 0 projectItem_viewbutton");
+            phone.Do("tap recyclerView 1");
+        }
+
+        /// <summary>The phone's SQLite store.</summary>
+        public static SQLiteConnection Store(Phone phone) =>
+            new SQLiteConnection(Path.Combine(phone.DataFolder, "Documents", "Library", "Databases", "NorviZo.sqlite"));
+
+        /// <summary>The screen once the named view is on top: some screens close after a short delay.</summary>
+        public static string Await(Phone phone, string view)
+        {
+            var screen = phone.Screen();
+            for (var tries = 0; !screen.StartsWith(view) && tries < 20; tries++)
+            {
+                Thread.Sleep(250);
+                screen = phone.Screen();
+            }
+            return screen;
+        }
+
         /// <summary>Creates a blank water COC with the points PREFIX-1..N from the COC list and
         /// returns the created popup, left open.</summary>
         public static string CreateBlank(Phone phone, string site, int points, string prefix = "BH")
@@ -35,8 +64,9 @@ namespace NorviZo.Tests.Jobs
             return phone.Screen();
         }
 
-        /// <summary>Taps option N of an open COC's menu (for an active COC: 2 Edit, 5 Split,
-        /// 6 Create Template, 7 Apply Matrix Types, 8 Remove; for a template: 4 Remove).</summary>
+        /// <summary>Taps option N of an open COC's menu (for an active COC: 0 Finish, 1 Request COC,
+        /// 2 Edit, 3 Bottle Checklist, 4 Identify Bottle, 5 Split, 6 Create Template, 7 Apply Matrix
+        /// Types, 8 Remove; for a template: 4 Remove).</summary>
         public static void Menu(Phone phone, int option)
         {
             phone.Do("tap popupMenu");
@@ -46,13 +76,26 @@ namespace NorviZo.Tests.Jobs
         /// <summary>The project's events (or templates) on the server, read as the project manager.</summary>
         public static JsonElement[] ServerEvents(Server server, bool templates = false)
         {
-            using var client = new HttpClient { BaseAddress = new Uri(server.Url) };
+            using var client = ProjectManagerClient(server);
+            var events = client.GetStringAsync("api/project/PRJ-0001/sampleevent" + (templates ? "/template" : "")).Result;
+            return JsonDocument.Parse(events).RootElement.EnumerateArray().ToArray();
+        }
+
+        /// <summary>GET of an api path on the server, as the project manager.</summary>
+        public static JsonNode Get(Server server, string path)
+        {
+            using var client = ProjectManagerClient(server);
+            return JsonNode.Parse(client.GetStringAsync("api/" + path).Result);
+        }
+
+        private static HttpClient ProjectManagerClient(Server server)
+        {
+            var client = new HttpClient { BaseAddress = new Uri(server.Url) };
             var body = "{\"username\":\"pm@norvizo.test\",\"password\":\"manager123\",\"uuid\":\"tests\",\"platform\":\"gcm\",\"currentRegion\":\"North\"}";
             var login = client.PostAsync("api/authenticate", new StringContent(body, Encoding.UTF8, "application/json")).Result.Content.ReadAsStringAsync().Result;
             var token = JsonDocument.Parse(login).RootElement.GetProperty("token").GetString();
             client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
-            var events = client.GetStringAsync("api/project/PRJ-0001/sampleevent" + (templates ? "/template" : "")).Result;
-            return JsonDocument.Parse(events).RootElement.EnumerateArray().ToArray();
+            return client;
         }
 
         public static JsonElement ServerEvent(Server server, string name, bool templates = false) =>
