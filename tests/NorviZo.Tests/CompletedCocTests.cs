@@ -16,7 +16,7 @@ namespace NorviZo.Tests
             var coc = pm.CreateCoc("Wharf B", "B-1");
             pm.Send(HttpMethod.Put, $"{ServerApi.Project}/{coc}", new { name = "Wharf B", matrixIds = new[] { 1 }, status = "completed" });
             using var phone = new Phone(server);
-            phone.SignIn("pm@norvizo.test", "manager123");
+            phone.SignInToProjects("pm@norvizo.test", "manager123");
             phone.Do("tap menuButton");
             phone.Do("tap sideMenu 2");
             phone.Do("tap base_datalist 0");

@@ -81,7 +81,7 @@ namespace NorviZo.Tests
         private static Phone Conflict(Server server, ServerApi pm, long coc, Action<ServerApi> meanwhile)
         {
             var phone = new Phone(server);
-            phone.SignIn("pm@norvizo.test", "manager123");
+            phone.SignInToProjects("pm@norvizo.test", "manager123");
             phone.Do("tap recyclerView 0 projectItem_viewbutton");
             phone.Do("tap recyclerView 1");
             phone.Do("net off");

@@ -13,7 +13,7 @@ namespace NorviZo.Tests.Jobs
             var coc = pm.CreateCoc("Wharf B", "B-1");
             Finish(pm, coc, "completed");
             using var phone = new Phone(server);
-            phone.SignIn("pm@norvizo.test", "manager123");
+            phone.SignInToProjects("pm@norvizo.test", "manager123");
 
             phone.Do("tap menuButton");
             phone.Do("tap sideMenu 2");
@@ -46,7 +46,7 @@ namespace NorviZo.Tests.Jobs
             var awaiting = pm.CreateCoc("Wharf D", "D-1");
             Finish(pm, awaiting, "completed");
             using var phone = new Phone(server);
-            phone.SignIn("sampler@norvizo.test", "sampler123");
+            phone.SignInToProjects("sampler@norvizo.test", "sampler123");
 
             phone.Do("tap menuButton");
             phone.Do("tap sideMenu 2");

@@ -19,7 +19,7 @@ namespace NorviZo.Tests.Jobs
             using var pm = new ServerApi(server, "pm@norvizo.test", "manager123");
             var coc = pm.CreateCoc("Wharf A", "P-1", "P-2");
             using var phone = new Phone(server);
-            phone.SignIn("pm@norvizo.test", "manager123");
+            phone.SignInToProjects("pm@norvizo.test", "manager123");
             phone.Do("tap recyclerView 0 projectItem_viewbutton");
             phone.Do("tap recyclerView 1");
             phone.Do("net off");
