@@ -98,6 +98,10 @@ namespace NorviZo.Tests.Jobs
             return client;
         }
 
+        /// <summary>The names of the project's events on the server; the seed holds "Harbour wharf" (COC-901).</summary>
+        public static string[] ServerEventNames(Server server) =>
+            ServerEvents(server).Select(e => e.GetProperty("name").GetString()).ToArray();
+
         public static JsonElement ServerEvent(Server server, string name, bool templates = false) =>
             ServerEvents(server, templates).Single(e => e.GetProperty("name").GetString() == name);
 

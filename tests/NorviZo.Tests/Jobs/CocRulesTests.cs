@@ -31,7 +31,7 @@ namespace NorviZo.Tests.Jobs
             var screen = phone.Screen();
             Assert.Contains("CreateSampleEventActivity", screen);
             Assert.Contains("toast: " + message, screen);
-            Assert.Empty(Coc.ServerEvents(server));
+            Assert.Equal(new[] { "Harbour wharf" }, Coc.ServerEventNames(server));
         }
 
         [Theory]
@@ -59,9 +59,10 @@ namespace NorviZo.Tests.Jobs
         private const string Head = "Name,SampleType,Matrix,SoilDepthMin,SoilDepthMax\n";
 
         [Theory]
-        [InlineData("sampler@norvizo.test", "sampler123", "net off", "net off", "All sample points must be synced before editing COC")]
-        [InlineData("pm@norvizo.test", "manager123", "net on", "net off", "Cannot edit a sample event when you are offline.")]
-        public void EditNeedsTheCocInStepWithTheServer(string email, string password, string whileCreating, string whileEditing, string message)
+        // A COC created offline has no date until it syncs, so it is listed after the seeded COC-901.
+        [InlineData("sampler@norvizo.test", "sampler123", "net off", "net off", 2, "All sample points must be synced before editing COC")]
+        [InlineData("pm@norvizo.test", "manager123", "net on", "net off", 1, "Cannot edit a sample event when you are offline.")]
+        public void EditNeedsTheCocInStepWithTheServer(string email, string password, string whileCreating, string whileEditing, int row, string message)
         {
             using var server = new Server();
             using var phone = Coc.OpenProject(server, email, password);
@@ -69,7 +70,7 @@ namespace NorviZo.Tests.Jobs
             Coc.CreateBlank(phone, "Quay", 1);
             phone.Do("tap ok");
             phone.Do(whileEditing);
-            phone.Do("tap recyclerView 1");
+            phone.Do($"tap recyclerView {row}");
 
             Coc.Menu(phone, 2);
 

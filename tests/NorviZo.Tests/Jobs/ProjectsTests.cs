@@ -38,7 +38,7 @@ namespace NorviZo.Tests.Jobs
             var screen = sampler.Screen();
             Assert.Contains("activity_projectName TextView \"Harbour foreshore monitoring\"", screen);
             Assert.Contains("\"Quote ID #Q-2001\"", screen);
-            Assert.Contains("content_cocCountText TextView \"0\"", screen);
+            Assert.Contains("content_cocCountText TextView \"1\"", screen);
             sampler.Do("type searchText Depot");
             Assert.Contains("\"Project not found. Try searching for a different project.\"", sampler.Screen());
         }

@@ -64,7 +64,7 @@ namespace NorviZo.Tests.Jobs
             phone.Do("file " + csv);
             phone.Do("tap actionButton");
             Assert.Contains("toast: CSV error on row 2. Matrix code `Water` isn't included in the sample type selection.", phone.Screen());
-            Assert.Empty(Coc.ServerEvents(server));
+            Assert.Equal(new[] { "Harbour wharf" }, Coc.ServerEventNames(server));
 
             File.WriteAllText(csv, "Name,SampleType,Matrix,SoilDepthMin,SoilDepthMax\nMW-1,W,GW,,\nSS-1,S,,0.1,0.5\n");
             phone.Do("tap recyclerView 14");
@@ -107,7 +107,7 @@ namespace NorviZo.Tests.Jobs
             phone.Do("tap actionButton");
             phone.Do("tap ok");
 
-            var events = Coc.ServerEvents(server);
+            var events = Coc.ServerEvents(server).Where(e => e.GetProperty("name").GetString() == "Outfall").ToArray();
             Assert.Equal(3, events.Length);
             Assert.All(events, e => Assert.Equal(new[] { "OF-1", "OF-2" }, Coc.PointNames(e)));
             Assert.Equal(3, phone.Screen().Split("\"Outfall\"").Length - 1);
@@ -123,7 +123,7 @@ namespace NorviZo.Tests.Jobs
             Assert.Contains("Your COC has been created.", Coc.CreateBlank(phone, "Creek", 2, "CK"));
             phone.Do("tap ok");
             Assert.Contains("\"Creek\"", phone.Screen());
-            Assert.Empty(Coc.ServerEvents(server));
+            Assert.Equal(new[] { "Harbour wharf" }, Coc.ServerEventNames(server));
 
             phone.Do("net on");
             Assert.Equal(new[] { "CK-1", "CK-2" }, Coc.PointNames(Coc.ServerEvent(server, "Creek")));
@@ -164,7 +164,7 @@ namespace NorviZo.Tests.Jobs
             Coc.Menu(phone, 8);
             phone.Do("tap remove");
             Assert.DoesNotContain("Slipway", phone.Screen());
-            Assert.Empty(Coc.ServerEvents(server));
+            Assert.Equal(new[] { "Harbour wharf" }, Coc.ServerEventNames(server));
 
             phone.Do("tap templatesTab");
             phone.Do("tap recyclerView 1");
