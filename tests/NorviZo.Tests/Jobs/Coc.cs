@@ -2,8 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
-using System.Net.Http.Headers;
-using System.Text;
 using System.Text.Json;
 using System.Text.Json.Nodes;
 using System.Threading;
@@ -74,33 +72,20 @@ namespace NorviZo.Tests.Jobs
         }
 
         /// <summary>The project's events (or templates) on the server, read as the project manager.</summary>
-        public static JsonElement[] ServerEvents(Server server, bool templates = false)
-        {
-            using var client = ProjectManagerClient(server);
-            var events = client.GetStringAsync("api/project/PRJ-0001/sampleevent" + (templates ? "/template" : "")).Result;
-            return JsonDocument.Parse(events).RootElement.EnumerateArray().ToArray();
-        }
-
-        /// <summary>GET of an api path on the server, as the project manager.</summary>
-        public static JsonNode Get(Server server, string path)
-        {
-            using var client = ProjectManagerClient(server);
-            return JsonNode.Parse(client.GetStringAsync("api/" + path).Result);
-        }
-
-        private static HttpClient ProjectManagerClient(Server server)
-        {
-            var client = new HttpClient { BaseAddress = new Uri(server.Url) };
-            var body = "{\"username\":\"pm@norvizo.test\",\"password\":\"manager123\",\"uuid\":\"tests\",\"platform\":\"gcm\",\"currentRegion\":\"North\"}";
-            var login = client.PostAsync("api/authenticate", new StringContent(body, Encoding.UTF8, "application/json")).Result.Content.ReadAsStringAsync().Result;
-            var token = JsonDocument.Parse(login).RootElement.GetProperty("token").GetString();
-            client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
-            return client;
-        }
+        public static JsonElement[] ServerEvents(Server server, bool templates = false) =>
+            JsonDocument.Parse(Get(server, "project/PRJ-0001/sampleevent" + (templates ? "/template" : "")).ToJsonString())
+                .RootElement.EnumerateArray().ToArray();
 
         /// <summary>The names of the project's events on the server; the seed holds "Harbour wharf" (COC-901).</summary>
         public static string[] ServerEventNames(Server server) =>
             ServerEvents(server).Select(e => e.GetProperty("name").GetString()).ToArray();
+
+        /// <summary>GET of an api path on the server, as the project manager.</summary>
+        public static JsonNode Get(Server server, string path)
+        {
+            using var api = new ServerApi(server, "pm@norvizo.test", "manager123");
+            return api.Send(HttpMethod.Get, "api/" + path);
+        }
 
         public static JsonElement ServerEvent(Server server, string name, bool templates = false) =>
             ServerEvents(server, templates).Single(e => e.GetProperty("name").GetString() == name);
