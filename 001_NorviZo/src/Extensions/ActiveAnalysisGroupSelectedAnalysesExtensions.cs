@@ -1,6 +1,10 @@
 using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using MvvmCross.Navigation;
 using NorviZo.BusinessLogicLayer.ViewModelItemWrappers;
 using NorviZo.BusinessLogicLayer.Models;
+using NorviZo.BusinessLogicLayer.ViewModels;
 
 namespace NorviZo.Extensions
 {
@@ -31,6 +35,21 @@ namespace NorviZo.Extensions
                 items.Add(activeListItem);
             }
             return items;
+        }
+
+        /// <summary>
+        /// Lets the user pick the group's analyses and takes the pick; false when the picker is
+        /// cancelled.
+        /// </summary>
+        public static async Task<bool> PickAnalyses(this ActiveAnalysisGroupSelectedAnalysesItemWrapper wrapper, IMvxNavigationService navigationService)
+        {
+            var items = await navigationService.Navigate<ActiveAnalysesViewModel, List<ActiveListItem>, List<ActiveListItem>>(wrapper.GetActiveListItems());
+            if (items == null)
+            {
+                return false;
+            }
+            wrapper.UpdateSelectedAnalysis(items.Where(item => item.IsSelected.Value).Select(item => item.Id.Value));
+            return true;
         }
     }
 }

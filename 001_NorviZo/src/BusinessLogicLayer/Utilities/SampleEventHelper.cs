@@ -135,6 +135,39 @@ namespace NorviZo.BusinessLogicLayer.Utilities
             return true;
         }
 
+        /// <summary>
+        /// A synced point becomes Update and a synced event Revise, so the next sync uploads them.
+        /// </summary>
+        public static void MarkForSync(SampleEvent sampleEvent, SamplePoint samplePoint)
+        {
+            if (samplePoint.IsSynced)
+            {
+                samplePoint.CommitStatus = CommitStatusEnum.Update;
+            }
+            if (sampleEvent.IsSynced)
+            {
+                sampleEvent.CommitStatus = CommitStatusEnum.Revise;
+            }
+        }
+
+        /// <summary>
+        /// After a failed upload: a conflict with the server copy that the checker says to show
+        /// opens the conflicts screen.
+        /// </summary>
+        public static async Task ShowConflict(Exception exception, SampleEvent sampleEvent, IMergeConflictChecker mergeConflictChecker, IMvxNavigationService navigationService)
+        {
+            if (exception is APIException apiException && apiException.StatusCode == System.Net.HttpStatusCode.Conflict
+                && await mergeConflictChecker.ShouldShowConflictForSampleEvent(sampleEvent.Id.Value, sampleEvent.ProjectId))
+            {
+                await navigationService.Navigate<ViewModels.ConflictsViewModel, ViewModels.ConflictsViewModel.Command, bool>(new ViewModels.ConflictsViewModel.Command
+                {
+                    ProjectId = sampleEvent.ProjectId,
+                    SampleEventId = sampleEvent.Id.Value,
+                    ErrorMessage = exception.Message
+                });
+            }
+        }
+
         #region Private
 
         /// <summary>

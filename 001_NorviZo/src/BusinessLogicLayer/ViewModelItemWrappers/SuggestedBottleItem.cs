@@ -8,29 +8,30 @@ namespace NorviZo.BusinessLogicLayer.ViewModelItemWrappers
     /// </summary>
     public class SuggestedBottleItem
     {
-        public BottleType BottleType { get; private set; }
-        public int RecommendedCount { get; private set; }
-        public int CollectedCount { get; private set; }
+        private readonly BottleType _bottleType;
+        private readonly int _recommendedCount;
+        private readonly int _collectedCount;
+
         public string ImagePath { get; private set; }
 
-        public string Name => BottleType.Name;
-        public string Volume => BottleType.Volume;
+        public string Name => _bottleType.Name;
+        public string Volume => _bottleType.Volume;
 
         /// <summary>
         /// Collected over recommended, e.g. "1/3".
         /// </summary>
-        public string CountQuantity => $"{CollectedCount}/{RecommendedCount}";
+        public string CountQuantity => $"{_collectedCount}/{_recommendedCount}";
 
         public SamplePointCollectedState CollectedState =>
-            CollectedCount <= 0 ? SamplePointCollectedState.NotCollected
-            : CollectedCount < RecommendedCount ? SamplePointCollectedState.PartiallyCollected
+            _collectedCount <= 0 ? SamplePointCollectedState.NotCollected
+            : _collectedCount < _recommendedCount ? SamplePointCollectedState.PartiallyCollected
             : SamplePointCollectedState.FullyCollected;
 
         public SuggestedBottleItem(BottleType bottleType, int recommendedCount, int collectedCount, string imagePath)
         {
-            BottleType = bottleType;
-            RecommendedCount = recommendedCount;
-            CollectedCount = collectedCount;
+            _bottleType = bottleType;
+            _recommendedCount = recommendedCount;
+            _collectedCount = collectedCount;
             ImagePath = imagePath;
         }
     }

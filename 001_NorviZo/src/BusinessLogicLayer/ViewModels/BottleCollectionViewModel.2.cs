@@ -1,12 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net;
 using System.Threading.Tasks;
 using NorviZo.BusinessLogicLayer.Models;
 using NorviZo.BusinessLogicLayer.Utilities;
-using NorviZo.ServiceAccessLayer;
-using static NorviZo.BusinessLogicLayer.Models.BusinessEntity;
 
 namespace NorviZo.BusinessLogicLayer.ViewModels
 {
@@ -43,23 +40,14 @@ namespace NorviZo.BusinessLogicLayer.ViewModels
                 }
                 else
                 {
-                    MarkSamplePointForSync();
+                    SampleEventHelper.MarkForSync(_sampleEvent, _samplePoint);
                 }
             }
             catch (Exception e)
             {
                 Logger.Error("Failed to save sample point", e);
-                MarkSamplePointForSync();
-                if (e is APIException apiException && apiException.StatusCode == HttpStatusCode.Conflict
-                    && await _mergeConflictChecker.ShouldShowConflictForSampleEvent(_sampleEvent.Id.Value, _sampleEvent.ProjectId))
-                {
-                    await _navigationService.Navigate<ConflictsViewModel, ConflictsViewModel.Command, bool>(new ConflictsViewModel.Command
-                    {
-                        ProjectId = _sampleEvent.ProjectId,
-                        SampleEventId = _sampleEvent.Id.Value,
-                        ErrorMessage = e.Message
-                    });
-                }
+                SampleEventHelper.MarkForSync(_sampleEvent, _samplePoint);
+                await SampleEventHelper.ShowConflict(e, _sampleEvent, _mergeConflictChecker, _navigationService);
             }
             finally
             {
@@ -69,21 +57,6 @@ namespace NorviZo.BusinessLogicLayer.ViewModels
             SampleEventHelper.CacheSampleEventAndSamplePoints(_sampleEvent, syncedSamplePoints, _sampleEventManager, Logger);
             var index = _sampleEvent.SamplePoints.IndexOf(_samplePoint);
             return index >= 0 ? _sampleEvent.SamplePoints[index] : _samplePoint;
-        }
-
-        /// <summary>
-        /// A synced point becomes Update and a synced event Revise, so the next sync uploads them.
-        /// </summary>
-        private void MarkSamplePointForSync()
-        {
-            if (_samplePoint.IsSynced)
-            {
-                _samplePoint.CommitStatus = CommitStatusEnum.Update;
-            }
-            if (_sampleEvent.IsSynced)
-            {
-                _sampleEvent.CommitStatus = CommitStatusEnum.Revise;
-            }
         }
     }
 }

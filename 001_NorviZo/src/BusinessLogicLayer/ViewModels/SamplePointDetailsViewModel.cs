@@ -18,7 +18,6 @@ using NorviZo.Extensions;
 using NorviZo.Interfaces;
 using NorviZo.Messengers;
 using NorviZo.Validations;
-using static NorviZo.BusinessLogicLayer.Models.BusinessEntity;
 
 namespace NorviZo.BusinessLogicLayer.ViewModels
 {
@@ -271,13 +270,10 @@ namespace NorviZo.BusinessLogicLayer.ViewModels
         /// </summary>
         private async void AnalysisGroupSelected(ActiveAnalysisGroupSelectedAnalysesItemWrapper wrapper)
         {
-            var items = await _navigationService.Navigate<ActiveAnalysesViewModel, List<ActiveListItem>, List<ActiveListItem>>(wrapper.GetActiveListItems());
-            if (items == null)
+            if (await wrapper.PickAnalyses(_navigationService))
             {
-                return;
+                SaveChanges();
             }
-            wrapper.UpdateSelectedAnalysis(items.Where(item => item.IsSelected.Value).Select(item => item.Id.Value));
-            SaveChanges();
         }
 
         /// <summary>
@@ -303,12 +299,12 @@ namespace NorviZo.BusinessLogicLayer.ViewModels
                 }
                 else
                 {
-                    MarkForSync();
+                    SampleEventHelper.MarkForSync(_sampleEvent, _samplePoint);
                 }
             }
             catch (Exception e)
             {
-                MarkForSync();
+                SampleEventHelper.MarkForSync(_sampleEvent, _samplePoint);
                 ErrorMessage.Value = e.Message;
             }
 
@@ -344,21 +340,6 @@ namespace NorviZo.BusinessLogicLayer.ViewModels
                 _samplePoint.SelectedAnalysis.Add(new SelectedSamplePointAnalysisGroup(wrapper.GroupId, subsets));
             }
             _samplePoint.LastModifiedDateTime = DateTime.UtcNow;
-        }
-
-        /// <summary>
-        /// A synced point becomes Update and a synced event Revise, so the next sync uploads them.
-        /// </summary>
-        private void MarkForSync()
-        {
-            if (_samplePoint.IsSynced)
-            {
-                _samplePoint.CommitStatus = CommitStatusEnum.Update;
-            }
-            if (_sampleEvent.IsSynced)
-            {
-                _sampleEvent.CommitStatus = CommitStatusEnum.Revise;
-            }
         }
     }
 }

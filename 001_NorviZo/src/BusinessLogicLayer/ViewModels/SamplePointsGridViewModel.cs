@@ -205,13 +205,11 @@ namespace NorviZo.BusinessLogicLayer.ViewModels
 		public async Task<ActiveAnalysisGroupSelectedAnalysesItemWrapper> CustomiseItemAt(int samplePointIndex, int analysisGroupIndex)
 		{
 			var wrapper = GetItemAt(samplePointIndex, analysisGroupIndex);
-			var items = await _navigationService.Navigate<ActiveAnalysesViewModel, List<ActiveListItem>, List<ActiveListItem>>(wrapper.GetActiveListItems());
-			if (items == null)
+			if (!await wrapper.PickAnalyses(_navigationService))
 			{
 				return wrapper;
 			}
 
-			wrapper.UpdateSelectedAnalysis(items.Where(item => item.IsSelected.Value).Select(item => item.Id.Value));
 			var samplePoint = SamplePoints[samplePointIndex];
 			var selectedSamplePointAnalysisGroup = samplePoint.SelectedAnalysis.Find(obj => obj.AnalysisGroupid == wrapper.GroupId);
 			if (selectedSamplePointAnalysisGroup != null)
@@ -243,16 +241,7 @@ namespace NorviZo.BusinessLogicLayer.ViewModels
 			catch (Exception exception)
 			{
 				Logger.Error("Failed to save the grid's sample points", exception);
-				if (exception is APIException apiException && apiException.StatusCode == System.Net.HttpStatusCode.Conflict
-					&& await _mergeConflictChecker.ShouldShowConflictForSampleEvent(_sampleEvent.Id.Value, _sampleEvent.ProjectId))
-				{
-					await _navigationService.Navigate<ConflictsViewModel, ConflictsViewModel.Command, bool>(new ConflictsViewModel.Command
-					{
-						ProjectId = _sampleEvent.ProjectId,
-						SampleEventId = _sampleEvent.Id.Value,
-						ErrorMessage = exception.Message
-					});
-				}
+				await SampleEventHelper.ShowConflict(exception, _sampleEvent, _mergeConflictChecker, _navigationService);
 			}
 			finally
 			{
