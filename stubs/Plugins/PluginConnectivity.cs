@@ -9,13 +9,11 @@ namespace Plugin.Connectivity.Abstractions
     {
     }
 
-    public delegate void ConnectivityChangedEventHandler(object sender, ConnectivityChangedEventArgs e);
-
     public interface IConnectivity
     {
         bool IsConnected { get; }
 
-        event ConnectivityChangedEventHandler ConnectivityChanged;
+        event System.EventHandler<ConnectivityChangedEventArgs> ConnectivityChanged;
     }
 }
 
@@ -36,7 +34,7 @@ namespace Plugin.Connectivity
         {
             public bool IsConnected => DeviceState.Online;
 
-            public event ConnectivityChangedEventHandler ConnectivityChanged;
+            public event System.EventHandler<ConnectivityChangedEventArgs> ConnectivityChanged;
 
             public void Raise()
             {

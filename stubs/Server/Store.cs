@@ -35,7 +35,6 @@ namespace NorviZo.Server
         public static readonly JsonSerializerOptions JsonOut = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 
         public readonly List<JsonObject> Accounts, Users, Regions, BottleTypes, Quotes, Projects, Events;
-        public readonly List<JsonObject> Outbox = new List<JsonObject>();
         public readonly List<Photo> Photos = new List<Photo>();
         public readonly HashSet<string> Files = new HashSet<string>();
         public readonly Dictionary<string, (string Email, string Uuid, DateTime Expires)> RefreshTokens = new Dictionary<string, (string, string, DateTime)>();
@@ -146,7 +145,6 @@ namespace NorviZo.Server
         public void Send(string type, string to, JsonObject content)
         {
             var mail = new JsonObject(CI) { ["type"] = type, ["to"] = to, ["sent"] = Now(), ["content"] = content };
-            Outbox.Add(mail);
             Console.WriteLine("outbox: " + mail.ToJsonString(JsonOut));
         }
 

@@ -5,8 +5,6 @@ namespace MvvmCross.Commands
 {
     public interface IMvxCommand : ICommand
     {
-        void RaiseCanExecuteChanged();
-
         /// <summary>
         /// Executes with no parameter when CanExecute allows it.
         /// </summary>

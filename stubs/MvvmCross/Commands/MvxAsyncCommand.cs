@@ -19,9 +19,7 @@ namespace MvvmCross.Commands
             _allowConcurrentExecutions = allowConcurrentExecutions;
         }
 
-        public bool IsRunning => _running > 0;
-
-        public bool CanExecute(object parameter) => (_allowConcurrentExecutions || !IsRunning) && CanExecuteImpl(parameter);
+        public bool CanExecute(object parameter) => (_allowConcurrentExecutions || _running == 0) && CanExecuteImpl(parameter);
 
         public bool CanExecute() => CanExecute(null);
 
@@ -30,13 +28,6 @@ namespace MvvmCross.Commands
         /// synchronization context.
         /// </summary>
         public async void Execute(object parameter)
-        {
-            await ExecuteAsync(parameter);
-        }
-
-        public void Execute() => Execute(null);
-
-        public async Task ExecuteAsync(object parameter = null)
         {
             if (!CanExecute(parameter))
             {
@@ -55,6 +46,8 @@ namespace MvvmCross.Commands
                 RaiseCanExecuteChanged();
             }
         }
+
+        public void Execute() => Execute(null);
 
         protected abstract bool CanExecuteImpl(object parameter);
 

@@ -8,7 +8,7 @@ namespace MvvmCross.Commands
     {
         public event EventHandler CanExecuteChanged;
 
-        public void RaiseCanExecuteChanged()
+        protected void RaiseCanExecuteChanged()
         {
             MvxMainThread.Run(() => CanExecuteChanged?.Invoke(this, EventArgs.Empty));
         }

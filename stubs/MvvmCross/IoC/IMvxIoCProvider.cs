@@ -9,10 +9,7 @@ namespace MvvmCross.IoC
     /// </summary>
     public interface IMvxIoCProvider
     {
-        bool CanResolve<T>() where T : class;
-        bool CanResolve(Type type);
         T Resolve<T>() where T : class;
-        object Resolve(Type type);
         bool TryResolve<T>(out T resolved) where T : class;
 
         /// <summary>
@@ -26,7 +23,6 @@ namespace MvvmCross.IoC
         /// The given instance is returned by every Resolve.
         /// </summary>
         void RegisterSingleton<TInterface>(TInterface theObject) where TInterface : class;
-        void RegisterSingleton(Type tInterface, object theObject);
 
         /// <summary>
         /// The factory runs on the first Resolve; its result is returned from then on.
@@ -39,7 +35,6 @@ namespace MvvmCross.IoC
         void LazyConstructAndRegisterSingleton<TInterface, TType>()
             where TInterface : class
             where TType : class, TInterface;
-        void LazyConstructAndRegisterSingleton(Type tInterface, Type tType);
 
         /// <summary>
         /// Every Resolve constructs a new TTo.
@@ -47,11 +42,5 @@ namespace MvvmCross.IoC
         void RegisterType<TFrom, TTo>()
             where TFrom : class
             where TTo : class, TFrom;
-        void RegisterType(Type tFrom, Type tTo);
-
-        /// <summary>
-        /// Every Resolve runs the factory.
-        /// </summary>
-        void RegisterType<TInterface>(Func<TInterface> constructor) where TInterface : class;
     }
 }

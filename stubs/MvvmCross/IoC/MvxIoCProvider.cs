@@ -25,25 +25,13 @@ namespace MvvmCross.IoC
             return provider;
         }
 
-        public bool CanResolve<T>() where T : class => CanResolve(typeof(T));
-
-        public bool CanResolve(Type type)
+        public T Resolve<T>() where T : class
         {
-            lock (_lock)
+            if (!TryGetResolver(typeof(T), out var resolver))
             {
-                return _resolvers.ContainsKey(type);
+                throw new InvalidOperationException($"MvxIoCProvider: nothing is registered for {typeof(T).FullName}");
             }
-        }
-
-        public T Resolve<T>() where T : class => (T)Resolve(typeof(T));
-
-        public object Resolve(Type type)
-        {
-            if (!TryGetResolver(type, out var resolver))
-            {
-                throw new InvalidOperationException($"MvxIoCProvider: nothing is registered for {type.FullName}");
-            }
-            return resolver();
+            return (T)resolver();
         }
 
         public bool TryResolve<T>(out T resolved) where T : class
@@ -74,9 +62,7 @@ namespace MvvmCross.IoC
         }
 
         public void RegisterSingleton<TInterface>(TInterface theObject) where TInterface : class
-            => RegisterSingleton(typeof(TInterface), theObject);
-
-        public void RegisterSingleton(Type tInterface, object theObject) => SetResolver(tInterface, () => theObject);
+            => SetResolver(typeof(TInterface), () => theObject);
 
         public void RegisterSingleton<TInterface>(Func<TInterface> theConstructor) where TInterface : class
         {
@@ -87,23 +73,15 @@ namespace MvvmCross.IoC
         public void LazyConstructAndRegisterSingleton<TInterface, TType>()
             where TInterface : class
             where TType : class, TInterface
-            => LazyConstructAndRegisterSingleton(typeof(TInterface), typeof(TType));
-
-        public void LazyConstructAndRegisterSingleton(Type tInterface, Type tType)
         {
-            var instance = new Lazy<object>(() => IoCConstruct(tType));
-            SetResolver(tInterface, () => instance.Value);
+            var instance = new Lazy<object>(() => IoCConstruct(typeof(TType)));
+            SetResolver(typeof(TInterface), () => instance.Value);
         }
 
         public void RegisterType<TFrom, TTo>()
             where TFrom : class
             where TTo : class, TFrom
-            => RegisterType(typeof(TFrom), typeof(TTo));
-
-        public void RegisterType(Type tFrom, Type tTo) => SetResolver(tFrom, () => IoCConstruct(tTo));
-
-        public void RegisterType<TInterface>(Func<TInterface> constructor) where TInterface : class
-            => SetResolver(typeof(TInterface), () => constructor());
+            => SetResolver(typeof(TFrom), () => IoCConstruct(typeof(TTo)));
 
         private object ResolveParameter(Type constructedType, ParameterInfo parameter)
         {

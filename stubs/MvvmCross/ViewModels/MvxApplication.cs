@@ -20,14 +20,6 @@ namespace MvvmCross.ViewModels
         }
 
         /// <summary>
-        /// The app starts by navigating to TViewModel.
-        /// </summary>
-        protected void RegisterAppStart<TViewModel>() where TViewModel : IMvxViewModel
-        {
-            Mvx.IoCProvider.LazyConstructAndRegisterSingleton<IMvxAppStart, MvxAppStart<TViewModel>>();
-        }
-
-        /// <summary>
         /// The app starts through the given app start, constructed with its services injected.
         /// </summary>
         protected void RegisterCustomAppStart<TMvxAppStart>() where TMvxAppStart : class, IMvxAppStart
@@ -43,7 +35,6 @@ namespace MvvmCross.ViewModels
     {
         bool IsStarted { get; }
         void Start(object hint = null);
-        Task StartAsync(object hint = null);
     }
 
     /// <summary>
@@ -56,11 +47,8 @@ namespace MvvmCross.ViewModels
 
         protected MvxAppStart(IMvxApplication application, IMvxNavigationService navigationService)
         {
-            Application = application;
             NavigationService = navigationService;
         }
-
-        protected IMvxApplication Application { get; }
 
         protected IMvxNavigationService NavigationService { get; }
 
@@ -72,31 +60,12 @@ namespace MvvmCross.ViewModels
         /// </summary>
         public async void Start(object hint = null)
         {
-            await StartAsync(hint);
-        }
-
-        public virtual Task StartAsync(object hint = null)
-        {
-            if (Interlocked.Exchange(ref _started, 1) == 1)
+            if (Interlocked.Exchange(ref _started, 1) == 0)
             {
-                return Task.CompletedTask;
+                await NavigateToFirstViewModel(hint);
             }
-            return NavigateToFirstViewModel(hint);
         }
 
         protected abstract Task NavigateToFirstViewModel(object hint = null);
-    }
-
-    public class MvxAppStart<TViewModel> : MvxAppStart where TViewModel : IMvxViewModel
-    {
-        public MvxAppStart(IMvxApplication application, IMvxNavigationService navigationService)
-            : base(application, navigationService)
-        {
-        }
-
-        protected override Task NavigateToFirstViewModel(object hint = null)
-        {
-            return NavigationService.Navigate<TViewModel>();
-        }
     }
 }

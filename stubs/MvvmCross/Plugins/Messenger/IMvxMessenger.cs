@@ -6,12 +6,6 @@ namespace MvvmCross.Plugin.Messenger
     public interface IMvxMessenger
     {
         /// <summary>
-        /// Delivers on the publisher's thread.
-        /// </summary>
-        MvxSubscriptionToken Subscribe<TMessage>(Action<TMessage> deliveryAction, MvxReference reference = MvxReference.Weak, string tag = null)
-            where TMessage : MvxMessage;
-
-        /// <summary>
         /// Delivers on the main thread (through the registered dispatcher).
         /// </summary>
         MvxSubscriptionToken SubscribeOnMainThread<TMessage>(Action<TMessage> deliveryAction, MvxReference reference = MvxReference.Weak, string tag = null)

@@ -15,12 +15,6 @@ namespace MvvmCross.Plugin.Messenger
         private readonly Dictionary<Type, List<Subscription>> _subscriptions = new Dictionary<Type, List<Subscription>>();
         private readonly object _lock = new object();
 
-        public MvxSubscriptionToken Subscribe<TMessage>(Action<TMessage> deliveryAction, MvxReference reference = MvxReference.Weak, string tag = null)
-            where TMessage : MvxMessage
-        {
-            return Add(typeof(TMessage), message => deliveryAction((TMessage)message), reference);
-        }
-
         public MvxSubscriptionToken SubscribeOnMainThread<TMessage>(Action<TMessage> deliveryAction, MvxReference reference = MvxReference.Weak, string tag = null)
             where TMessage : MvxMessage
         {
