@@ -9,7 +9,6 @@
 // - Permissions by Android name ("android.permission.CAMERA"): as on a fresh install none is granted
 //   until requested; a request grants it unless the device set it refused (SetPermission). The answers
 //   are kept in permissions.json in the data folder, as the phone keeps them from one start to the next.
-// - Model, VersionString, Tablet: what Xamarin.Essentials' DeviceInfo reports.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -72,12 +71,6 @@ namespace Plugins.Device
             }
             set { _dataFolder = value; }
         }
-
-        public static string Model { get; set; } = "NorviZo stand-in phone";
-
-        public static string VersionString { get; set; } = "13";
-
-        public static bool Tablet { get; set; }
 
         private static string PermissionsFile => Path.Combine(DataFolder, "permissions.json");
 

@@ -1,4 +1,5 @@
-// Stands in for Xamarin.Essentials (Connectivity, DeviceInfo, Geolocation): answers from DeviceState.
+// Stands in for Xamarin.Essentials (Connectivity, DeviceInfo, Geolocation): answers from DeviceState;
+// DeviceInfo describes one fixed phone.
 using System;
 using System.Threading.Tasks;
 using Plugins.Device;
@@ -31,11 +32,11 @@ namespace Xamarin.Essentials
     {
         public static DevicePlatform Platform => DevicePlatform.Android;
 
-        public static string VersionString => DeviceState.VersionString;
+        public static string VersionString => "13";
 
-        public static DeviceIdiom Idiom => DeviceState.Tablet ? DeviceIdiom.Tablet : DeviceIdiom.Phone;
+        public static DeviceIdiom Idiom => DeviceIdiom.Phone;
 
-        public static string Model => DeviceState.Model;
+        public static string Model => "NorviZo stand-in phone";
     }
 
     public enum GeolocationAccuracy

@@ -9,8 +9,6 @@ namespace MvvmCross.Commands
         /// Executes with no parameter when CanExecute allows it.
         /// </summary>
         void Execute();
-
-        bool CanExecute();
     }
 
     public interface IMvxCommand<T> : IMvxCommand

@@ -21,8 +21,6 @@ namespace MvvmCross.Commands
 
         public bool CanExecute(object parameter) => (_allowConcurrentExecutions || _running == 0) && CanExecuteImpl(parameter);
 
-        public bool CanExecute() => CanExecute(null);
-
         /// <summary>
         /// Like an async event handler: an exception of the run is rethrown on the caller's
         /// synchronization context.

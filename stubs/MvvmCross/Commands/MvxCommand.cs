@@ -19,8 +19,6 @@ namespace MvvmCross.Commands
 
         public bool CanExecute(object parameter) => _canExecute == null || _canExecute();
 
-        public bool CanExecute() => CanExecute(null);
-
         public void Execute(object parameter)
         {
             if (CanExecute(parameter))
@@ -46,8 +44,6 @@ namespace MvvmCross.Commands
         public bool CanExecute(object parameter) => CanExecute(ToParameter<T>(parameter));
 
         public bool CanExecute(T parameter) => _canExecute == null || _canExecute(parameter);
-
-        public bool CanExecute() => CanExecute(null);
 
         public void Execute(object parameter) => Execute(ToParameter<T>(parameter));
 

@@ -16,9 +16,9 @@ namespace MvvmCross.ViewModels
             PresentationValues = presentationBundle?.Data ?? new Dictionary<string, string>();
         }
 
-        public Type ViewModelType { get; set; }
+        public Type ViewModelType { get; }
 
-        public IDictionary<string, string> PresentationValues { get; set; }
+        public IDictionary<string, string> PresentationValues { get; }
     }
 
     /// <summary>
@@ -33,7 +33,7 @@ namespace MvvmCross.ViewModels
             ViewModelInstance = viewModelInstance;
         }
 
-        public IMvxViewModel ViewModelInstance { get; set; }
+        public IMvxViewModel ViewModelInstance { get; }
     }
 
     /// <summary>
