@@ -5,14 +5,10 @@ namespace MvvmCross.Commands
 {
     public interface IMvxCommand : ICommand
     {
-        void RaiseCanExecuteChanged();
-
         /// <summary>
         /// Executes with no parameter when CanExecute allows it.
         /// </summary>
         void Execute();
-
-        bool CanExecute();
     }
 
     public interface IMvxCommand<T> : IMvxCommand
