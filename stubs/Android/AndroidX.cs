@@ -37,9 +37,9 @@ namespace AndroidX.AppCompat.App
 
     public abstract class ActionBar : Java.Lang.Object
     {
-        public bool DisplayShowTitleEnabled { get; private set; } = true;
-
-        public void SetDisplayShowTitleEnabled(bool showTitle) => DisplayShowTitleEnabled = showTitle;
+        public void SetDisplayShowTitleEnabled(bool showTitle)
+        {
+        }
     }
 
     public class AlertDialog : Dialog

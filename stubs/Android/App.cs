@@ -503,8 +503,6 @@ namespace Android.Content
 
         public string Type { get; private set; }
 
-        public ICollection<string> Categories => _categories;
-
         public ActivityFlags Flags { get; private set; }
 
         /// <summary>The activity class this intent starts inside the app; null for other apps.</summary>

@@ -25,9 +25,8 @@
 //   Reset       Host.Reset() forgets the running app, so another can start in the same process.
 //   Views       Host.IdName(id) gives the resource name of an id; ViewGroup.ChildCount/GetChildAt
 //               walk a tree. View.PerformClick(), TextView.Text, CompoundButton.Checked,
-//               TextView.OnEditorAction(action), AdapterView.PerformItemClick(view, position, id),
-//               AdapterView.PerformItemLongClick(view, position, id),
-//               DatePicker.UpdateDate(y, m, d) and TimePicker.Hour/Minute act as a user would.
+//               TextView.OnEditorAction(action), AdapterView.PerformItemClick(view, position, id) and
+//               AdapterView.PerformItemLongClick(view, position, id) act as a user would.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -103,9 +103,6 @@ namespace Android.Views
 
         public TextAlignment TextAlignment { get; set; }
 
-        /// <summary>The drawable or color resource last set as background (0: none).</summary>
-        public int BackgroundResource { get; private set; }
-
         public int Width => MeasuredWidth;
 
         public int Height => MeasuredHeight;
@@ -134,9 +131,13 @@ namespace Android.Views
 
         public void SetOnTouchListener(IOnTouchListener listener) => _touchListener = listener;
 
-        public void SetBackgroundResource(int resid) => BackgroundResource = resid;
+        public void SetBackgroundResource(int resid)
+        {
+        }
 
-        public void SetBackgroundColor(Color color) => BackgroundResource = 0;
+        public void SetBackgroundColor(Color color)
+        {
+        }
 
         public void SetPadding(int left, int top, int right, int bottom)
         {
@@ -320,20 +321,8 @@ namespace Android.Views
             {
             }
 
-            public int LeftMargin { get; set; }
-
-            public int TopMargin { get; set; }
-
-            public int RightMargin { get; set; }
-
-            public int BottomMargin { get; set; }
-
             public void SetMargins(int left, int top, int right, int bottom)
             {
-                LeftMargin = left;
-                TopMargin = top;
-                RightMargin = right;
-                BottomMargin = bottom;
             }
         }
     }

@@ -267,10 +267,7 @@ namespace Android.Widget
 
             public LayoutParams(int width, int height, float weight) : base(width, height)
             {
-                Weight = weight;
             }
-
-            public float Weight { get; set; }
         }
     }
 
@@ -493,8 +490,6 @@ namespace Android.Widget
 
         public int DayOfMonth => _date.Day;
 
-        /// <summary>The user picks a date (month zero-based).</summary>
-        public void UpdateDate(int year, int month, int dayOfMonth) => _date = new DateTime(year, month + 1, dayOfMonth);
     }
 
     public class TimePicker : FrameLayout
