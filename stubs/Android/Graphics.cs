@@ -145,10 +145,7 @@ namespace Android.Graphics.Drawables
     {
         public void SetColorFilter(Color color, PorterDuff.Mode mode)
         {
-            ColorFilter = color;
         }
-
-        internal Color? ColorFilter { get; private set; }
     }
 
     public class ColorDrawable : Drawable

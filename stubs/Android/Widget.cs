@@ -207,14 +207,17 @@ namespace Android.Widget
         {
         }
 
-        /// <summary>The image last set: a resource id, a Bitmap or a Drawable.</summary>
-        public object Image { get; private set; }
+        public void SetImageResource(int resId)
+        {
+        }
 
-        public void SetImageResource(int resId) => Image = resId;
+        public void SetImageBitmap(Bitmap bm)
+        {
+        }
 
-        public void SetImageBitmap(Bitmap bm) => Image = bm;
-
-        public void SetImageDrawable(Drawable drawable) => Image = drawable;
+        public void SetImageDrawable(Drawable drawable)
+        {
+        }
     }
 
     public class ImageButton : ImageView
