@@ -207,14 +207,17 @@ namespace Android.Widget
         {
         }
 
-        /// <summary>The image last set: a resource id, a Bitmap or a Drawable.</summary>
-        public object Image { get; private set; }
+        public void SetImageResource(int resId)
+        {
+        }
 
-        public void SetImageResource(int resId) => Image = resId;
+        public void SetImageBitmap(Bitmap bm)
+        {
+        }
 
-        public void SetImageBitmap(Bitmap bm) => Image = bm;
-
-        public void SetImageDrawable(Drawable drawable) => Image = drawable;
+        public void SetImageDrawable(Drawable drawable)
+        {
+        }
     }
 
     public class ImageButton : ImageView
@@ -267,10 +270,7 @@ namespace Android.Widget
 
             public LayoutParams(int width, int height, float weight) : base(width, height)
             {
-                Weight = weight;
             }
-
-            public float Weight { get; set; }
         }
     }
 
@@ -493,8 +493,6 @@ namespace Android.Widget
 
         public int DayOfMonth => _date.Day;
 
-        /// <summary>The user picks a date (month zero-based).</summary>
-        public void UpdateDate(int year, int month, int dayOfMonth) => _date = new DateTime(year, month + 1, dayOfMonth);
     }
 
     public class TimePicker : FrameLayout
