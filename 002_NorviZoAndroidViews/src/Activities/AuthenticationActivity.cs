@@ -156,6 +156,8 @@ namespace NorviZo.Android.Views.Activities
             else if(
                 typeof(ResetPasswordSuccessfulViewModel) == viewModel.GetType()
             ){
+                // It is not on the back stack, so it is removed before the pop brings the login back.
+                SupportFragmentManager.BeginTransaction().Remove(SupportFragmentManager.FindFragmentByTag("ResetSuccessful")).Commit();
                 SupportFragmentManager.PopBackStack();
             }
         }

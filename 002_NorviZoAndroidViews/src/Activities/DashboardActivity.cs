@@ -26,6 +26,7 @@ namespace NorviZo.Android.Views.Activities
     public class DashboardActivity : BaseActivity<DashboardViewModel>, IFragmentViewHost
     {
         const string PanelTag = "Panel";
+        const string NotificationChannelId = "NorviZoNotifications";
 
         View _drawer;
         ImageButton _menuButton;
@@ -37,6 +38,7 @@ namespace NorviZo.Android.Views.Activities
             base.OnCreate(savedInstanceState);
 
             SetContentView(Resource.Layout.activity_dashboard);
+            CreateNotificationChannel(NotificationChannelId);
             _drawer = FindViewById(Resource.Id.sideMenuContainer);
             _menuButton = FindViewById<ImageButton>(Resource.Id.menuButton);
             _searchText = FindViewById<EditText>(Resource.Id.searchText);

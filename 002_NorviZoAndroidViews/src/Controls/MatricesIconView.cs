@@ -30,6 +30,7 @@ namespace NorviZo.Android.Views.Controls
             set
             {
                 _matrices = value;
+                _previousWidth = 0;
                 RequestLayout();
             }
         }
@@ -49,7 +50,7 @@ namespace NorviZo.Android.Views.Controls
 
         private void ConfigureIcons()
         {
-            // Skips rebuilding when the width is unchanged, even after Matrices is reassigned.
+            // Skips rebuilding when the width is unchanged and Matrices was not reassigned.
             // Matrices must be set before the first measure.
             if(_previousWidth == MeasuredWidth)
             {
@@ -57,6 +58,7 @@ namespace NorviZo.Android.Views.Controls
             }
 
             _previousWidth = MeasuredWidth;
+            RemoveAllViews();
             var scale = Resources.DisplayMetrics.Density;
             var itemMargin = (int)(6 * scale);
             var iconSize = (int)(26 * scale);

@@ -79,6 +79,7 @@ namespace NorviZo.Tests.Jobs
             Assert.Equal(11, points[0].GetProperty("additional").GetProperty("subMatrixId").GetInt32());
             Assert.Equal(2, points[1].GetProperty("additional").GetProperty("matrixId").GetInt32());
             Assert.Equal(0.5, points[1].GetProperty("maximumSoilDepth").GetDouble());
+            Assert.Contains("ImageView\n        ImageView\n      sampleName TextView \"Landfill\"", phone.Do("tap ok") + phone.Screen());
         }
 
         [Fact]

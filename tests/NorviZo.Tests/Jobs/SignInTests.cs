@@ -52,7 +52,9 @@ namespace NorviZo.Tests.Jobs
             Assert.Contains("\"type\":\"password-reset\",\"to\":\"sampler@norvizo.test\"", server.Output);
             phone.Do("tap okBtnAlert");
 
-            Assert.Contains("LoginButton", phone.Screen());
+            var login = phone.Screen();
+            Assert.Contains("LoginButton", login);
+            Assert.DoesNotContain("okBtnAlert", login);
         }
 
         [Theory]

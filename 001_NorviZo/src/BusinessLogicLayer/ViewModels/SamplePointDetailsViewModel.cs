@@ -322,7 +322,10 @@ namespace NorviZo.BusinessLogicLayer.ViewModels
             _samplePoint.Name = Name.Value;
             _samplePoint.Description = Description.Value;
             _samplePoint.AlternativeAnalysis = AlternativeAnalysis.Value;
-            _samplePoint.Onhold = OnHold.Value;
+            if (OnHold.Value != (_samplePoint.Onhold ?? false))
+            {
+                _samplePoint.Onhold = OnHold.Value;
+            }
             _samplePoint.MinimumSoilDepth = MinimumSoilDepth.Value.ToDouble();
             _samplePoint.MaximumSoilDepth = MaximumSoilDepth.Value.ToDouble();
             _samplePoint.SamplingStartDate = _samplingStartDateTime?.ToUniversalTime();
@@ -339,7 +342,8 @@ namespace NorviZo.BusinessLogicLayer.ViewModels
                     : new List<SelectedSamplePointAnalysis>();
                 _samplePoint.SelectedAnalysis.Add(new SelectedSamplePointAnalysisGroup(wrapper.GroupId, subsets));
             }
-            _samplePoint.LastModifiedDateTime = DateTime.UtcNow;
+            _samplePoint.Modified = DateTime.UtcNow;
+            _samplePoint.LastModifiedDateTime = _samplePoint.Modified;
         }
     }
 }
