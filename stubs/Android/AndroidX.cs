@@ -560,6 +560,13 @@ namespace AndroidX.SwipeRefreshLayout.Widget
 
         public void SetOnRefreshListener(IOnRefreshListener listener) => _listener = listener;
 
+        /// <summary>A user's pull-down: the spinner shows and the listener is told.</summary>
+        internal void Pull()
+        {
+            Refreshing = true;
+            _listener?.OnRefresh();
+        }
+
         public interface IOnRefreshListener
         {
             void OnRefresh();

@@ -19,6 +19,7 @@
 //   Outside     Host.OutsideIntents: intents meant for other apps (browser, dialler, e-mail,
 //               settings, file picker), in order.
 //   Feeds       Host.Scan(code) hands a barcode to the running camera source's detector;
+//               Host.Pull(view) pulls a SwipeRefreshLayout down to refresh;
 //               Host.FeedToken(token) answers the Firebase token request; Host.PickFile(path)
 //               answers the last file-picker intent started for a result (content:// uri that the
 //               ContentResolver reads). Permissions: Plugins.Device.DeviceState.
@@ -171,6 +172,8 @@ namespace Android.StandIn
         public static string IdName(int id) => AppResources.NameOf(id);
 
         public static void Scan(string code) => Post(() => RunningCamera?.Deliver(code));
+
+        public static void Pull(AndroidX.SwipeRefreshLayout.Widget.SwipeRefreshLayout view) => Post(view.Pull);
 
         public static void FeedToken(string token) => Post(() => Firebase.Messaging.FirebaseMessaging.Instance.SetToken(token));
 

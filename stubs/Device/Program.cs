@@ -1,7 +1,7 @@
 // The phone (Android's own part, not an Android API): starts the app named by the manifest as
 // Android would (the Application, then the MainLauncher activity) and takes a user's commands from
 // standard input, one a line, each run on the main thread until the app is idle:
-//   screen | tap ID | tap LISTID ROW [ROW...] [ID] | hold LISTID ROW | type ID TEXT | type LISTID ROW ID TEXT |
+//   screen | tap ID | tap LISTID ROW [ROW...] [ID] | hold LISTID ROW | pull ID | type ID TEXT | type LISTID ROW ID TEXT |
 //   back | scan CODE | gps LAT LNG | photo FILE | file FILE | net on|off | quit
 // The prompt "> " says that the app is idle and the next command is welcome.
 // The app's data folder: --data DIR, else NORVIZO_DATA, else ./norvizo-data.
@@ -16,6 +16,7 @@ using Android.StandIn;
 using Android.Views;
 using Android.Widget;
 using AndroidX.RecyclerView.Widget;
+using AndroidX.SwipeRefreshLayout.Widget;
 using Google.Android.Material.TextField;
 using Plugins.Device;
 
@@ -24,6 +25,7 @@ namespace Device
     public static class Program
     {
         private static readonly XNamespace AndroidNs = "http://schemas.android.com/apk/res/android";
+        private static int _toastsShown;
 
         public static int Main(string[] args)
         {
@@ -128,6 +130,13 @@ namespace Device
                     case "tap":
                         Tap(Find(Arg(1)));
                         break;
+                    case "type" when Find(Arg(1)) is DatePicker date:
+                        date.DateTime = DateTime.ParseExact(Arg(2), "yyyy-MM-dd", CultureInfo.InvariantCulture);
+                        break;
+                    case "type" when Find(Arg(1)) is TimePicker time:
+                        var hm = DateTime.ParseExact(Arg(2), "HH:mm", CultureInfo.InvariantCulture);
+                        (time.Hour, time.Minute) = (hm.Hour, hm.Minute);
+                        break;
                     case "type":
                         var field = Find(Arg(1)) as TextView;
                         if (field == null)
@@ -144,6 +153,9 @@ namespace Device
                         var held = (AdapterView)Find(Arg(1));
                         var heldRow = int.Parse(Arg(2));
                         held.PerformItemLongClick(held.GetChildAt(heldRow) ?? throw new ArgumentException("no row " + heldRow), heldRow, heldRow);
+                        break;
+                    case "pull":
+                        Host.Pull((SwipeRefreshLayout)Find(Arg(1)));
                         break;
                     case "back":
                         Host.Back();
@@ -217,10 +229,12 @@ namespace Device
             var window = Host.Windows.LastOrDefault();
             Console.WriteLine(window != null ? "dialog " + window.GetType().Name : Host.TopActivity?.GetType().Name ?? "(no activity)");
             Print(Top(), "  ", null);
-            if (Host.Toasts.Count > 0)
+            if (Host.Toasts.Count > _toastsShown)
             {
                 Console.WriteLine("toast: " + Host.Toasts.Last());
             }
+
+            _toastsShown = Host.Toasts.Count;
 
             foreach (var intent in Host.OutsideIntents)
             {
@@ -262,7 +276,9 @@ namespace Device
                 Console.WriteLine(indent + string.Join(" ", parts.Where(p => p != null)));
             }
 
-            var list = v is RecyclerView || v is AdapterView;
+            // Rows as tap LISTID ROW counts them: a list's, or like children (one id, or views without an id holding views).
+            var list = v is RecyclerView || v is AdapterView || v is ViewGroup vg && Enumerable.Range(0, vg.ChildCount).Select(vg.GetChildAt)
+                .Where(c => c.Id != 0 || c is ViewGroup).GroupBy(c => c.Id).Any(like => like.Count() > 1);
             for (var i = 0; v.Visibility == ViewStates.Visible && v is ViewGroup g && i < g.ChildCount; i++)
             {
                 Print(g.GetChildAt(i), shown ? indent + "  " : indent, list ? i : null);

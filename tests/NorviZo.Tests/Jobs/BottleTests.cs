@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
@@ -20,6 +21,10 @@ namespace NorviZo.Tests.Jobs
             Coc.Open(phone);
             phone.Do("tap samplePointsList 0");
             phone.Do("tap collectBottles");
+            phone.Do("tap dataList 1");
+            phone.Do("type datepicker 2026-12-01");
+            phone.Do("type timepicker 07:45");
+            phone.Do("tap save_button");
             phone.Do("tap dataList 2 switchBtn");
             phone.Do("type dataList 3 input_editText Oily sheen");
             phone.Do("tap recordLocationButton");
@@ -67,6 +72,7 @@ namespace NorviZo.Tests.Jobs
             phone.Do("tap done");
 
             var point = Coc.Get(server, "sampleevent/901")["samplePoints"][0];
+            Assert.Equal(new DateTime(2026, 12, 1, 7, 45, 0, DateTimeKind.Local).ToUniversalTime(), ((DateTime)point["collectionDate"]).ToUniversalTime());
             Assert.Equal("Oily sheen", (string)point["contamination"]["reason"]);
             Assert.Equal("Low tide", (string)point["additional"]["notes"]);
             Assert.Equal("B-7", (string)point["additional"]["meta"]["fields"][0]["value"]);

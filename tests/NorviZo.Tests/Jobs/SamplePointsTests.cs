@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using Xunit;
 
@@ -52,6 +53,8 @@ namespace NorviZo.Tests.Jobs
             phone.Do("type dataView 5 MinInput 1.5");
             phone.Do("type dataView 5 MaxInput 2.5");
             phone.Do("tap dataView 6");
+            phone.Do("type datePicker 2026-11-20");
+            phone.Do("type timePicker 14:05");
             phone.Do("tap doneButton");
             phone.Do("tap dataView 7 switchBtn");
             phone.Do("tap dataView 10");
@@ -65,7 +68,7 @@ namespace NorviZo.Tests.Jobs
             Assert.Equal("Bore 7", point.GetProperty("name").GetString());
             Assert.Equal("Near the gate", point.GetProperty("description").GetString());
             Assert.True(point.GetProperty("onHold").GetBoolean());
-            Assert.True(point.TryGetProperty("samplingStartDate", out _));
+            Assert.Equal(new DateTime(2026, 11, 20, 14, 5, 0, DateTimeKind.Local).ToUniversalTime(), point.GetProperty("samplingStartDate").GetDateTime().ToUniversalTime());
             Assert.Equal(2, point.GetProperty("additional").GetProperty("matrixId").GetInt32());
             Assert.Equal(22, point.GetProperty("additional").GetProperty("subMatrixId").GetInt32());
             Assert.Equal(1.5, point.GetProperty("minimumSoilDepth").GetDouble());
