@@ -130,15 +130,22 @@ namespace Device
                     case "tap":
                         Tap(Find(Arg(1)));
                         break;
-                    case "type" when Find(Arg(1)) is DatePicker date:
-                        date.DateTime = DateTime.ParseExact(Arg(2), "yyyy-MM-dd", CultureInfo.InvariantCulture);
-                        break;
-                    case "type" when Find(Arg(1)) is TimePicker time:
-                        var hm = DateTime.ParseExact(Arg(2), "HH:mm", CultureInfo.InvariantCulture);
-                        (time.Hour, time.Minute) = (hm.Hour, hm.Minute);
-                        break;
                     case "type":
-                        var field = Find(Arg(1)) as TextView;
+                        var target = Find(Arg(1));
+                        if (target is DatePicker date)
+                        {
+                            date.DateTime = DateTime.ParseExact(Arg(2), "yyyy-MM-dd", CultureInfo.InvariantCulture);
+                            break;
+                        }
+
+                        if (target is TimePicker time)
+                        {
+                            var hm = DateTime.ParseExact(Arg(2), "HH:mm", CultureInfo.InvariantCulture);
+                            (time.Hour, time.Minute) = (hm.Hour, hm.Minute);
+                            break;
+                        }
+
+                        var field = target as TextView;
                         if (field == null)
                         {
                             // type LISTID ROW ID TEXT: a field inside a list row.
