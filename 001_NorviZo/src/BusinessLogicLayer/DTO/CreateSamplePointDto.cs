@@ -393,11 +393,11 @@ namespace NorviZo.BusinessLogicLayer.DTO
                 if (this.Additional != null)
                     hash = hash * 59 + this.Additional.GetHashCode();
                 if (this.SelectedAnalysis != null)
-                    hash = hash * 59 + this.SelectedAnalysis.GetHashCode();
+                    hash = hash * 59 + this.SelectedAnalysis.Aggregate(0, (h, item) => h * 31 + (item == null ? 0 : item.GetHashCode()));
                 if (this.AlternativeAnalysis != null)
                     hash = hash * 59 + this.AlternativeAnalysis.GetHashCode();
                 if (this.BottleCollections != null)
-                    hash = hash * 59 + this.BottleCollections.GetHashCode();
+                    hash = hash * 59 + this.BottleCollections.Aggregate(0, (h, item) => h * 31 + (item == null ? 0 : item.GetHashCode()));
                 if (this.UnknownCollections != null)
                     hash = hash * 59 + this.UnknownCollections.GetHashCode();
                 if (this.CollectionDate != null)
