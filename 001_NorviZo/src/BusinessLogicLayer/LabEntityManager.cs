@@ -28,7 +28,7 @@ namespace NorviZo.BusinessLogicLayer
 				}
 				else
 				{
-					item.LegalEntityRef._guId = dbItem._guId;
+					item._guId = dbItem._guId;
 					Update(item);
 				}
 			}
