@@ -19,8 +19,10 @@ namespace NorviZo.BusinessLogicLayer
         {
             foreach (var item in projects)
             {
-                if (GetProjectById(item.Id) != null)
+                var dbItem = GetProjectById(item.Id);
+                if (dbItem != null)
                 {
+                    item._guId = dbItem._guId;
                     Update(item);
                 }
                 else
