@@ -22,8 +22,12 @@ namespace NorviZo.BusinessLogicLayer
         public void SyncRegions(List<Region> regions)
         {
             foreach(Region r in regions) { 
-                if(GetRegionByName(r.Name) != null)
+                Region existing = GetRegionByName(r.Name);
+                if(existing != null)
+                {
+                    r._guId = existing._guId;
                     Update(r);
+                }
                 else
                     Add(r);
             }
