@@ -108,7 +108,7 @@ namespace NorviZo.BusinessLogicLayer
                     var quoteAnalysis = quoteAnalysisGroup.Analysis;
                     foreach (var samplePoint in sampleEvent.SamplePoints)
                     {
-                        var sampleAnalysisGroup = samplePoint.SelectedAnalysis.FirstOrDefault(sa => sa.AnalysisGroupid == quoteAnalysisGroup.Id);
+                        var sampleAnalysisGroup = samplePoint.SelectedAnalysis?.FirstOrDefault(sa => sa.AnalysisGroupid == quoteAnalysisGroup.Id);
                         if (sampleAnalysisGroup != null)
                         {
                             // Iterates a copy so subsets can be removed from the live list.
