@@ -21,8 +21,8 @@ namespace NorviZo.BusinessLogicLayer.Utilities
             this.csv = csv;
             this.separator = separator;
 
-            // Blank lines are dropped; lines split on the current platform's newline.
-            foreach (var line in Regex.Split(csv, System.Environment.NewLine).ToList().Where(s => !string.IsNullOrEmpty(s)))
+            // Blank lines are dropped; lines split on any common newline sequence.
+            foreach (var line in Regex.Split(csv, "\r\n|\r|\n").ToList().Where(s => !string.IsNullOrEmpty(s)))
             {
                 // The separator is used as a regular expression, so special characters in it act
                 // as pattern syntax.
