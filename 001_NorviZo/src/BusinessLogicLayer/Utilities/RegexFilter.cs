@@ -12,7 +12,7 @@ namespace NorviZo.BusinessLogicLayer.Utilities
         /// are not first character.
         /// i.e. would allow "Some Thing99 - 10" but not "- Thing" or "Thing -"
         /// </summary>
-        public const string AlphanumericPlusSpacers = @"^[a-zA-Z0-9]+(?:[\w -]*[a-zA-Z0-9]+)*$";
+        public const string AlphanumericPlusSpacers = @"^[a-zA-Z0-9](?:[\w -]*[a-zA-Z0-9])?$";
 
         /// <summary>
         /// Matches "5", ".5" and "0.25". It rejects "5.", "-1" and "1e3", so negative and exponent
