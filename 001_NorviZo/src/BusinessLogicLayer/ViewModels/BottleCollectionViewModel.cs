@@ -220,7 +220,7 @@ namespace NorviZo.BusinessLogicLayer.ViewModels
                 // A point that has never been collected defaults to the current time.
                 this.CollectionDateTime = (_samplePoint.CollectionDate.HasValue ? _samplePoint.CollectionDate.Value : DateTime.Now);
                 // A missing matrix id becomes 0 and is matched as "0" below.
-                int matrixId = _samplePoint.Additional.MatrixId.GetValueOrDefault();
+                int matrixId = (_samplePoint.Additional?.MatrixId).GetValueOrDefault();
 
                 this.IsContaminated.Value = _samplePoint.Contamination.IsHighlyContaminated.GetValueOrDefault();
 
@@ -237,7 +237,7 @@ namespace NorviZo.BusinessLogicLayer.ViewModels
 
                 // Saved field values win. Otherwise empty values are created from the matrix
                 // definition, taken from the event first and falling back to the quote.
-                if (_samplePoint.Additional.Meta != null && _samplePoint.Additional.Meta.Fields != null && _samplePoint.Additional.Meta.Fields.Count > 0)
+                if (_samplePoint.Additional?.Meta != null && _samplePoint.Additional.Meta.Fields != null && _samplePoint.Additional.Meta.Fields.Count > 0)
                 {
                     FieldsData.AddRange(_samplePoint.Additional.Meta.Fields);
                 }
@@ -253,6 +253,7 @@ namespace NorviZo.BusinessLogicLayer.ViewModels
                         metaMatrixFieldDefinition = _quoteItemManager.GetQuoteById(_sampleEvent.QuoteId.Value).SamplePointMeta.Find(m => m.MatrixId == matrixId.ToString());
                     }
                     
+                    if (metaMatrixFieldDefinition != null)
                     foreach (var fieldDefinition in metaMatrixFieldDefinition.Fields)
                     {
                         FieldsData.Add(new MetaFieldValues((string)null, fieldDefinition.Name));
@@ -685,6 +686,11 @@ namespace NorviZo.BusinessLogicLayer.ViewModels
 
             Tuple<List<SamplePointBottleCollectionInfo>, int?> collectedBottles = await _navigationService.Navigate<BottleBarcodeScanViewModel, Tuple<List<BottleType>, List<string>>,
                                                                                     Tuple<List<SamplePointBottleCollectionInfo>, int?>>(inputParameter);
+
+            if (collectedBottles == null)
+            {
+                return;
+            }
 
             if (collectedBottles.Item2 != null)
             {
