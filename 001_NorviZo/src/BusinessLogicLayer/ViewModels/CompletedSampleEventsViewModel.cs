@@ -43,6 +43,8 @@ namespace NorviZo.BusinessLogicLayer.ViewModels
         
         private int _selectedPageIndex;
 
+        private int _fetchGeneration;
+
         public bool CanReview => CurrentUser.IsProjectManager;
 
         /// <summary>
@@ -161,6 +163,8 @@ namespace NorviZo.BusinessLogicLayer.ViewModels
         {
             var status = GetStatusFor(filterStatusType);
 
+            var generation = ++_fetchGeneration;
+
             // Cleared before the query so stale rows from the other tab never show while loading.
             SampleEvents.Clear();
             
@@ -171,6 +175,8 @@ namespace NorviZo.BusinessLogicLayer.ViewModels
             try
             {
                 var sampleEvents = await _sampleEventService.QuerySampleEvents(status);
+
+                if (generation != _fetchGeneration) return;
 
                 var quotes = _quoteItemManager.GetAllQuotes();
 
@@ -210,11 +216,14 @@ namespace NorviZo.BusinessLogicLayer.ViewModels
             }
             finally
             {
-                // Runs on success and failure alike, so the busy flag is always cleared and
-                // IsEmpty matches whatever got loaded.
-                IsBusy.Value = false;
+                // Runs on success and failure alike, so the latest fetch always clears the busy
+                // flag and IsEmpty matches whatever got loaded.
+                if (generation == _fetchGeneration)
+                {
+                    IsBusy.Value = false;
                 
-                IsEmpty.Value = SampleEvents.Count <= 0;
+                    IsEmpty.Value = SampleEvents.Count <= 0;
+                }
             }
         }
 
