@@ -87,12 +87,17 @@ namespace NorviZo.BusinessLogicLayer.ViewModels
             // A null server response leaves BusyState at Load and the view stays open with no
             // conflicts listed.
             if (serverSampleEvent == null)
+            {
+                BusyState.Value = Models.BusyState.Idle;
+                await _navigationService.Close(this, false);
                 return;
+            }
 
             // The server sample event overwrites the cache whenever it is strictly newer, even
             // when local changes are unsynced; only a warning is logged. Sample points get a
             // per-item conflict check below.
-            if (serverSampleEvent.Modified > cachedSampleEvent.Modified)
+            var isServerSampleEventNewer = serverSampleEvent.Modified > cachedSampleEvent.Modified;
+            if (isServerSampleEventNewer)
             {
                 if (cachedSampleEvent.IsSynced)
                 {
@@ -148,6 +153,16 @@ namespace NorviZo.BusinessLogicLayer.ViewModels
 
             // The cache is saved once after every point is merged; conflicted points keep their
             // local copy until the user resolves them.
+            if (isServerSampleEventNewer)
+            {
+                var mergedSamplePoints = cachedSampleEvent.SamplePoints.ToList();
+                serverSampleEvent.SamplePoints.Clear();
+                foreach (var mergedSamplePoint in mergedSamplePoints)
+                {
+                    serverSampleEvent.SamplePoints.Add(mergedSamplePoint);
+                }
+                cachedSampleEvent = serverSampleEvent;
+            }
             _sampleEventsItemManager.Save(cachedSampleEvent);
 
             BusyState.Value = Models.BusyState.Idle;
