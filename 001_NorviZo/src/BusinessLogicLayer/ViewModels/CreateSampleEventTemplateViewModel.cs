@@ -80,8 +80,11 @@ namespace NorviZo.BusinessLogicLayer.ViewModels
             if (_name.IsValid)
             {
                 SampleEvent sampleEvent = await CreateSampleEventTemplate(_name.Value);
-                // The page closes even when creation failed, handing back null as its result.
-                await _navigationService.Close(this, sampleEvent);
+                // The page stays open when creation failed, so the error message stays visible.
+                if (sampleEvent != null)
+                {
+                    await _navigationService.Close(this, sampleEvent);
+                }
             }
         }
 
