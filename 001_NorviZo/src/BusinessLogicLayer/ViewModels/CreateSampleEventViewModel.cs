@@ -583,15 +583,20 @@ namespace NorviZo.BusinessLogicLayer.ViewModels
             {
                 // Manual
                 case SampleDetailSegmentType.Manual:
-                    // A missing point count is treated as zero. Int32.Parse still throws on
-                    // non-numeric text, and that happens outside the try block below.
+                    // A missing point count is treated as zero. Non-numeric text shows a message
+                    // and stops before anything is synced.
                     var numberOfSamples = NumberOfSamplePoints.Value ?? "0";
+                    if (!Int32.TryParse(numberOfSamples, out int sampleCount))
+                    {
+                        ErrorMessage.Value = "Number of sample points must be a number";
+                        return;
+                    }
                     // First() is safe because validation requires at least one sample type. Only
                     // that first type and its sub-matrix are applied to the generated points.
                     var wrapper = SelectedSampleTypes.First();
                     var matrix = wrapper.Matrix;
                     var submatrix = wrapper.SelectedSubMatrix.Value;
-                    createSamplePoints = SamplePointHelper.GetSamplePointNamesFromPrefix(SamplePointPrefix.Value, Int32.Parse(numberOfSamples), matrix, submatrix);
+                    createSamplePoints = SamplePointHelper.GetSamplePointNamesFromPrefix(SamplePointPrefix.Value, sampleCount, matrix, submatrix);
                     break;
 
                 // Import
