@@ -326,11 +326,12 @@ namespace NorviZo.BusinessLogicLayer.ViewModels
         {
             if (ValidateProperties())
             {
-                // An event with any unsynced sample point is refused by throwing, before any
-                // request is made.
+                // An event with any unsynced sample point is refused with an error message, before
+                // any request is made.
                 if (_sampleEvent.SamplePoints.Any(sp => !sp.IsSynced))
                 {
-                    throw new Exception("Unsynced sample points found on sample event. Can't save sample event");
+                    ErrorMessage.Value = "Unsynced sample points found on sample event. Can't save sample event";
+                    return;
                 }
 
                 var isBioHazardRisk = IsBiosecurityRisk.Value;
