@@ -394,8 +394,11 @@ namespace NorviZo.BusinessLogicLayer.ViewModels
             }
             catch (Exception ex)
             {
-                // On an unexpected exception the flipped status and any zero-filled mobile are not
-                // restored, and no message is shown.
+                // On an unexpected exception the flipped status and any zero-filled mobile are
+                // restored, and the message is shown.
+                user.Status = NextStatus(user.Status);
+                user.Mobile = user.Mobile == "0000000000" ? string.Empty : user.Mobile;
+                this.ErrorMessage.Value = ex.Message;
                 Logger.Error("Unknown exception updating user status", ex);
             }
             finally
