@@ -149,6 +149,13 @@ namespace NorviZo.BusinessLogicLayer.ViewModels
                 Logger.Warning(errorMessage);
                 ErrorMessage.Value = errorMessage;
             }
+            else if (completedTask.IsFaulted)
+            {
+                var exception = completedTask.Exception?.GetBaseException();
+                Logger.Warning($"Sync operation failed: {exception}");
+                ErrorMessage.Value = exception?.Message ?? "Sync operation failed";
+                IsBusy.Value = false;
+            }
         }
 
         public async Task Reload()
