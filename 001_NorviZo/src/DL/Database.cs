@@ -133,7 +133,7 @@ namespace NorviZo.DL
         /// Opens an empty in-memory database, attaches the file as DISK and copies every listed
         /// table into memory. Changes made later never reach the file.
         /// </summary>
-        public Database(string filename, bool detachAfterCopy) : base("Data Source = :memory:", SQLiteOpenFlags.Create | SQLiteOpenFlags.ReadWrite, true) 
+        public Database(string filename, bool detachAfterCopy) : base(":memory:", SQLiteOpenFlags.Create | SQLiteOpenFlags.ReadWrite, true) 
         {
             var sql = "ATTACH ? AS DISK";
             this.CreateCommand(sql, filename).ExecuteNonQuery();
