@@ -158,7 +158,20 @@ namespace NorviZo.ServiceAccessLayer
                             // For an update, the points are pushed before the collection itself. A
                             // Revise pushes only the points.
                             await SyncCachedSamplePoints(se);
-                            await UpdateSampleEventAndCache(se);
+                            var isUpdated = false;
+                            try
+                            {
+                                isUpdated = await UpdateSampleEventAndCache(se);
+                            }
+                            finally
+                            {
+                                // Keep the collection pending when its own update did not go through.
+                                if (!isUpdated && se.CommitStatus != commitStatus)
+                                {
+                                    se.CommitStatus = commitStatus;
+                                    _sampleEventItemManager.Save(se);
+                                }
+                            }
                             break;
                         case CommitStatusEnum.Revise:
                             await SyncCachedSamplePoints(se);
