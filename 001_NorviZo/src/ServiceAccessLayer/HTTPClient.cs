@@ -475,14 +475,22 @@ namespace NorviZo.ServiceAccessLayer
         /// </summary>
         public async Task<bool> Renew()
         {
+            Token previous = _token;
+            await _semaphore.WaitAsync();
             try
             {
+                if (previous != _token && _token != null && !_token.IsExpired)
+                    return true;
                 return await DoRenew();
             }
             catch (Exception e)
             {
                 _logger.Value.Error(e.Message,e);
                 return false;
+            }
+            finally
+            {
+                _semaphore.Release();
             }
         }
 
@@ -493,15 +501,15 @@ namespace NorviZo.ServiceAccessLayer
             if (_token == null || string.IsNullOrEmpty(_token.RenewKey) || !IsConnected)
                 return false;
 
-            this.DefaultRequestHeaders.Accept.Clear();
-            this.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
-            // The renew key, not the auth key, is the credential for this call, and it replaces
-            // the shared Authorization header. A failed renewal leaves the renew key in that
-            // header.
-            this.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue(this._token.TokenType, this._token.RenewKey);
+            var request = new HttpRequestMessage(HttpMethod.Post, _configSettings.API_RenewToken);
+            request.Headers.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+            // The renew key, not the auth key, is the credential for this call; it is set on this
+            // request only, so the shared Authorization header keeps its value.
+            request.Headers.Authorization = new AuthenticationHeaderValue(this._token.TokenType, this._token.RenewKey);
 
             var payload = new StringContent(string.Empty, Encoding.UTF8, "application/json");
-            var response = await PostAsync(_configSettings.API_RenewToken, payload);
+            request.Content = payload;
+            var response = await SendAsync(request);
             if (response.IsSuccessStatusCode)
             {
                 var jsonResult = await response.Content.ReadAsStringAsync();
@@ -524,8 +532,7 @@ namespace NorviZo.ServiceAccessLayer
                             _token = new Token(jwtPayload, dto.Token, dto.RefreshToken);
 
                             identityManager.UpdateTokens(_token.AuthKey, _token.RenewKey);
-                            // Puts the new auth key back into the shared header in place of the
-                            // renew key.
+                            // Puts the new auth key into the shared header.
                             this.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue(this._token.TokenType, this._token.AuthKey);
                             return true;
                         }
