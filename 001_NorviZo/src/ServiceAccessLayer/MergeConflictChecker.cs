@@ -20,13 +20,13 @@ namespace NorviZo.ServiceAccessLayer
         public async Task<bool> ShouldShowConflictForSampleEvent(long sampleEventId, string projectId)
         {
             SampleEventService sampleEventService = new SampleEventService();
-            // The cached event is read before the server call. If it is null, the loop below
-            // throws once the server event has sample points.
+            // The cached event is read before the server call. If it is null, there is no local
+            // copy to conflict with.
             BusinessLogicLayer.Models.SampleEvent cachedSampleEvent = _sampleEventEntityManager.GetSampleEventById(sampleEventId, projectId);
             BusinessLogicLayer.Models.SampleEvent serverSampleEvent = await sampleEventService.GetSampleEventDetails(sampleEventId);
 
             // A missing server event counts as "no conflict" rather than an error.
-            if (serverSampleEvent == null)
+            if (serverSampleEvent == null || cachedSampleEvent == null)
                 return false;
 
             for (int i = 0; i < serverSampleEvent.SamplePoints.Count; i++)
