@@ -165,8 +165,8 @@ namespace NorviZo.Android.Views.Activities
 
         protected virtual void UpdateRequestedOrientation()
         {
-            // A true resource value gives sensor landscape; false gives portrait.
-            RequestedOrientation = Resources.GetBoolean(Resource.Boolean.portrait_only) ? ScreenOrientation.SensorLandscape : ScreenOrientation.Portrait;
+            // A true resource value gives portrait; false gives sensor landscape.
+            RequestedOrientation = Resources.GetBoolean(Resource.Boolean.portrait_only) ? ScreenOrientation.Portrait : ScreenOrientation.SensorLandscape;
         }
 
         public override void SetContentView(View view)
