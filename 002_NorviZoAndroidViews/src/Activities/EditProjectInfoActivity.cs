@@ -67,9 +67,9 @@ namespace NorviZo.Android.Views.Activities
 
         void ViewModelPropertyChanged(object sender, PropertyChangedEventArgs args)
         {
-            // Only a QuoteName notification refreshes the heading; every other property name is
-            // ignored.
-            if (nameof(ViewModel.QuoteName) == args.PropertyName)
+            // Only a Value notification from QuoteName refreshes the heading; every other property
+            // name is ignored.
+            if (nameof(ViewModel.QuoteName.Value) == args.PropertyName)
             {
                 heading.Text = ViewModel.QuoteName.Value;
             }
