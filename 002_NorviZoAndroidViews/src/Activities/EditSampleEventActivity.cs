@@ -66,8 +66,8 @@ namespace NorviZo.Android.Views.Activities
         void ConfigureViews()
         {
             var set = this.CreateBindingSet<EditSampleEventActivity, EditSampleEventViewModel>();
-            // Binds the header field, a TextView, to the quote name.
-            set.Bind(this).For(v => v.header).To(vm => vm.QuoteName.Value);
+            // Binds the header TextView's Text to the quote name.
+            set.Bind(header).For(v => v.Text).To(vm => vm.QuoteName.Value);
             // ErrorMessage and SuccessMessage are not declared here, so these targets are members
             // inherited from the base activity.
             set.Bind(this).For(v => v.ErrorMessage).To(vm => vm.ErrorMessage.Value);
