@@ -224,6 +224,14 @@ namespace NorviZo.Android.Views.Activities
 
 		void ShowSampleEventList()
 		{
+			_listFragment = SupportFragmentManager.FindFragmentByTag("samplePointList") as SamplePointsListFragment;
+			if (_listFragment != null)
+			{
+				// A list restored by the system has lost its view model, which NewInstance set.
+				_listFragment.ViewModel = ViewModel;
+				return;
+			}
+
 			_listFragment = SamplePointsListFragment.NewInstance(ViewModel);
 
 			SupportFragmentManager.BeginTransaction()
