@@ -28,6 +28,7 @@ namespace NorviZo.Android.Views.Adapters
         public override void OnBindViewHolder(RecyclerView.ViewHolder holder, int position)
         {
 			var viewholder = holder as ToggleViewHolder;
+			viewholder.Parent.Click -= ParentClicked;
 			viewholder.Parent.Click += ParentClicked;
 			var item = _viewModel.ListItems[position];
 			viewholder.Configure(item.Name, item.Description, item.IsSelected, ToggleViewHolder.ToggleColor.Green);
