@@ -32,6 +32,8 @@ namespace AndroidX.RecyclerView.Widget
         {
         }
 
+        public const int NoPosition = -1;
+
         public int ScrollState => 0;
 
         public void SetLayoutManager(LayoutManager layout)

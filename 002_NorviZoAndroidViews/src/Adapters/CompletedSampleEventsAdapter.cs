@@ -62,6 +62,10 @@ namespace NorviZo.Android.Views.Adapters
             // The position is looked up at click time, not captured at bind time, because the same
             // view is rebound to other positions while scrolling.
             var index = _parent.GetChildAdapterPosition(view);
+            if (index == RecyclerView.NoPosition)
+            {
+                return;
+            }
             var sampleEvent = _viewModel.SampleEvents[index];
             _viewModel.DoSampleEventSelectedCommand.Execute(sampleEvent);
         }
