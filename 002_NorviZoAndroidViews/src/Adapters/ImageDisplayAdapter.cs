@@ -22,12 +22,14 @@ namespace NorviZo.Android.Views.Adapters
         private BottleCollectionViewModel _viewModel;
         private RecyclerView _recyclerView;
         private List<Bitmap> _bitmaps;
+        private Dictionary<string, Bitmap> _bitmapsByPath;
 
         public ImageDisplayAdapter(BottleCollectionViewModel viewModel, RecyclerView recyclerView)
         {
             _viewModel = viewModel;
             _recyclerView = recyclerView;
             _bitmaps = new List<Bitmap>();
+            _bitmapsByPath = new Dictionary<string, Bitmap>();
         }
 
         public void Cleanup()
@@ -66,9 +68,9 @@ namespace NorviZo.Android.Views.Adapters
                 int index = position - 1;
 
                 // A path is decoded only on its first bind; later binds reuse the cached bitmap.
-                if (index >= _bitmaps.Count)
+                string fileName = _viewModel.ImagePaths[index];
+                if (!_bitmapsByPath.ContainsKey(fileName))
                 {
-                    string fileName = _viewModel.ImagePaths[index];
                     BitmapFactory.Options options = new BitmapFactory.Options();
                     // The first pass reads only the image dimensions without allocating pixels, so
                     // a sample size can be chosen. The second pass decodes a downsampled bitmap
@@ -80,9 +82,10 @@ namespace NorviZo.Android.Views.Adapters
 
                     Bitmap bitmap = BitmapFactory.DecodeFile(fileName, options);
                     _bitmaps.Add(bitmap);
+                    _bitmapsByPath[fileName] = bitmap;
                 }
 
-                itemHolder.Icon.SetImageBitmap(_bitmaps[index]);
+                itemHolder.Icon.SetImageBitmap(_bitmapsByPath[fileName]);
             }
         }
 
