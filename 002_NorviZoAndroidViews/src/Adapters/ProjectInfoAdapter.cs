@@ -158,6 +158,10 @@ namespace NorviZo.Android.Views.Adapters
             // The position is looked up from the view when it is tapped, not captured at bind,
             // because the same view is reused at other positions.
             var itemPosition = _recyclerView.GetChildAdapterPosition(itemView);
+            if (itemPosition == RecyclerView.NoPosition)
+            {
+                return;
+            }
             var item = _viewModel.ListItems[itemPosition];
             // Only the Quote row responds to a tap. Other rows ignore it.
             if (item == ProjectInfoItemType.Quote)
