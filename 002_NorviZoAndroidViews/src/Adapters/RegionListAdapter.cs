@@ -25,18 +25,24 @@ namespace NorviZo.Android.Views.Adapters
         {
         }
 
-        public override void OnBindViewHolder(RecyclerView.ViewHolder holder, int position)
+        public override RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType)
         {
-            base.OnBindViewHolder(holder, position);
-            // Selection is reapplied on every bind because recycled views keep the previous row's
-            // state.
-            holder.ItemView.Selected = _selectedPosition == position;
+            var holder = base.OnCreateViewHolder(parent, viewType);
             holder.ItemView.Click += (s, e) =>
             {
                 // The position is read when the tap happens, not the one captured at bind time, so
                 // the row's current position is used after inserts or removals.
                 SelectIndex(holder.AbsoluteAdapterPosition);
             };
+            return holder;
+        }
+
+        public override void OnBindViewHolder(RecyclerView.ViewHolder holder, int position)
+        {
+            base.OnBindViewHolder(holder, position);
+            // Selection is reapplied on every bind because recycled views keep the previous row's
+            // state.
+            holder.ItemView.Selected = _selectedPosition == position;
         }
 
         protected override void OnItemsSourceCollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
