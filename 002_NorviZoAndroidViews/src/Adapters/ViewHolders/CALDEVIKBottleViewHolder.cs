@@ -45,6 +45,10 @@ namespace NorviZo.Android.Views.Adapters.ViewHolders
             {
                 ImageIcon.SetImageBitmap(BitmapFactory.DecodeFile(item.ImagePath));
             }
+            else
+            {
+                ImageIcon.SetImageBitmap(null);
+            }
 
             BottleLabel.Text = item.Name;
             BottleVolume.Text = item.Volume;
