@@ -14,6 +14,8 @@ namespace NorviZo.Android.Views.Adapters.ViewHolders
         public TextView Title { get; set; }
         public TextView Value { get; set; }
 
+        ObservableProperty<string> boundProperty;
+
         public DateTimeViewHolder(View itemView) : base(itemView)
         {
             Title = itemView.FindViewById<TextView>(Resource.Id.DateLabel);
@@ -28,6 +30,9 @@ namespace NorviZo.Android.Views.Adapters.ViewHolders
 
             // Removing before adding keeps one handler when the same property is rebound. The
             // handler reads its sender.
+            if (boundProperty != null)
+                boundProperty.PropertyChanged -= DataProperty_PropertyChanged;
+            boundProperty = dataProperty;
             dataProperty.PropertyChanged -= DataProperty_PropertyChanged;
             dataProperty.PropertyChanged += DataProperty_PropertyChanged;
         }
