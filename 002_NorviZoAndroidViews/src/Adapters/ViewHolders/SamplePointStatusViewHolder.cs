@@ -13,6 +13,8 @@ namespace NorviZo.Android.Views.Adapters.ViewHolders
 
         public TextView Count { get; set; }
 
+        ObservableProperty<int> boundContext;
+
         public SamplePointStatusViewHolder(View itemView) : base(itemView)
         {
             Status = itemView.FindViewById<TextView>(2131296939);
@@ -26,11 +28,14 @@ namespace NorviZo.Android.Views.Adapters.ViewHolders
         /// </summary>
         public void Configure (SamplePointStatusLabelType status, string title, ObservableProperty<int> dataContext)
         {
+            if (boundContext != null)
+                boundContext.PropertyChanged -= DataContext_PropertyChanged;
             dataContext.PropertyChanged -= DataContext_PropertyChanged;
             Status.ApplyStatusStyle(status);
             Description.Text = title;
             UpdateUI(dataContext);
             dataContext.PropertyChanged += DataContext_PropertyChanged;
+            boundContext = dataContext;
         }
 
         void DataContext_PropertyChanged(object sender, PropertyChangedEventArgs e)
