@@ -16,6 +16,8 @@ namespace NorviZo.Android.Views.Adapters.ViewHolders
         public  TextView Initial { get; set; }
         public  TextView InputValue { get; set; }
 
+        private ObservableProperty<User> _dataContext;
+
         public SamplerViewHolder(View itemView) : base(itemView)
         {
             InputLabel = itemView.FindViewById<TextView>(Resource.Id.InputLabel);
@@ -26,9 +28,11 @@ namespace NorviZo.Android.Views.Adapters.ViewHolders
         {
             InputLabel.Text = title;
 
-            // The handler is removed, the UI filled, then the handler added again, so one
-            // subscription remains.
-            dataContext.PropertyChanged -= DataContext_PropertyChanged;
+            // The handler is removed from the previous property, the UI filled, then the
+            // handler added to this one, so one subscription remains.
+            if (_dataContext != null)
+                _dataContext.PropertyChanged -= DataContext_PropertyChanged;
+            _dataContext = dataContext;
             UpdateUI(dataContext);
             dataContext.PropertyChanged += DataContext_PropertyChanged;
         }
