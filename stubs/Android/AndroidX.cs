@@ -245,6 +245,8 @@ namespace AndroidX.Fragment.App
             transaction.Commit();
         }
 
+        public void DismissAllowingStateLoss() => Dismiss();
+
         public void Dismiss()
         {
             if (_dismissed)

@@ -46,6 +46,13 @@ namespace NorviZo.Android.Views.Alerts
             base.OnCreate(savedInstanceState);
 
             SetStyle(StyleNoTitle, 0);
+
+            // Actions hold delegates that cannot be saved, so an instance re-created by the
+            // system without them closes itself.
+            if (Actions == null)
+            {
+                DismissAllowingStateLoss();
+            }
         }
 
 
@@ -86,7 +93,7 @@ namespace NorviZo.Android.Views.Alerts
             ActionParent = view.FindViewById<LinearLayout>(Resource.Id.ActionableView);
 
             // Actions must be non-null. An empty list shows no buttons.
-            foreach (var action in Actions)
+            foreach (var action in Actions ?? new List<ActionButton>())
             {
                 var actionView = inflater.Inflate(Resource.Layout.cellactioned, ActionParent, false);
 
