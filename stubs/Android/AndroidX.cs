@@ -173,6 +173,8 @@ namespace AndroidX.Fragment.App
 
         public FragmentActivity Activity => Manager?.Host;
 
+        public Bundle Arguments { get; set; }
+
         public Context Context => Activity;
 
         public Resources Resources => Activity?.Resources ?? Resources.System;

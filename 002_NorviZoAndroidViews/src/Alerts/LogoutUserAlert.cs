@@ -26,11 +26,20 @@ namespace NorviZo.Android.Views.Alerts
         #endregion
 
         #region Constructors
+        public LogoutUserAlert()
+        {
+        }
+
         public LogoutUserAlert(string title, string message, Func<Task> action)
         {
             LogoutAction = action;
             _title = title;
             _message = message;
+
+            var args = new Bundle();
+            args.PutString("title", title);
+            args.PutString("message", message);
+            Arguments = args;
         }
         #endregion
 
@@ -38,6 +47,12 @@ namespace NorviZo.Android.Views.Alerts
         public override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
+
+            if (Arguments != null)
+            {
+                _title = Arguments.GetString("title");
+                _message = Arguments.GetString("message");
+            }
 
             SetStyle(StyleNoTitle, 0);
         }
@@ -67,11 +82,12 @@ namespace NorviZo.Android.Views.Alerts
               
 
             // The dialog stays open until LogoutAction completes and is dismissed only afterwards.
-            // If the task throws, Dismiss is never reached. LogoutAction must be non-null by the
-            // time the button is tapped.
+            // If the task throws, Dismiss is never reached. If LogoutAction is null (for example
+            // after the dialog is recreated), the dialog is only dismissed.
             logout.Click += async (sender, e) =>
             {
-                await LogoutAction();
+                if (LogoutAction != null)
+                    await LogoutAction();
                 Dismiss();
             };
 
