@@ -1,5 +1,5 @@
 // Stand-in for Android: the Java.Lang base types of the Xamarin.Android binding (Object, Integer,
-// ICharSequence) and the Java.Security namespace the views import.
+// ICharSequence, Runnable), Java.IO's IOException and the Java.Security namespace the views import.
 using System;
 
 namespace Java.Lang
@@ -39,6 +39,23 @@ namespace Java.Lang
         public Integer(int value) : base(value)
         {
         }
+    }
+
+    public interface IRunnable
+    {
+        void Run();
+    }
+
+    public class Runnable : Object, IRunnable
+    {
+        private readonly Action _handler;
+
+        public Runnable(Action handler)
+        {
+            _handler = handler;
+        }
+
+        public void Run() => _handler();
     }
 }
 

@@ -343,6 +343,15 @@ namespace Android.Views
             _view.Alpha = value;
             return this;
         }
+
+        public ViewPropertyAnimator SetDuration(long duration) => this;
+
+        /// <summary>Nothing is drawn, so the animation has ended at once.</summary>
+        public ViewPropertyAnimator WithEndAction(Java.Lang.IRunnable runnable)
+        {
+            runnable.Run();
+            return this;
+        }
     }
 
     public class Display : Java.Lang.Object

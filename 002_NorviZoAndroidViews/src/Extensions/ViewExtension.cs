@@ -55,9 +55,9 @@ namespace NorviZo.Android.Views.Extensions
 
         public static void SlideUp(this View view, int duration)
         {
-            view.Visibility = ViewStates.Gone;
-            view.Alpha = 0;
-            view.Animate().TranslationY(view.Height).Alpha(1);
+            view.Alpha = 1;
+            view.Animate().TranslationY(view.Height).Alpha(0).SetDuration(duration)
+                .WithEndAction(new Java.Lang.Runnable(() => view.Visibility = ViewStates.Gone));
         }
 
         public static void SlideDown(this View view)
