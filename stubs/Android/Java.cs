@@ -65,3 +65,10 @@ namespace Java.Security
     {
     }
 }
+
+namespace Java.IO
+{
+    public class IOException : Exception
+    {
+    }
+}

@@ -167,6 +167,12 @@ namespace NorviZo.Android.Views.Fragments
 			catch (InvalidOperationException ex)
 			{
 				Log.Debug(TAG, "Failed to start camera: " + ex);
+				ShowErrorMessage("The camera could not be started.");
+			}
+			catch (global::Java.IO.IOException ex)
+			{
+				Log.Debug(TAG, "Failed to start camera: " + ex);
+				ShowErrorMessage("The camera could not be started.");
 			}
 		}
 
