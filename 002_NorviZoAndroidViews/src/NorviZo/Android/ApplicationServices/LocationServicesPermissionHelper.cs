@@ -67,7 +67,7 @@ namespace NorviZo.Android.ApplicationServices
                 return;
             }
 
-            permissionResult.SetResult(false);
+            permissionResult?.SetResult(false);
         }
 
         private void RequestPermission()
