@@ -110,7 +110,11 @@ namespace NorviZo.Android.Views.Activities
             public override RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType)
             {
                 var holder = base.OnCreateViewHolder(parent, viewType);
-                holder.ItemView.Click += (s, e) => _viewModel.DoRegionSelectionCommand.Execute(_viewModel.Regions[holder.AbsoluteAdapterPosition]);
+                holder.ItemView.Click += (s, e) =>
+                {
+                    if (holder.AbsoluteAdapterPosition != RecyclerView.NoPosition)
+                        _viewModel.DoRegionSelectionCommand.Execute(_viewModel.Regions[holder.AbsoluteAdapterPosition]);
+                };
                 return holder;
             }
 

@@ -10,12 +10,16 @@ namespace NorviZo.Android.Views.Adapters
 
 		/// <summary>
 		/// Maps a flat position to a section and an index within it. An index of -1 means the
-		/// section header. A position past the last section leaves both at -1.
+		/// section header. A position past the last section, or NoPosition, leaves both at -1.
 		/// </summary>
 		public virtual void GetSectionAndIndexbyPosition(int position, out int section, out int index)
 		{
 			section = -1;
 			index = -1;
+			if (position == RecyclerView.NoPosition)
+			{
+				return;
+			}
 
 			// Starts at -1 so the first header falls on position 0.
 			var itemCount = -1;

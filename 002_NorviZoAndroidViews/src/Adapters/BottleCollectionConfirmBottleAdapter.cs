@@ -135,6 +135,10 @@ namespace NorviZo.Android.Views.Adapters
             // Reads the position at click time because the row may have been rebound since it was
             // first bound.
             var position = _recyclerView.GetChildAdapterPosition(view);
+            if (position == RecyclerView.NoPosition)
+            {
+                return;
+            }
             var type = _viewModel.FormItemTypeAt(0, position);
 
             if (type.HasValue)

@@ -67,6 +67,10 @@ namespace NorviZo.Android.Views.Adapters
         {
             var view = sender as View;
             var absolutePosition = _recyclerView.GetChildAdapterPosition(view);
+            if (absolutePosition == RecyclerView.NoPosition)
+            {
+                return;
+            }
             // The HOLD column is skipped by subtracting 1. For example, adapter position 3 shows
             // group index 2.
             var name = _viewModel.DisplayAnalysisGroups[absolutePosition - 1].Name;
