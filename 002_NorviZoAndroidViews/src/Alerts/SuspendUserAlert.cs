@@ -30,8 +30,7 @@ namespace NorviZo.Android.Views.Alerts
 
         public string Title { get; internal set; }
         /// <summary>
-        /// Must be non-null before the suspend button is tapped, because it is invoked without a
-        /// null check.
+        /// Null in an instance re-created by the system; the suspend button then only dismisses.
         /// </summary>
         public Func<Task> StatusChangeAction { get; set; }
 
@@ -61,7 +60,8 @@ namespace NorviZo.Android.Views.Alerts
             // Dismiss is skipped.
             suspend.Click += async (object sender, EventArgs e) =>
             {
-                await StatusChangeAction();
+                if (StatusChangeAction != null)
+                    await StatusChangeAction();
                 Dismiss();
             };
 
