@@ -130,11 +130,6 @@ namespace NorviZo.Server
             }
         }
 
-        /// <summary>
-        /// A stable 32-hex key from a name, so the app updates its cached row in place.
-        /// </summary>
-        public static string GuidOf(string name) => new Guid(MD5.HashData(Encoding.UTF8.GetBytes(name))).ToString("N");
-
         private void CollectFiles(JsonNode node)
         {
             if (node is JsonObject o) foreach (var kv in o) CollectFiles(kv.Value);
@@ -241,7 +236,6 @@ namespace NorviZo.Server
             r["samplers"] = ListOf(((JsonArray)p["samplerIds"]).Select(e => RenderUser(User((string)e))));
             r["lab"] = Lab(L(p, "labId"))?["ref"]?.DeepClone();
             r["sampleEventsUri"] = $"{host}/api/project/{S(p, "id")}/sampleevent";
-            r["_guId"] = GuidOf("project:" + S(p, "id"));
             return r;
         }
 
