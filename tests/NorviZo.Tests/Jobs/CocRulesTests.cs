@@ -15,7 +15,8 @@ namespace NorviZo.Tests.Jobs
         [Theory]
         [InlineData("", true, "• A site name is required.")]
         [InlineData("Site", false, "• At least 1 sample type must be selected.")]
-        public void CreateRefusesAnIncompleteCoc(string site, bool water, string message)
+        [InlineData("Site", true, "Number of sample points must be a number", "")]
+        public void CreateRefusesAnIncompleteCoc(string site, bool water, string message, string points = null)
         {
             using var server = new Server();
             using var phone = Coc.OpenProject(server);
@@ -24,6 +25,11 @@ namespace NorviZo.Tests.Jobs
             if (water)
             {
                 phone.Do("tap recyclerView 8");
+            }
+            if (points != null)
+            {
+                phone.Do("tap recyclerView 13 firstButton");
+                phone.Do($"type recyclerView 14 input_editText {points}");
             }
 
             phone.Do("tap actionButton");

@@ -78,6 +78,8 @@ namespace NorviZo.Tests.Jobs
             using var server = new Server();
             using var pm = new Phone(server);
             pm.SignInToProjects("pm@norvizo.test", "manager123");
+            using var other = new Phone(server);
+            other.SignInToProjects("pm@norvizo.test", "manager123");
             pm.Do("tap recyclerView 0 project_diaryButton");
             var info = pm.Screen();
             foreach (var shown in new[] { "Harbour foreshore monitoring", "Pat Morgan", "Northbridge", "12 Quarry Road, Northbridge", "PO-7781", "pm@norvizo.test", "Sam L.", "Quote ID #Q-2001" })
@@ -98,8 +100,7 @@ namespace NorviZo.Tests.Jobs
             Assert.Contains("value TextView \"PO-9000\"", info);
             Assert.Single(Regex.Matches(info, "Sam L\\."));
 
-            using var other = new Phone(server);
-            other.SignInToProjects("pm@norvizo.test", "manager123");
+            other.Do("pull swiperefresh");
             other.Do("tap recyclerView 0 project_diaryButton");
             Assert.Contains("value TextView \"PO-9000\"", other.Screen());
         }

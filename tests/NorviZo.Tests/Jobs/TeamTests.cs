@@ -45,6 +45,7 @@ namespace NorviZo.Tests.Jobs
         [Theory]
         [InlineData("pm@norvizo.test", "manager123", "• sampler@norvizo.test is already a member of your team.", "type base_datalist 1 input_editText sampler@norvizo.test", "tap base_datalist 1 add_EmailBtn")]
         [InlineData("sampler@norvizo.test", "sampler123", "Authorisation error.", "tap base_datalist 4 TickImage", "tap suspend_btn")]
+        [InlineData("pm@norvizo.test", "manager123", "Please check your internet connection", "net off", "tap base_datalist 4 TickImage", "tap suspend_btn")]
         public void ATeamChangeTheServerRefusesShowsWhyAndChangesNothing(string email, string password, string message, params string[] commands)
         {
             using var server = new Server();
