@@ -13,12 +13,4 @@ namespace NorviZo.BusinessLogicLayer.Models
         Upload,
         Request
     }
-
-    /// <summary>
-    /// Entities that carry a client-side identifier.
-    /// </summary>
-    public interface IBusinessEntity
-    {
-        string _guId { get; set; }
-    }
 }
