@@ -183,9 +183,9 @@ namespace NorviZo.Android.Views.Activities
         {
             switch (requestCode)
             {
-                // Results for request code 133 go to the location helper; any other code goes to
+                // Results for the location helper's request code go to it; any other code goes to
                 // the permissions plugin, so its awaited requests can complete.
-                case 133:
+                case LocationServicesPermissionHelper.RequestLocationId:
                     if(MvvmCross.Mvx.IoCProvider.Resolve<ILocationPermissionHelper>() is LocationServicesPermissionHelper locationHelper)
                     {
                         locationHelper.HandlePermissionResult(permissions, grantResults);

@@ -139,7 +139,7 @@ namespace NorviZo.BusinessLogicLayer.ViewModels
 
             // Gives the blocking sync 120 seconds. On timeout, the sync task is not cancelled;
             // only a warning and an error message are raised.
-            Task timeoutTask = Task.Delay(120000);
+            Task timeoutTask = Task.Delay(SystemParameters.OperationTimeout);
             Task completedTask = _syncService.ExecuteBlockingSyncTasks();
             Task finishedTask = await Task.WhenAny(new[] { timeoutTask, completedTask });
 
