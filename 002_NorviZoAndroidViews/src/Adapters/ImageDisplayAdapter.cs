@@ -15,26 +15,24 @@ namespace NorviZo.Android.Views.Adapters
 {
     /// <summary>
     /// Thumbnail strip: position 0 is always the add-image tile, and position n shows ImagePaths[n
-    /// - 1]. Decoded bitmaps are cached in _bitmaps and recycled in Cleanup.
+    /// - 1]. Decoded bitmaps are cached in _bitmaps by path and recycled in Cleanup.
     /// </summary>
     public class ImageDisplayAdapter : RecyclerView.Adapter
     {
         private BottleCollectionViewModel _viewModel;
         private RecyclerView _recyclerView;
-        private List<Bitmap> _bitmaps;
-        private Dictionary<string, Bitmap> _bitmapsByPath;
+        private Dictionary<string, Bitmap> _bitmaps;
 
         public ImageDisplayAdapter(BottleCollectionViewModel viewModel, RecyclerView recyclerView)
         {
             _viewModel = viewModel;
             _recyclerView = recyclerView;
-            _bitmaps = new List<Bitmap>();
-            _bitmapsByPath = new Dictionary<string, Bitmap>();
+            _bitmaps = new Dictionary<string, Bitmap>();
         }
 
         public void Cleanup()
         {
-            foreach (Bitmap bitmap in _bitmaps)
+            foreach (Bitmap bitmap in _bitmaps.Values)
             {
                 bitmap.Recycle();
             }
@@ -69,7 +67,7 @@ namespace NorviZo.Android.Views.Adapters
 
                 // A path is decoded only on its first bind; later binds reuse the cached bitmap.
                 string fileName = _viewModel.ImagePaths[index];
-                if (!_bitmapsByPath.ContainsKey(fileName))
+                if (!_bitmaps.ContainsKey(fileName))
                 {
                     BitmapFactory.Options options = new BitmapFactory.Options();
                     // The first pass reads only the image dimensions without allocating pixels, so
@@ -81,11 +79,10 @@ namespace NorviZo.Android.Views.Adapters
                     options.InJustDecodeBounds = false;
 
                     Bitmap bitmap = BitmapFactory.DecodeFile(fileName, options);
-                    _bitmaps.Add(bitmap);
-                    _bitmapsByPath[fileName] = bitmap;
+                    _bitmaps[fileName] = bitmap;
                 }
 
-                itemHolder.Icon.SetImageBitmap(_bitmapsByPath[fileName]);
+                itemHolder.Icon.SetImageBitmap(_bitmaps[fileName]);
             }
         }
 

@@ -155,12 +155,7 @@ namespace NorviZo.BusinessLogicLayer.ViewModels
             // local copy until the user resolves them.
             if (isServerSampleEventNewer)
             {
-                var mergedSamplePoints = cachedSampleEvent.SamplePoints.ToList();
-                serverSampleEvent.SamplePoints.Clear();
-                foreach (var mergedSamplePoint in mergedSamplePoints)
-                {
-                    serverSampleEvent.SamplePoints.Add(mergedSamplePoint);
-                }
+                serverSampleEvent.SamplePoints = cachedSampleEvent.SamplePoints;
                 cachedSampleEvent = serverSampleEvent;
             }
             _sampleEventsItemManager.Save(cachedSampleEvent);

@@ -28,12 +28,11 @@ namespace NorviZo.Android.Views.Adapters.ViewHolders
             Value.Hint = hint;
             Value.Text = dataProperty?.Value;
 
-            // Removing before adding keeps one handler when the same property is rebound. The
-            // handler reads its sender.
+            // The handler leaves the previously bound property before joining this one, so one
+            // handler stays however often the holder is rebound. The handler reads its sender.
             if (boundProperty != null)
                 boundProperty.PropertyChanged -= DataProperty_PropertyChanged;
             boundProperty = dataProperty;
-            dataProperty.PropertyChanged -= DataProperty_PropertyChanged;
             dataProperty.PropertyChanged += DataProperty_PropertyChanged;
         }
 

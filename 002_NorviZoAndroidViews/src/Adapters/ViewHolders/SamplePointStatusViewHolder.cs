@@ -24,13 +24,12 @@ namespace NorviZo.Android.Views.Adapters.ViewHolders
 
         /// <summary>
         /// Only the count follows the property. The status style and the title are fixed at bind
-        /// time. Removing the handler first keeps one subscription when rebinding.
+        /// time. The handler leaves the previously bound property first, so one subscription stays.
         /// </summary>
         public void Configure (SamplePointStatusLabelType status, string title, ObservableProperty<int> dataContext)
         {
             if (boundContext != null)
                 boundContext.PropertyChanged -= DataContext_PropertyChanged;
-            dataContext.PropertyChanged -= DataContext_PropertyChanged;
             Status.ApplyStatusStyle(status);
             Description.Text = title;
             UpdateUI(dataContext);
