@@ -92,12 +92,10 @@ namespace NorviZo.ServiceAccessLayer
             return await TorviTra.Shared.DownloadImage(url);
         }
 
-        public async Task<HttpStatusCode> AddSamplePointImage(SamplePointGetPhotosResponse photoImages, string projectId, string sampleEventId)
+        public async Task<HttpStatusCode> AddSamplePointImage(SamplePointGetPhotosResponse photoImages, string projectId, string sampleEventId, string samplePointId)
         {
             var client = TorviTra.Shared;
-            // Only two values are supplied here, so the template's third placeholder, if it has
-            // one, must not be required by string.Format or it throws FormatException.
-            var apiEndpoint = string.Format(client.Cfg.API_SamplePoint_Image, projectId, sampleEventId);
+            var apiEndpoint = string.Format(client.Cfg.API_SamplePoint_Image, projectId, sampleEventId, samplePointId);
 
             return await client.PostDataAsync<HttpStatusCode, SamplePointGetPhotosResponse>(apiEndpoint, true, photoImages);
         }

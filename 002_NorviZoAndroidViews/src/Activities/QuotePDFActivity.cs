@@ -34,9 +34,9 @@ namespace NorviZo.Android.Views.Activities
             SupportActionBar.SetDisplayShowTitleEnabled(true);
 
             webView = FindViewById<WebView>(Resource.Id.webView);
-            // The viewer page is loaded from a file URL and runs script to open the document named
-            // in its query string.
-            webView.Settings.AllowUniversalAccessFromFileURLs = true;
+            // The viewer page is loaded from a file URL and runs script to embed the document named
+            // in its query string; embedding needs no script access to other origins.
+            webView.Settings.AllowUniversalAccessFromFileURLs = false;
             webView.Settings.JavaScriptEnabled = true;
 
             done = FindViewById<Button>(Resource.Id.done);

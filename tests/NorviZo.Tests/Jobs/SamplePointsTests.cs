@@ -82,6 +82,11 @@ namespace NorviZo.Tests.Jobs
         public void GridTicksHoldEditGroupsAndApplyMatrixTypes()
         {
             using var server = new Server();
+            // A COC made elsewhere that also names a matrix (9) the account does not hold.
+            using (var api = new ServerApi(server, "pm@norvizo.test", "manager123"))
+            {
+                api.Send(System.Net.Http.HttpMethod.Post, ServerApi.Project, new { name = "Jetty", matrixIds = new[] { 1, 9 }, turnAroundDays = 5 });
+            }
             using var phone = Coc.OpenProject(server);
             Coc.CreateBlank(phone, "Seawall", 2);
             phone.Do("tap ok");
@@ -115,6 +120,13 @@ namespace NorviZo.Tests.Jobs
             phone.Do("tap ActionableView 1 ActionButton");
             points = Coc.ServerEvent(server, "Seawall").GetProperty("samplePoints").EnumerateArray().ToArray();
             Assert.All(points, p => Assert.Equal(12, p.GetProperty("additional").GetProperty("subMatrixId").GetInt32()));
+
+            phone.Do("back");
+            phone.Do("tap recyclerView 2");
+            Coc.Menu(phone, 7);
+            var screen = phone.Screen();
+            Assert.Contains("label TextView \"W Matrix\"", screen);
+            Assert.Contains("actionButton Button \"Apply to Samples\"", screen);
         }
 
         [Fact]

@@ -161,16 +161,15 @@ namespace NorviZo.BusinessLogicLayer.ViewModels
 
         public int GetItemsCount(int section)
         {
-            // One row per matrix id plus one for the apply button, e.g. 3 ids give 4 rows; this
-            // counts MatrixIds, not the rows actually added.
-            return _sampleEvent.MatrixIds.Count() + 1;
+            // One row per matrix row added plus one for the apply button, e.g. 3 rows give 4.
+            return SelectedSampleTypes.Count + 1;
         }
 
         public DTO.Form.ApplySampleTypesFormItemType? FormItemTypeAt(int section, int item)
         {
-            // Indexes below the matrix id count are sample-type rows and the last index is the
+            // Indexes below the matrix row count are sample-type rows and the last index is the
             // button.
-            return (DTO.Form.ApplySampleTypesFormItemType?)(item < _sampleEvent.MatrixIds.Count() ? DTO.Form.ApplySampleTypesFormItemType.DefaultSampleType : DTO.Form.ApplySampleTypesFormItemType.Save);
+            return (DTO.Form.ApplySampleTypesFormItemType?)(item < SelectedSampleTypes.Count ? DTO.Form.ApplySampleTypesFormItemType.DefaultSampleType : DTO.Form.ApplySampleTypesFormItemType.Save);
         }
         #endregion
     }
